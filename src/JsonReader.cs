@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class JsonReader : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

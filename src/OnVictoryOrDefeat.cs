@@ -1,0 +1,33 @@
+using System.Collections;
+using UnityEngine;
+
+public class OnVictoryOrDefeat : MonoBehaviour
+{
+    void OnEnable()
+    {
+        if (gameObject.scene.isLoaded)
+        {
+            UIManager.Instance.ShowEndScreen();
+            StartCoroutine(LerpTimeScale());
+        }      
+    }
+
+    private void OnDisable()
+    {
+        Time.timeScale = 1;
+    }
+
+    IEnumerator LerpTimeScale()
+    {
+        float duration = 0;
+        float maxDuration = 1.5f;
+        while (duration < 1)
+        {
+            Time.timeScale = Mathf.Lerp(1, 0.1f, duration);
+            duration += Time.deltaTime / maxDuration;
+            yield return null;
+        }
+
+        Player.Instance.updatePlayer = false;
+    }
+}

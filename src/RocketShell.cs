@@ -1,0 +1,73 @@
+using DarkRift;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using VFX.Expose;
+
+public class RocketShell : ProjectileBase
+{
+    [SerializeField] private float visualDamageAmount= 1000.0f;
+    [SerializeField] private float visualDamageRadius= 10.0f;
+    [SerializeField] private LayerMask whatCanBeHitByRocket;
+
+    private readonly float splitAmount              = 5.0f;
+    private HashSet<NPC> hitNPCs                    = new HashSet<NPC>();
+    private bool hasHit                             = false;
+
+    protected override void OnHitEntity(Collision col)
+    {
+        SpawnDamageVisuals(col);
+        TimedPooledDestroy();
+    }
+
+    private void SpawnDamageVisuals(Collision col)
+    {
+        // Only the first collision spawns damage numbers; later contacts while the rocket waits to
+        // return to the pool add nothing.
+        if (hasHit == false)
+        {
+            Collider[] hitColliders = Physics.OverlapSphere(col.contacts[0].point, visualDamageRadius, whatCanBeHitByRocket);
+            int i = 0;
+            while (i < hitColliders.Length)
+            {
+                // The hit set keeps an NPC with several colliders inside the sphere from being
+                // counted more than once.
+                if (hitColliders[i].transform.root.TryGetComponent<NPC>(out NPC npc) && !hitNPCs.Contains(npc))
+                {
+                    hitNPCs.Add(npc);
+                    SplitDamage(npc.getNA().GetHeadPosition());
+                }
+                i++;
+            }
+        }
+        hasHit = true;
+    }
+
+    private void SplitDamage(Vector3 spawnPos)
+    {
+        // With the defaults, 1000 / 5 gives 200 for each number, shown somewhere from 170 to 230.
+        float damageRand = visualDamageAmount / splitAmount;
+        for (int i = 0; i < splitAmount; i++)
+        {
+            FloatingDamageText floatText = NetworkPooler.Instance.PooledInstantiate("FloatingDamageText", spawnPos, Quaternion.identity).GetComponent<FloatingDamageText>();
+            floatText.MaxWaitTime = 3;          //increase for a longer effect
+            floatText.GetText().color= Color.red;
+
+            float returnVal = UnityEngine.Random.Range(damageRand - 30, damageRand + 30);
+            floatText.GetText().SetText(Mathf.RoundToInt(returnVal).ToString());                                    //damage amount for visual effect
+        }
+    }
+
+    private void TimedPooledDestroy()
+    {
+        // Stops the rocket where it hit while it waits for the delayed return to the pool.
+        rb.velocity         = Vector3.zero;
+        rb.angularVelocity  = Vector3.zero;
+        string name         = NetworkPooler.GetBaseName(transform.name);
+        // Objects whose name has no matching pool are never destroyed here.
+        if (NetworkPooler.Instance.poolDictionary.ContainsKey(name))
+        {
+            NetworkPooler.Instance.PooledDestroy(name, this.gameObject, 5.0f);
+        }
+    }
+}

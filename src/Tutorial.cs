@@ -1,0 +1,154 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using TMPro;
+using UnityEngine.Networking;
+
+/// <summary>
+/// Leads the player through a fixed tutorial sequence and plays a success sound and sends "/run" as
+/// chat when a step passes.
+/// </summary>
+public class Tutorial : MonoBehaviour
+{
+    TMP_Text tutorialText;
+
+    private Player player;
+    [SerializeField]
+    private TMP_Text playerReserveAmmo;
+    private float timer;
+    private float startTime;
+    private const float MAX_TIME = 1f;
+
+    private float cachedStartingAmmo;
+
+
+    /// <summary>
+    /// Awake runs before OnEnable, so player and tutorialText are already set here. Re-enabling the
+    /// object restarts the sequence from the first step.
+    /// </summary>
+    private void OnEnable()
+    {
+        StartCoroutine(TutorialConditoner());
+    }
+    void Awake()
+    {
+        player = Player.Instance;
+        tutorialText = GetComponent<TMP_Text>();
+    }
+
+    void Start()
+    {
+
+    }
+
+
+    void Update()
+    {
+
+    }
+
+    /// <summary>
+    /// Steps run in this fixed order. Each timed step pauses MAX_TIME (1 s) after setting
+    /// startTime, while the ammo step waits for a purchase instead.
+    /// </summary>
+    IEnumerator TutorialConditoner()
+    {
+        RunCheck();
+        //wait to run a a little
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
+        AimCheck();
+        //wait to aim
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
+        InventoryCheck();
+        //wait to press i
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
+        yield return StartCoroutine(AmmoCheck());
+        KillEnemyCheck();
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
+        GrenadeCheck();
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
+        TutorialCompleted();
+    }
+
+    private void RunCheck()
+    {
+        startTime = Time.time;
+        if (player.GetInputHandler().GetMovementData().RunClicked)
+        {
+            CheckCompletionTimer();
+        }
+    }
+
+
+    //aim the gun
+    private void AimCheck()
+    {
+        startTime = Time.time;
+        if (player.IsAiming)
+        {
+            CheckCompletionTimer();
+        }
+
+    }
+
+    private void InventoryCheck()
+    {
+        startTime = Time.time;
+        if (UIManager.Instance.Inventory.activeInHierarchy)
+        {
+            CheckCompletionTimer();
+        }
+    }
+    //buy ammo 
+    private IEnumerator AmmoCheck()
+    {
+        startTime = Time.time;
+        // int.Parse throws FormatException if the reserve-ammo text is not a plain integer.
+        int startingAmmo = int.Parse(playerReserveAmmo.text);
+        cachedStartingAmmo = startingAmmo;
+        // Completes only when reserve ammo rises above its starting value. Spending ammo never
+        // satisfies it.
+        yield return new WaitUntil(() => (int.Parse(playerReserveAmmo.text) > startingAmmo));
+        //check if the reserve ammo changed
+    }
+
+    private void KillEnemyCheck()
+    {
+        startTime = Time.time;
+        CheckCompletionTimer();
+    }
+
+    private void GrenadeCheck()
+    {
+        if(player.GetWeaponData().name == "13")
+        {
+            AudioManager.Instance.playSound("Success", 1f);
+            PacketManager.sendChatMessage("/run");
+        }
+
+    }
+
+    private void TutorialCompleted()
+    {
+        AudioManager.Instance.playSound("success", 1f);
+    }
+
+    /// <summary>
+    /// Passes only when more than MAX_TIME has elapsed since the current step set startTime.
+    /// </summary>
+    private void CheckCompletionTimer()
+    {
+        if (startTime + MAX_TIME < Time.time)
+        {
+            AudioManager.Instance.playSound("Success", 1f);
+            PacketManager.sendChatMessage("/run");
+        }
+    }
+
+    private void OnDisable()
+    {
+        // Clears the tutorial text so it is not left on screen while disabled.
+        tutorialText.SetText("", true);
+    }
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Util.Mesh
+{
+    /// <summary>
+    /// Has no members, so attaching it changes no behaviour by itself.
+    /// </summary>
+    public class MeshColliderDuplicator : MonoBehaviour
+    {
+    }
+}
