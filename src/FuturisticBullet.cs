@@ -1,5 +1,4 @@
 using UnityEngine;
-using VFX.Expose;
 
 public class FuturisticBullet : ProjectileBase
 {

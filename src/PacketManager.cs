@@ -3,7 +3,6 @@ using DG.Tweening;
 using TMPro;
 using System;
 using UnityEngine;
-using UnityEngine.UIElements;
 using UnityEngine.EventSystems;
 using System.Linq;
 using Random = UnityEngine.Random;

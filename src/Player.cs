@@ -1,4 +1,3 @@
-using DarkRift;
 using EZCameraShake;
 using System.Collections;
 using System.Collections.Generic;
@@ -1067,7 +1066,7 @@ public class Player : MonoBehaviour
 
         if(lobbyDummyController.hitHead || lobbyDummyController.hitBody)
         {
-            CrosshairManager.Instance.CreateHitMarkerCoroutine(false, hit);
+            CrosshairManager.Instance.CreateHitMarkerCoroutine(false, hit, weaponData.isRocketLauncher);
         }
     }
 
@@ -1160,7 +1159,7 @@ public class Player : MonoBehaviour
                     float x = hit.point.x;
                     float z = hit.point.z;
                     float terrainHeight = sampleTerrainHeight(new Vector3(x, 0, z));
-                    PacketManager.sendPing(x, terrainHeight, z);
+                    PacketManager.sendPing(x, terrainHeight, z, "");
                 }
             }
         }

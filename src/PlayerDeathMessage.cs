@@ -1,4 +1,3 @@
-using DarkRift.Client.Unity;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;

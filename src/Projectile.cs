@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkRift;
 
 [RequireComponent(typeof(Rigidbody))]
 [RequireComponent(typeof(CapsuleCollider))]

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.VFX;
-using VFX.Expose;
 
 public class ProjectileBase : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using SimpleWebCE;
-using sw_countrycodes;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Networking;

@@ -1,8 +1,6 @@
-using DarkRift;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using VFX.Expose;
 
 public class RocketShell : ProjectileBase
 {

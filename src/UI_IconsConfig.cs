@@ -1,5 +1,3 @@
-using AssetIcons;
-using AssetIcons.ScriptableObjects;
 using System;
 using TMPro;
 using UnityEngine;

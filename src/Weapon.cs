@@ -34,6 +34,15 @@ public class Weapon : ScriptableObject
         SIX = 6,
         SEVEN = 7
     }
+
+    /// <summary>
+    /// Item ids that code compares by value. The grenade launcher is taken as 13, the weapon the
+    /// tutorial's grenade step checks for (Tutorial.GrenadeCheck).
+    /// </summary>
+    public enum WeaponID
+    {
+        GrenadeLauncher = 13
+    }
     
     [BoxGroup("Animation Stance")]
     public RuntimeAnimatorController playerAnimatorStance;

@@ -1,0 +1,52 @@
+// Stand-in for Unity's UnityEngine.Bounds (plain axis-aligned box, for running the game's scripts outside the engine).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Bounds : IEquatable<Bounds>
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            m_Extents = (max - min) * 0.5f;
+            m_Center = min + m_Extents;
+        }
+
+        public void Encapsulate(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            SetMinMax(new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z)),
+                new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z)));
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.m_Center == rhs.m_Center && lhs.m_Extents == rhs.m_Extents;
+        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
+
+        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
+        public override bool Equals(object other) => other is Bounds b && Equals(b);
+        public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
+
+        public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for Unity's UnityEngine.Rect (plain, for running the game's scripts outside the engine).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect : IEquatable<Rect>
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+
+        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
+        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
+        public Vector2 center => new Vector2(x + width * 0.5f, y + height * 0.5f);
+        public float xMin => Math.Min(x, x + width);
+        public float xMax => Math.Max(x, x + width);
+        public float yMin => Math.Min(y, y + height);
+        public float yMax => Math.Max(y, y + height);
+
+        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+
+        public static bool operator ==(Rect lhs, Rect rhs) => lhs.Equals(rhs);
+        public static bool operator !=(Rect lhs, Rect rhs) => !lhs.Equals(rhs);
+
+        public bool Equals(Rect other) => x == other.x && y == other.y && width == other.width && height == other.height;
+        public override bool Equals(object other) => other is Rect r && Equals(r);
+        public override int GetHashCode() => HashCode.Combine(x, y, width, height);
+
+        public override string ToString() =>
+            "(x:" + x.ToString("F2", CultureInfo.InvariantCulture) + ", y:" + y.ToString("F2", CultureInfo.InvariantCulture)
+            + ", width:" + width.ToString("F2", CultureInfo.InvariantCulture) + ", height:" + height.ToString("F2", CultureInfo.InvariantCulture) + ")";
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for Unity's UnityEngine.UI Button (plain, for running the game's scripts outside the engine).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>A click (or submit) on an active, interactable button invokes onClick.</summary>
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get => m_OnClick;
+            set => m_OnClick = value;
+        }
+
+        private void Press()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) => Press();
+    }
+}
