@@ -40,7 +40,8 @@ namespace UnityEngine
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogError(object message, Object context) => Console.WriteLine("Error: " + message);
-        public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
+        public static void LogException(Exception exception) =>
+            Console.WriteLine($"Exception: {exception.GetType().Name}: {exception.Message} {exception.StackTrace?.Split('\n')[0].Trim()}");
         public static void ClearDeveloperConsole() { }
     }
 

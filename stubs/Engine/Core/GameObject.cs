@@ -78,11 +78,13 @@ namespace UnityEngine
         {
             if (name.Contains('/'))
             {
+                // A leading '/' looks among the roots only; otherwise the path may start at any object.
                 string path = name.TrimStart('/');
                 string first = path.Split('/')[0];
-                foreach (var root in StandIn.Roots().Where(r => r.name == first && r.activeInHierarchy))
+                var starts = name.StartsWith("/") ? StandIn.Roots() : StandIn.SceneObjects();
+                foreach (var start in starts.Where(r => r.name == first && r.activeInHierarchy))
                 {
-                    var found = path == first ? root.transform : root.transform.Find(path.Substring(first.Length + 1));
+                    var found = path == first ? start.transform : start.transform.Find(path.Substring(first.Length + 1));
                     if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
                 }
                 return null;

@@ -77,6 +77,12 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        /// <summary>The engine's quit: OnApplicationQuit on every running behaviour.</summary>
+        public static void Quit()
+        {
+            foreach (var mb in Behaviours()) Call(mb, "OnApplicationQuit");
+        }
+
         public static void Frames(int count, float deltaTime = 1f / 60f)
         {
             for (int i = 0; i < count; i++) Frame(deltaTime);

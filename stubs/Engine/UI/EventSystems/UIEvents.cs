@@ -36,7 +36,7 @@ namespace UnityEngine.EventSystems
 
         /// <summary>Pointer down, up and click on the target (or its nearest parent that handles each), as a left
         /// click: a Button invokes onClick, a Toggle flips, a Selectable gets selected. Returns false when nothing
-        /// on it (or above it) handles a pointer press or click.</summary>
+        /// on it (or above it) handles a pointer press or click, or the pressed Selectable is not interactable.</summary>
         public static bool Click(GameObject target)
         {
             if (!target) return false;
@@ -51,7 +51,9 @@ namespace UnityEngine.EventSystems
                 if (clickHandler != null && clickHandler == pressed)
                     EventDispatch.Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
                 data.pointerPress = null;
-                return pressed != null;
+                if (pressed == null) return false;
+                var selectable = pressed.GetComponent<Selectable>();
+                return selectable == null || (selectable.IsActive() && selectable.IsInteractable());
             }
             finally
             {

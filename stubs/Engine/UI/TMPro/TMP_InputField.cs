@@ -9,7 +9,7 @@ namespace TMPro
 {
     /// <summary>A text field. Setting text to a new value invokes onValueChanged; selecting it invokes onSelect and
     /// focuses it, deselecting invokes onEndEdit (when it was focused) and onDeselect; submitting (UIEvents.Submit)
-    /// invokes onSubmit and onEndEdit.</summary>
+    /// invokes onSubmit and onEndEdit and unfocuses it.</summary>
     public class TMP_InputField : Selectable, ISubmitHandler
     {
         public enum ContentType
@@ -144,6 +144,8 @@ namespace TMPro
         {
             if (!IsActive() || !IsInteractable()) return;
             m_OnSubmit.Invoke(m_Text);
+            // Submitting ends the edit; the field stays selected but is no longer focused.
+            m_Focused = false;
             m_OnEndEdit.Invoke(m_Text);
         }
     }
