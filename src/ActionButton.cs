@@ -109,6 +109,7 @@ public class ActionButton
                 UIManager.Instance.LoginMessage.text = "You have logged out.";
                 Player.Instance.CancelDeathCamera();
                 PacketManager.sendLogoutPacket();
+                GISocket.Instance.pushOutStream();
                 Player.Instance.updatePlayer = false;
                 Client.LocalPlayerLoggedIn = false;
                 GISocket.Instance.close();

@@ -1218,6 +1218,7 @@ public class Client : MonoBehaviour
         if (!GISocket.Instance.closed)
         {
             PacketManager.sendLogoutPacket();
+            GISocket.Instance.pushOutStream();
             GISocket.Instance.close();
         }
     }
