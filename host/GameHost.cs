@@ -31,7 +31,7 @@ public static class GameHost
             StandIn.BuildAssets(() =>
             {
                 RegisterInputAssets();
-                foreach (var file in Directory.GetFiles(SceneFolder, "*.txt", SearchOption.AllDirectories).Where(f => Path.GetFileName(f) != "scene.txt"))
+                foreach (var file in Directory.GetFiles(SceneFolder, "*.txt", SearchOption.AllDirectories).Where(f => Path.GetFileName(f) != "scene.txt" && !Path.GetRelativePath(SceneFolder, f).StartsWith("Parts")))
                 {
                     string path = Path.GetRelativePath(SceneFolder, file).Replace('\\', '/');
                     Resources.Register(path.Substring(0, path.Length - 4), SceneText.Build(File.ReadAllText(file))[0]);

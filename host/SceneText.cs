@@ -1,6 +1,6 @@
 // The host's scene reader: builds the objects that the engine would load from a scene or prefab, from a plain text layout.
 //
-// One object a line, children indented by two spaces under their parent:
+// One object a line, children indented by two spaces under their parent (a line "<file" includes Scene/Parts/file there):
 //   Name [-] [tag=T] [layer=N] [Component{field=value; field=value}] ...
 // "-" makes the object inactive. A component is a type of the game or of the engine stand-in. Values: @Name (an object
 // of the same layout, by name; a component of the field's type on it), $path (Resources.Load of the field's type),
@@ -26,7 +26,7 @@ public static class SceneText
     {
         var roots = new List<GameObject>();
         var stack = new List<Transform>();
-        foreach (var raw in text.Replace("\r", "").Split('\n'))
+        foreach (var raw in Expand(text))
         {
             if (raw.Trim().Length == 0 || raw.TrimStart().StartsWith("#")) continue;
             int depth = (raw.Length - raw.TrimStart().Length) / 2;
@@ -52,6 +52,22 @@ public static class SceneText
             }
         }
         return roots;
+    }
+
+    /// <summary>A line "&lt;file" stands for the layout in Scene/Parts/file, indented to that line's depth.</summary>
+    private static IEnumerable<string> Expand(string text)
+    {
+        foreach (var line in text.Replace("\r", "").Split('\n'))
+        {
+            if (!line.TrimStart().StartsWith("<"))
+            {
+                yield return line;
+                continue;
+            }
+            string indent = line.Substring(0, line.Length - line.TrimStart().Length);
+            foreach (var part in Expand(File.ReadAllText(Path.Combine(GameHost.SceneFolder, "Parts", line.Trim().Substring(1)))))
+                yield return indent + part;
+        }
     }
 
     /// <summary>Sets the fields of everything built since the last call (after all layouts are built, so $paths resolve).</summary>
