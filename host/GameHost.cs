@@ -26,6 +26,8 @@ public static class GameHost
     {
         StandIn.Reset();
         UIManager.defaultIP = ServerAddress;
+        // Web requests (the QR screen's SVG) go to this machine, never to the addresses written in the code.
+        UnityEngine.Networking.UnityWebRequest.RedirectHost ??= Environment.GetEnvironmentVariable("STANDIN_WEB_BASE") ?? "http://127.0.0.1:8080";
         if (!assetsBuilt)
         {
             StandIn.BuildAssets(() =>
@@ -63,6 +65,7 @@ public static class GameHost
         Resources.Register("Input/PlayerControls", asset);
         Resources.Register("Input/HoldAim", InputActionReference.Create(asset.FindAction("HoldAim")));
         Resources.Register("Input/PressAim", InputActionReference.Create(asset.FindAction("PressAim")));
+        foreach (var action in map.actions) Resources.Register("Input/Actions/" + action.name, InputActionReference.Create(action));
         foreach (var mixer in new[] { "Music", "Voice", "SFX" }) Resources.Register("Audio/" + mixer, new UnityEngine.Audio.AudioMixer { name = mixer });
         Resources.Register("Input/CameraInputData", ScriptableObject.CreateInstance<CameraInputData>());
         Resources.Register("Input/MovementInputData", ScriptableObject.CreateInstance<MovementInputData>());
@@ -129,10 +132,28 @@ public static class GameHost
                 break;
             case "action":
                 var action = Action(arg(1));
-                if (words.Length > 2) action.SetValue(ParseValue(words[2]));
+                if (words.Length > 2 && words[2] == "up") action.Release();
+                else if (words.Length > 2 && words[2] != "down") action.SetValue(ParseValue(words[2]));
                 else action.Press();
                 Frames(1);
                 if (words.Length <= 2) action.Release();
+                break;
+            case "set":
+                UIEvents.SetValue(Find(arg(1)), float.Parse(arg(2), CultureInfo.InvariantCulture));
+                break;
+            case "device":
+                var input = Player.Instance.GetComponent<PlayerInput>();
+                input.SetDevices(arg(1) == "Keyboard" ? new Keyboard() : (InputDevice)new Gamepad(arg(1)));
+                Player.Instance.GetInputHandler().OnDeviceChanged(input); // the prefab's Controls Changed event
+                break;
+            case "event": // what an animation clip's event does: calls the named method on the object's components
+                foreach (var mb in Find(arg(1)).GetComponents<MonoBehaviour>())
+                    mb.GetType().GetMethod(arg(2), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(mb, null);
+                break;
+            case "target": // a box collider of 1 unit at x,y,z (with a tag if given), for a ray to hit
+                var target = new GameObject("Target") { tag = words.Length > 2 ? words[2] : "Untagged" };
+                target.transform.position = (Vector3)ParseValue(arg(1));
+                target.AddComponent<BoxCollider>();
                 break;
             case "frames":
                 Frames(int.Parse(arg(1)), true);
@@ -141,7 +162,7 @@ public static class GameHost
                 return Show(Find(arg(1)));
             case "help":
                 return "type <field> <text> | click <name> | shiftclick <name> | hover <name> | unhover <name> | drag <from> <to|none> | " +
-                       "key <KeyCode>[+KeyCode] | hold <KeyCode> | release <KeyCode> | action <Name> [value | x,y] | frames <n> | show <name> | quit";
+                       "key <KeyCode>[+KeyCode] | hold <KeyCode> | release <KeyCode> | action <Name> [value | x,y | down | up] | set <name> <value> | device <Keyboard|gamepad name> | event <name> <Method> | target <x,y,z> [tag] | frames <n> | show <name> | quit";
             default:
                 return "unknown command: " + words[0] + " (help lists them)";
         }
@@ -151,7 +172,7 @@ public static class GameHost
     private static object ParseValue(string text)
     {
         var parts = text.Split(',').Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToArray();
-        return parts.Length == 2 ? (object)new Vector2(parts[0], parts[1]) : parts[0];
+        return parts.Length == 3 ? new Vector3(parts[0], parts[1], parts[2]) : parts.Length == 2 ? (object)new Vector2(parts[0], parts[1]) : parts[0];
     }
 
     /// <summary>What a named object shows: its tree with active flags, texts, images, toggles, sliders and sounds.</summary>
@@ -174,6 +195,7 @@ public static class GameHost
                 case TMP_Text x: parts.Add($"text=\"{x.text}\""); break;
                 case Text x: parts.Add($"text=\"{x.text}\""); break;
                 case Image i when i.sprite != null: parts.Add($"sprite={i.sprite.name}"); break;
+                case Unity.VectorGraphics.SVGImage v when v.sprite != null: parts.Add($"sprite={v.sprite.name} {v.sprite.rect.width}x{v.sprite.rect.height}"); break;
                 case Toggle x: parts.Add($"isOn={x.isOn}"); break;
                 case Slider x: parts.Add($"value={x.value}"); break;
                 case TMP_Dropdown x: parts.Add($"value={x.value}"); break;

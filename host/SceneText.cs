@@ -4,7 +4,8 @@
 //   Name [-] [tag=T] [layer=N] [Component{field=value; field=value}] ...
 // "-" makes the object inactive. A component is a type of the game or of the engine stand-in. Values: @Name (an object
 // of the same layout, by name; a component of the field's type on it), $path (Resources.Load of the field's type),
-// "text", numbers, true/false, enum names, [a, b] for arrays and lists. Fields and properties, private ones as well,
+// "text", numbers, true/false, enum names, [a, b] for arrays and lists, @Name.Component.Method for a UnityEvent (the
+// inspector's listener), {field=value; ...} for a serializable class or plain object. Fields and properties, private ones as well,
 // are set before Awake runs, the way the engine's loader sets serialized fields.
 using System;
 using System.Collections;
@@ -50,6 +51,7 @@ public static class SceneText
                     if (brace >= 0) pending.Add((component, token.Substring(brace + 1, token.Length - brace - 2), stack[0]));
                 }
             }
+            stack[depth] = go.transform; // a RectTransform component takes the Transform's place
         }
         return roots;
     }
@@ -124,10 +126,24 @@ public static class SceneText
             foreach (var item in items) list.Add(item);
             return list;
         }
+        if (value.StartsWith("@") && typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(type))
+        {
+            var p = value.Substring(1).Split('.');
+            var listener = (UnityEngine.Events.UnityEvent)Activator.CreateInstance(type);
+            listener.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), Find(root, p[0]).GetComponent(FindType(p[1])), p[2]));
+            return listener;
+        }
         if (value.StartsWith("@"))
         {
             var go = Find(root, value.Substring(1)) ?? throw new ArgumentException("No object " + value);
             return type == typeof(GameObject) ? go : type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : (object)go.GetComponent(type);
+        }
+        if (value.StartsWith("{"))
+        {
+            var nested = Activator.CreateInstance(type);
+            foreach (var a in Split(value.Substring(1, value.Length - 2), ';').Where(a => a.Contains('=')))
+                Assign(nested, a.Substring(0, a.IndexOf('=')).Trim(), a.Substring(a.IndexOf('=') + 1).Trim(), root);
+            return nested;
         }
         if (value.StartsWith("$")) return Resources.Load(value.Substring(1), type);
         if (type == typeof(string)) return Unquote(value);

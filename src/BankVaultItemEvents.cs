@@ -161,5 +161,6 @@ public class BankVaultItemEvents : Selectable, IPointerDownHandler, IEventSystem
 
     public void OnDrag(PointerEventData eventData)
     {
+        transform.position += new Vector3(eventData.delta.x, eventData.delta.y, 0);
     }
 }

@@ -123,9 +123,8 @@ public class SettingsMenu : MonoBehaviour
     public void SetQuality(int qualityIndex)
 	{
 		QualitySettings.SetQualityLevel(qualityIndex);
-		// Painters are looked up only after the first one is cached, so quality changes before a
-		// map with grass exists skip the painter switch.
-		if(normalGrassPainter != null)
+		// Quality changes before a map with grass exists skip the painter switch.
+		if(normalGrassPainter != null || GameObject.Find("NormalGrass_Painter") != null)
         {
 			SwitchThroughGrassPainters(qualityIndex);
         }

@@ -23,11 +23,12 @@ public class Tutorial : MonoBehaviour
 
 
     /// <summary>
-    /// Awake runs before OnEnable, so player and tutorialText are already set here. Re-enabling the
-    /// object restarts the sequence from the first step.
+    /// Awake runs before OnEnable, so tutorialText is already set here; the player is taken here, as
+    /// it is made after the interface wakes. Re-enabling the object restarts the sequence from the first step.
     /// </summary>
     private void OnEnable()
     {
+        player = Player.Instance;
         StartCoroutine(TutorialConditoner());
     }
     void Awake()

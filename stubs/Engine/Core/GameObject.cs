@@ -30,7 +30,7 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public Scene scene => new Scene(isAsset ? null : SceneManagement.Scene.ActiveName, !isAsset);
+        public Scene scene => new Scene(isAsset ? null : SceneManagement.Scene.ActiveName, !isAsset && !StandIn.Loading);
 
         public bool CompareTag(string t) => tag == t;
 

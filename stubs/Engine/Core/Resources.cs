@@ -29,7 +29,13 @@ namespace UnityEngine
             if (loaded.TryGetValue(path + "|" + type.Name, out obj)) return obj;
             string file = FindFile(path);
             if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
-                obj = FromJson(File.ReadAllText(file), type);
+            {
+                // Kept before its fields are read, so assets that refer to each other (or to themselves) get the one copy.
+                obj = loaded[path + "|" + type.Name] = (Object)Activator.CreateInstance(type, true);
+                obj.name = Path.GetFileName(path);
+                using var doc = JsonDocument.Parse(File.ReadAllText(file));
+                Fill(obj, doc.RootElement);
+            }
             else if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
                 obj = new TextAsset(File.ReadAllText(file));
             else if (artTypes.Contains(type.Name))

@@ -36,11 +36,16 @@ namespace UnityEngine
         public static void LoadScene(Action build)
         {
             Suspend();
+            Loading = true;
             var before = roots.ToList();
             try { build(); }
             finally { Resume(); }
-            foreach (var root in roots.Except(before).ToList()) Activate(root);
+            try { foreach (var root in roots.Except(before).ToList()) Activate(root); }
+            finally { Loading = false; }
         }
+
+        /// <summary>True while a scene loads (its Awake and OnEnable calls): the scene is not loaded yet.</summary>
+        public static bool Loading { get; private set; }
 
         public static void Reset()
         {

@@ -164,6 +164,11 @@ namespace UnityEngine
                 flags |= CollisionFlags.Below;
             }
             transform.position = p;
+            // Moving into a trigger's box sends OnTriggerEnter to the scripts on the trigger, as the physics step would.
+            foreach (var trigger in Object.FindObjectsOfType<Collider>())
+                if (trigger.isTrigger && trigger.bounds.Contains(p) && !trigger.bounds.Contains(before))
+                    foreach (var script in trigger.GetComponents<MonoBehaviour>())
+                        script.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.Invoke(script, new object[] { this });
             isGrounded = (flags & CollisionFlags.Below) != 0;
             float dt = Time.deltaTime;
             velocity = dt > 0f ? (p - before) / dt : Vector3.zero;
