@@ -81,9 +81,9 @@ public static class GameHost
         }
     }
 
-    /// <summary>A scene object by name, inactive ones included.</summary>
+    /// <summary>A scene object by name, inactive ones included; or an active one by a path (e.g. BuyList/ExchangeElement(Clone)).</summary>
     public static GameObject Find(string name) =>
-        StandIn.Roots().Select(r => SceneText.Find(r.transform, name)).FirstOrDefault(g => g != null)
+        (name.Contains('/') ? GameObject.Find(name) : StandIn.Roots().Select(r => SceneText.Find(r.transform, name)).FirstOrDefault(g => g != null))
         ?? throw new ArgumentException("No object named " + name);
 
     public static InputAction Action(string name) =>
@@ -139,7 +139,7 @@ public static class GameHost
                 if (words.Length <= 2) action.Release();
                 break;
             case "set":
-                UIEvents.SetValue(Find(arg(1)), float.Parse(arg(2), CultureInfo.InvariantCulture));
+                if (!UIEvents.SetValue(Find(arg(1)), float.Parse(arg(2), CultureInfo.InvariantCulture))) return arg(1) + " can't be set now";
                 break;
             case "device":
                 var input = Player.Instance.GetComponent<PlayerInput>();

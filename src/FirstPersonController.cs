@@ -62,11 +62,11 @@ public class FirstPersonController : MonoBehaviour
     private void Awake()
     {
         m_characterController = GetComponent<CharacterController>();
-        m_player = GetComponent<Player>();
     }
 
     private void Start()
     {
+        m_player = GetComponent<Player>();
         // Falls back to the asset InputHandler writes, when none was assigned here.
         if (movementInputData == null && TryGetComponent(out InputHandler inputHandler))
         {

@@ -408,7 +408,8 @@ public class PlayerEntity : MonoBehaviour
         }
 
         weaponId = itemId;
-        // Cleared on every weapon change; fireProjectile returns early while it is null.
+        // Cleared on every weapon change and set again from the new weapon's projectileOrigin child;
+        // fireProjectile returns early while it is null.
         projectileOrigin = null;
 
         //Deactivate all weapons
@@ -432,6 +433,7 @@ public class PlayerEntity : MonoBehaviour
         {
             weapon.SetActive(true);
             currentWeapon = weapon;
+            projectileOrigin = weapon.transform.Find("projectileOrigin")?.gameObject;
             SetLayerRecursively(currentWeapon, "Default");
         }
     }

@@ -495,7 +495,7 @@ public class WeaponController : MonoBehaviour
         // rate; yaw scales by deltaTime*65.
         while (Time.time < endTime)
         {
-            Player.Instance.ApplyRecoil(randomPitch, yawRecoil * Time.deltaTime * 65f);
+            Player.Instance.ApplyRecoil(yawRecoil * Time.deltaTime * 65f, randomPitch);
             yield return null;
         }
     }

@@ -155,6 +155,14 @@ namespace GameServerStandIn
             return all.Length;
         }
 
+        /// <summary>Writes bytes as they are to every client (e.g. part of a frame, to try how the client joins reads).</summary>
+        public void SendBytes(byte[] bytes)
+        {
+            Session[] all;
+            lock (sessions) all = sessions.ToArray();
+            foreach (var s in all) Write(s, bytes);
+        }
+
         public static byte[] Message(int messageId, params object[] fields)
         {
             var m = new List<byte> { (byte)messageId };

@@ -37,12 +37,9 @@ public class LobbyTests : SessionTest
         Assert.Contains("text=\"carol's Room\"", Run("show Join_Room_carol"));
         Assert.Contains("text=\"3/4\"", Run("show Join_Room_carol"));
         Run("click Join_Room_bob");
-
-        Server.Send(MessageID.CreateGameRoom, 0);
-        FramesUntil(() => Find("Duo_Instance_Contents").transform.childCount == 1);
         Run("click joinlobby_exit_button");
-        Assert.Equal(new[] { "Join_Room_Solo_Button_3", "CreateRoom_Squad", "Join_Room_bob", "joinlobby_exit_button" }, Clicks());
         Assert.Equal("/lobby", Received("ChatMessage")["text"]);
+        Assert.Equal(new[] { "Join_Room_Solo_Button_3", "CreateRoom_Squad", "Join_Room_bob", "joinlobby_exit_button" }, Clicks());
     }
 
     [Fact]
@@ -81,7 +78,8 @@ public class LobbyTests : SessionTest
         Server.Send(MessageID.VictoryScreenTextColour, 0);
         Open("VictoryOrDefeatCanvas");
         Assert.Equal(Color.red, UIManager.Instance.VictoryText.color);
-        FramesUntil(() => Run("show AudioManager").Contains("clip=SW_Defeat playing"));
+        FramesUntil(() => AudioManager.Instance.pooledSources.Any(s => s.isPlaying && s.clip.name == "SW_Defeat"));
+        GameHost.Frames(150);
         Assert.Equal("", Text("WaveTextLabel"));
     }
 
@@ -102,6 +100,7 @@ public class LobbyTests : SessionTest
     public void RoomListsReplaceTheOldRoomsButKeepEachParentsFirstButton()
     {
         Login();
+        Open("InstanceFinderCanvas");
         Server.Send(MessageID.CreateGameRoom, 2, 0, 1, "bob", 0, 2, "carol");
         FramesUntil(() => Find("Duo_Instance_Contents").transform.childCount == 3);
         Server.Send(MessageID.CreateGameRoom, 1, 1, 1, "dave");

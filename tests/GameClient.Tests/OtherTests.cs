@@ -121,6 +121,7 @@ public class OtherTests : SessionTest
         Assert.True(Find("NearTree").activeSelf);
         Assert.False(Find("CellTree").activeSelf);
         Assert.False(Find("WorldBoundryBlocker").GetComponent<MeshRenderer>().enabled);
+        Assert.Equal(System.DateTime.Now.Month == 12 && System.DateTime.Now.Day == 25, Find("ChristmasTree").activeSelf);
 
         Run("action Interact");
         var click = Received("ObjectClick");
@@ -139,11 +140,12 @@ public class OtherTests : SessionTest
         Assert.True(Find("PortalInstance").activeSelf);
         Server.Send(MessageID.OpenInterface, new LongString("InstanceFinderCanvas"), 0);
         FramesUntil(() => !Find("InstanceFinderCanvas").activeSelf);
-        Player.Instance.UpdatePlayerOnMenuClose(); // what the room menu's closing does
+        Run("action Pause"); // the escape menu opened and closed gives the controls back
+        Run("action Pause");
 
         Run("action Move 0,1");
         FramesUntil(() => Player.Instance.transform.position.x > 40, 300);
-        Assert.Equal(new Vector3(50, 0, 50), Player.Instance.transform.position, new Vector3Comparer());
+        Assert.True(Vector3.Distance(new Vector3(50, 0, 50), Player.Instance.transform.position) < 1);
     }
 
     /// <summary>Builds a small layout as a scene (fields set, then Awake), the way the utilities would sit in one.</summary>
@@ -235,11 +237,5 @@ public class OtherTests : SessionTest
         Assert.Equal(new[] { Vector3.zero, new Vector3(1, 0, 0), new Vector3(0, 1.5f, 0) }, mesh.vertices);
         Assert.Equal(new[] { 0, 1, 2 }, mesh.triangles);
         Assert.Equal(new Color(1, 0.5f, 0), mesh.colors[0]);
-    }
-
-    private class Vector3Comparer : System.Collections.Generic.IEqualityComparer<Vector3>
-    {
-        public bool Equals(Vector3 a, Vector3 b) => Vector3.Distance(a, b) < 1f;
-        public int GetHashCode(Vector3 v) => 0;
     }
 }

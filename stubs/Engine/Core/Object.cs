@@ -116,7 +116,7 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name);
+            var go = src.transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
             map[src] = go;
             go.tag = src.tag;
             go.layer = src.layer;

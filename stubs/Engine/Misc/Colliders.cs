@@ -164,16 +164,27 @@ namespace UnityEngine
                 flags |= CollisionFlags.Below;
             }
             transform.position = p;
-            // Moving into a trigger's box sends OnTriggerEnter to the scripts on the trigger, as the physics step would.
+            // Moving into or out of a trigger's box sends OnTriggerEnter/OnTriggerExit to the scripts on both objects, as the
+            // physics step would.
             foreach (var trigger in Object.FindObjectsOfType<Collider>())
-                if (trigger.isTrigger && trigger.bounds.Contains(p) && !trigger.bounds.Contains(before))
-                    foreach (var script in trigger.GetComponents<MonoBehaviour>())
-                        script.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)?.Invoke(script, new object[] { this });
+            {
+                bool inside = trigger.bounds.Contains(p);
+                if (!trigger.isTrigger || !trigger.enabled || trigger == this || inside == trigger.bounds.Contains(before)) continue;
+                SendTrigger(trigger, inside ? "OnTriggerEnter" : "OnTriggerExit", this);
+                SendTrigger(this, inside ? "OnTriggerEnter" : "OnTriggerExit", trigger);
+            }
             isGrounded = (flags & CollisionFlags.Below) != 0;
             float dt = Time.deltaTime;
             velocity = dt > 0f ? (p - before) / dt : Vector3.zero;
             collisionFlags = flags;
             return flags;
+        }
+
+        private static void SendTrigger(Component target, string message, Collider other)
+        {
+            foreach (var script in target.GetComponents<MonoBehaviour>())
+                script.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
+                    System.Reflection.BindingFlags.NonPublic)?.Invoke(script, new object[] { other });
         }
 
         internal override bool TryGetShape(out ColliderShape shape)

@@ -1,0 +1,187 @@
+extern alias server;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("port 3194")]
+public class PlayerTests : SessionTest
+{
+    /// <summary>Logged in, alive with this ammo (message 45) and holding the item (42 for the local player).</summary>
+    private void Equip(int itemId, int ammo = 5)
+    {
+        Login();
+        Server.Send(MessageID.MainPlayerUpdate, 0f, 1f, (byte)0, ammo, 100, "", 0, 0);
+        Server.Send(MessageID.AppearanceUpdate, -1, "Character_Angus", itemId, -1, -1, -1, -1, -1);
+        FramesUntil(() => Player.Instance.GetWeaponData() != null && Time.time - Player.Instance.lastReload > Player.Instance.reloadTime);
+    }
+
+    private static float F(string field) => float.Parse(field, CultureInfo.InvariantCulture);
+
+    private bool Sent(string name, string field, string value) => Server.Received.Any(m => m.Name == name && m[field] == value);
+
+    [Fact]
+    public void MoveAndLookGoOutInThePlayerUpdate()
+    {
+        Login();
+        Run("action Move 0,1");
+        Run("action Look 3,0");
+        FramesUntil(() => Server.Received.Any(m => m.Name == "PlayerUpdate" && F(m["z"]) > 0.3f && F(m["rotationY"]) > 0.5f));
+    }
+
+    [Fact]
+    public void JumpSendsTheJumpBitAndSprintMovesAtRunSpeed()
+    {
+        Login();
+        Run("frames 20");
+        Run("action Jump");
+        FramesUntil(() => Sent("PlayerUpdate", "flag", "2"));
+
+        var controller = Player.Instance.playerController;
+        Run("action Move 0,1");
+        Run("frames 30");
+        float walk = controller.CurrentMagnitude;
+        Run("action Sprint down");
+        Run("frames 5");
+        Assert.Equal(controller.RunSpeed / controller.WalkSpeed, controller.CurrentMagnitude / walk, 2);
+        Run("action Sprint up");
+        Run("frames 2");
+        Assert.Equal(walk, controller.CurrentMagnitude, 2);
+    }
+
+    [Fact]
+    public void AShotAtAnNpcSendsTheHitShowsTheHitMarkerAndSpendsAmmo()
+    {
+        Equip(10, ammo: 2);
+        Server.Send(MessageID.NPCUpdate, (short)7, 0, (byte)1, 0f, 10f, (byte)1, 0f, 1f);
+        Run("action Look 0,-2");
+        FramesUntil(() => Player.Instance.cameraController.m_desiredPitch >= 6f);
+        Run("action Look 0,0");
+        GameHost.Frames(60);
+        float yaw = Player.Instance.cameraController.m_desiredYaw, pitch = Player.Instance.cameraController.m_desiredPitch;
+
+        Run("action Fire");
+        var shot = Received("PlayerShot");
+        Assert.Equal(("1", "7", "Entity_7"), (shot["hits"], shot["entityId0"], shot["objectHit0"]));
+        Assert.Equal(1, Player.Instance.ammo);
+        Assert.True(Find("HitMarker").GetComponent<Image>().color.a > 0f);
+        // The recoil turns the pitch only: the weapon's yaw recoil is 0.
+        Assert.Equal(yaw, Player.Instance.cameraController.m_desiredYaw);
+        Assert.NotEqual(pitch, Player.Instance.cameraController.m_desiredPitch);
+    }
+
+    [Fact]
+    public void WithoutAmmoNothingIsFiredAndReloadIsAsked()
+    {
+        Equip(10, ammo: 0);
+        Run("action Fire");
+        Run("action Reload");
+        Assert.Equal("/reload", Received("ChatMessage")["text"]);
+        Assert.DoesNotContain(Server.Received, m => m.Name == "PlayerShot");
+    }
+
+    [Fact]
+    public void AShotWithinTheCooldownIsNotFired()
+    {
+        Equip(10, ammo: 5);
+        Run("target 0,1.6,20");
+        Run("action Fire");
+        Run("frames 1");
+        Run("action Fire");
+        Run("frames 20");
+        Run("action Fire");
+        FramesUntil(() => Server.Received.Count(m => m.Name == "PlayerShot") == 2);
+        Assert.Equal(3, Player.Instance.ammo);
+        Assert.Equal("19.50", Server.Received.First(m => m.Name == "PlayerShot")["impactZ0"]);
+    }
+
+    [Fact]
+    public void AimingHoldsOrTogglesAsTheSettingSaysAndHidesTheReticle()
+    {
+        Equip(10);
+        var dot = Find("CenterDot").GetComponent<Image>();
+        Run("frames 30");
+        Assert.True(dot.color.a > 0.4f);
+        Run("action HoldAim down");
+        Run("frames 30");
+        Assert.True(Player.Instance.IsAiming);
+        Assert.True(dot.color.a < 0.05f);
+        Run("action HoldAim up");
+        Assert.False(Player.Instance.IsAiming);
+
+        SettingsMenu.Instance.ToggleADS = true;
+        Run("action PressAim");
+        Run("frames 2");
+        Assert.True(Player.Instance.IsAiming);
+        Run("action PressAim");
+        Run("frames 2");
+        Assert.False(Player.Instance.IsAiming);
+    }
+
+    [Fact]
+    public void MeleeSwingIsSentAfterTheSwingCooldown()
+    {
+        Equip(5);
+        Run("action Fire down");
+        Assert.Equal("/meleeSwing", Received("ChatMessage")["text"]);
+        Run("action Fire up");
+    }
+
+    [Fact]
+    public void MiningARockSendsMineRock()
+    {
+        Equip(12);
+        Run("target 0,1.6,1.5 Mining");
+        Run("action Fire");
+        Assert.True(Find("12").GetComponent<Animator>().GetBool("Swing"));
+        Run("event 12 OnMinerWeaponMineCall");
+        Assert.Equal("0", Received("MineRock")["rockId"]);
+    }
+
+    [Fact]
+    public void AThrownGrenadeSendsThrowItemAndLaterItsExplosion()
+    {
+        Equip(11);
+        Run("action Fire down");
+        Assert.True(Find("11").GetComponent<Animator>().GetBool("ThrowGrenade"));
+        Run("event 11 Throw");
+        Assert.Equal("1.00", Received("ThrowItem")["dz"]);
+        FramesUntil(() => Server.Received.Any(m => m.Name == "ThrowableExplosion"), 300);
+    }
+
+    [Fact]
+    public void BuildModePlacesTheItemOfTheKeysSlot()
+    {
+        Login();
+        Server.Send(MessageID.MainPlayerUpdate, 0f, 1f, (byte)0, 0, 100, "", 0, 0);
+        var inventory = Enumerable.Repeat((object)(-1), 24).Concat(Enumerable.Repeat((object)0, 24)).ToArray();
+        inventory[18] = 4;
+        Server.Send(MessageID.UpdateInventory, inventory);
+        Server.Send(MessageID.AppearanceUpdate, -1, "Character_Angus", 150, -1, -1, -1, -1, -1);
+        FramesUntil(() => InventoryManager.Instance.equipmentItems[0] == 150 && InventoryManager.Instance.inventoryItems[18] == 4);
+        Run("key Alpha1");
+        Run("key Mouse0");
+        Assert.Equal("4", Received("ItemPlace")["itemId"]);
+    }
+
+    [Fact]
+    public void ThePingKeySendsWhereTheCrosshairPoints()
+    {
+        Equip(10);
+        Run("target 0,1.6,20");
+        Run("action Ping");
+        Assert.Equal("19.50", Received("Ping")["z"]);
+    }
+
+    [Fact]
+    public void DamageFallsOffWithDistanceAndScalesWithTheHitFlag()
+    {
+        var player = Player.Instance;
+        Assert.Equal((200, 100, 50, 30, 30, 20, 0), (player.GetHitFlag("Bullseye"), player.GetHitFlag("Head"), player.GetHitFlag("Body"),
+            player.GetHitFlag("Arm"), player.GetHitFlag("Leg"), player.GetHitFlag("Foot"), player.GetHitFlag("Untagged")));
+        Assert.Equal(40f * Mathf.Log10(5f), player.CalculateWeaponDamage(Vector3.zero, new Vector3(0, 0, 50.9f), 40, 100, 100), 3);
+        Assert.Equal(20f * Mathf.Log10(5f), player.CalculateWeaponDamage(Vector3.zero, new Vector3(0, 0, 50), 40, 100, 50), 3);
+        Assert.True(player.CalculateWeaponDamage(Vector3.zero, new Vector3(0, 0, 95), 40, 100, 100) < 0f);
+    }
+}
