@@ -175,7 +175,7 @@ public static class GameHost
         return parts.Length == 3 ? new Vector3(parts[0], parts[1], parts[2]) : parts.Length == 2 ? (object)new Vector2(parts[0], parts[1]) : parts[0];
     }
 
-    /// <summary>What a named object shows: its tree with active flags, texts, images, toggles, sliders and sounds.</summary>
+    /// <summary>What a named object shows: its tree with active flags, texts, images, toggles, sliders, sounds and renderers turned off.</summary>
     public static string Show(GameObject go)
     {
         var text = new StringBuilder();
@@ -200,6 +200,7 @@ public static class GameHost
                 case Slider x: parts.Add($"value={x.value}"); break;
                 case TMP_Dropdown x: parts.Add($"value={x.value}"); break;
                 case AudioSource a when a.clip != null: parts.Add($"clip={a.clip.name}{(a.isPlaying ? " playing" : "")}"); break;
+                case Renderer r when !r.enabled: parts.Add("(not rendered)"); break;
             }
         }
         text.AppendLine(string.Join(" ", parts));

@@ -61,6 +61,16 @@ public class LobbyTests : SessionTest
     }
 
     [Fact]
+    public void OpeningCharacterSelectSendsTheEquippedSkinsCharacter()
+    {
+        Login();
+        Server.Send(MessageID.AppearanceUpdate, -1, "Character_Butch", -1, -1, -1, -1, -1, -1);
+        FramesUntil(() => Player.Instance.PlayerEntity.CurrentlyEquippedSkin != null);
+        Open("PreGameCanvas");
+        Assert.Equal("Character_3", Received("ButtonClick")["button"]); // skin 2 is select entry Character_2, the client's 3
+    }
+
+    [Fact]
     public void MatchEndFillsTheStatsPanelAndShowsDefeatWithItsColourAndSound()
     {
         Login();

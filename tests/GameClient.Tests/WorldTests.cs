@@ -52,6 +52,7 @@ public class WorldTests : SessionTest
             M(MessageID.PlayerProjectile, 7, 0f, 0f, 1f, "Bullet"), Update(-1, 30f));
         FramesUntil(() => bob.transform.position.x > 11.5f && NetworkPooler.Instance.poolDictionary["Bullet"].Count == 1);
         Assert.Equal("0", bob.currentWeapon.name);
+        Assert.Equal("Character_Ash", bob.CurrentlyEquippedSkin.name); // the server's Angus is the client's Ash
         Assert.Equal((30f, 20f), (Player.Instance.transform.position.x, Player.Instance.transform.position.z)); // the local player (id -1)
 
         Server.Send(MessageID.SpectatePlayer, 7);
@@ -64,6 +65,18 @@ public class WorldTests : SessionTest
 
         Server.Send(MessageID.ForceRemoveEntity, (short)7);
         FramesUntil(() => PlayerManager.Instance.GetPlayer(7) == null);
+    }
+
+    [Fact]
+    public void AppearanceUpdateOfTheLocalPlayerEquipsAndActivatesTheNamedSkin()
+    {
+        Login();
+        var me = Player.Instance.PlayerEntity;
+        Server.Send(MessageID.AppearanceUpdate, -1, "Character_Butch", -1, -1, -1, -1, -1, -1);
+        FramesUntil(() => me.CurrentlyEquippedSkin != null);
+        Assert.Equal("Character_Bonnie", me.CurrentlyEquippedSkin.name);
+        Assert.Equal(new[] { false, false, true }, me.GetComponentsInChildren<SkinnedMeshRenderer>().Select(r => r.enabled));
+        Assert.Equal(1.63f, me.FirstPersonCameraPivot.localPosition.y, 3); // the skin's camera height
     }
 
     [Fact]

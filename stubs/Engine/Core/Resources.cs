@@ -74,15 +74,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault();
         }
 
-        /// <summary>Fills a ScriptableObject's serialized fields from JSON, the way the engine fills them from an asset.</summary>
-        public static Object FromJson(string json, Type type)
-        {
-            var obj = (Object)Activator.CreateInstance(type, true);
-            using var doc = JsonDocument.Parse(json);
-            Fill(obj, doc.RootElement);
-            return obj;
-        }
-
         private static void Fill(object target, JsonElement json)
         {
             for (var t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
