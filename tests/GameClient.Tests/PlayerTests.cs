@@ -8,11 +8,11 @@ using Xunit;
 [Collection("port 3194")]
 public class PlayerTests : SessionTest
 {
-    /// <summary>Logged in, alive with this ammo (message 45) and holding the item (42 for the local player).</summary>
+    /// <summary>Logged in, alive with this ammo and as many rockets (message 45) and holding the item (42 for the local player).</summary>
     private void Equip(int itemId, int ammo = 5)
     {
         Login();
-        Server.Send(MessageID.MainPlayerUpdate, 0f, 1f, (byte)0, ammo, 100, "", 0, 0);
+        Server.Send(MessageID.MainPlayerUpdate, 0f, 1f, (byte)ammo, ammo, 100, "", 0, 0);
         Server.Send(MessageID.AppearanceUpdate, -1, "Character_Angus", itemId, -1, -1, -1, -1, -1);
         FramesUntil(() => Player.Instance.GetWeaponData() != null && Time.time - Player.Instance.lastReload > Player.Instance.reloadTime);
     }
@@ -54,10 +54,7 @@ public class PlayerTests : SessionTest
     public void AShotAtAnNpcSendsTheHitShowsTheHitMarkerAndSpendsAmmo()
     {
         Equip(10, ammo: 2);
-        Server.Send(MessageID.NPCUpdate, (short)7, 0, (byte)1, 0f, 10f, (byte)1, 0f, 1f);
-        Run("action Look 0,-2");
-        FramesUntil(() => Player.Instance.cameraController.m_desiredPitch >= 6f);
-        Run("action Look 0,0");
+        LookAtTheNpc();
         GameHost.Frames(60);
         float yaw = Player.Instance.cameraController.m_desiredYaw, pitch = Player.Instance.cameraController.m_desiredPitch;
 
@@ -172,6 +169,62 @@ public class PlayerTests : SessionTest
         Run("target 0,1.6,20");
         Run("action Ping");
         Assert.Equal("19.50", Received("Ping")["z"]);
+    }
+
+    private void LookAtTheNpc()
+    {
+        Server.Send(MessageID.NPCUpdate, (short)7, 0, (byte)1, 0f, 10f, (byte)1, 0f, 1f);
+        Run("action Look 0,-2");
+        FramesUntil(() => Player.Instance.cameraController.m_desiredPitch >= 6f);
+        Run("action Look 0,0");
+    }
+
+    [Fact]
+    public void AShotgunSendsItsPelletsInOneShotAndShowsItsReticle()
+    {
+        Equip(7);
+        Run("target 0,1.6,20");
+        Run("action Fire");
+        Assert.Equal("8", Received("PlayerShot")["hits"]);
+        Assert.Equal(4, Player.Instance.ammo);
+        Assert.Equal("ShotgunReticleSprite", Find("LeftReticleLine").GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void ABurstRifleFiresItsBurstFromOnePress()
+    {
+        Equip(15, ammo: 10);
+        Run("target 0,1.6,20");
+        Run("action Fire");
+        FramesUntil(() => Server.Received.Count(m => m.Name == "PlayerShot") == 3);
+        Run("frames 20");
+        Assert.Equal((3, 7), (Server.Received.Count(m => m.Name == "PlayerShot"), Player.Instance.ammo));
+    }
+
+    [Fact]
+    public void ARocketHitsTheNpcWithoutAHitMarkerAndFlies()
+    {
+        Equip(9, ammo: 1);
+        LookAtTheNpc();
+        Run("action Fire");
+        Assert.Equal("7", Received("PlayerShot")["entityId0"]);
+        Assert.Equal((0, 1), (Player.Instance.rocketAmmo, Player.Instance.ammo));
+        Assert.Equal(0f, Find("HitMarker").GetComponent<Image>().color.a);
+        Run("frames 10");
+        Assert.True(Object.FindObjectOfType<RocketShell>().transform.position.z > 2f);
+    }
+
+    [Fact]
+    public void AimingASniperShowsTheScopeAndHidesTheModel()
+    {
+        Equip(14);
+        Run("action HoldAim down");
+        FramesUntil(() => Find("SniperCrosshair").GetComponent<Image>().color.a == 1f);
+        Assert.False(Find("Scope").activeSelf);
+        Run("action HoldAim up");
+        Run("frames 2");
+        Assert.Equal(0f, Find("SniperCrosshair").GetComponent<Image>().color.a);
+        Assert.True(Find("Scope").activeSelf);
     }
 
     [Fact]

@@ -83,4 +83,35 @@ public class SessionTests : SessionTest
         FramesUntil(() => Find("ChatBoxContentPanel").transform.childCount == 1);
         Assert.Contains("hello there", Find("ChatBoxContentPanel").transform.GetChild(0).GetComponent<TMPro.TMP_Text>().text);
     }
+
+    [Fact]
+    public void ChatMessagePopsASpeechBubbleOverAnotherPlayerButNotOverTheLocalPlayersHiddenCanvas()
+    {
+        Login();
+        Server.Send(MessageID.UpdateRemotePlayer, 7, 1f, 1f, 2f, 0f, 0f, 100, "bob", 100f, 80f, 1f, (byte)0, "", "null");
+        FramesUntil(() => PlayerManager.Instance.GetPlayer(7) != null);
+        Server.Send(MessageID.ChatMessage, 7, 0, "bob", "hello alice");
+        Server.Send(MessageID.ChatMessage, -1, 0, "alice", "hi all");
+
+        var bob = PlayerManager.Instance.GetPlayer(7).ChatBubble;
+        FramesUntil(() => bob.GetComponentInChildren<TMPro.TMP_Text>().text == "hello alice" && bob.GetComponentInParent<CanvasGroup>().alpha == 1f);
+        FramesUntil(() => Find("ChatBoxContentPanel").transform.childCount == 2);
+        Assert.Equal("", Player.Instance.ChatBubble.transform.Find("SpeechText").GetComponent<TMPro.TMP_Text>().text); // its own canvas is hidden
+    }
+
+    [Fact]
+    public void WithAGamepadTheChatKeyOpensTheOnScreenKeyboardWhoseKeysTypeTheMessageSentOnClosing()
+    {
+        Login();
+        Run("device XboxController");
+        Run("action Chat");
+        FramesUntil(() => Find("OnScreenKeyboard").activeSelf);
+        GameHost.Frames(1); // the keys' Start adds their listeners
+        foreach (var key in new[] { "Key_H", "Key_Shift", "Key_I", "Key_Symbols", "Key_I", "Key_Delete", "Key_Space", "Key_I" }) Run("click " + key);
+        Assert.Equal("hI 2", Find("ChatBoxInputField").GetComponent<TMPro.TMP_InputField>().text);
+
+        Run("action Chat");
+        Assert.Equal("hI 2", Received("ChatMessage")["text"]);
+        FramesUntil(() => !Find("OnScreenKeyboard").activeSelf);
+    }
 }

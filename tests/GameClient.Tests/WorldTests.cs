@@ -156,4 +156,31 @@ public class WorldTests : SessionTest
         FramesUntil(() => Text("kill_message") == "second");
         Assert.Equal("joined", Text("Collected_Priralix_Amount"));
     }
+
+    [Fact]
+    public void AChasingNpcReachesThePlayerAndAttacksWithNpcAttackAndItsBite()
+    {
+        Login();
+        SendFrame(M(MessageID.MainPlayerUpdate, 0f, 1f, (byte)0, 0, 100, "", 0, 0), // alive: 100 hit points
+            M(MessageID.NPCUpdate, (short)6, 1, (byte)1, 3f, 0f, (byte)5, 0f, 1f)); // flag bit 0: it paths to the player itself
+        FramesUntil(() => NPCManager.Instance.GetNPC(6) != null);
+        GameHost.Frames(60);
+        Assert.InRange(NPCManager.Instance.GetNPC(6).transform.position.x, 1.5f, 2f); // it stops within 2 units
+        GameHost.Frames(270); // its first bite comes 4 s after it was made, and lands after a 1.2 s windup
+        FramesUntil(() => Server.Received.Any(m => m.Name == "NPCAttack" && m["type"] == "1")); // the bite sends the NPC's type
+
+        Assert.Equal("14", Server.Received.First(m => m.Name == "NPCAttack")["type"]); // NPCAttack's hit within 2 units, each second
+        Assert.True(Find("ScreenFlash").activeSelf);
+    }
+
+    [Fact]
+    public void AnNpcProjectileEnteringTheLocalPlayerSendsProjectileHit()
+    {
+        Login();
+        Server.Send(MessageID.NPCUpdate, (short)8, 0, (byte)3, 0f, -1f, (byte)5, 0f, 1f); // right beside the player
+        FramesUntil(() => NPCManager.Instance.GetNPC(8) != null);
+        Server.Send(MessageID.EnemyProjectile, 8, Client.Instance.playerId, "Fireball");
+
+        Assert.Equal("Fireball", Received("ProjectileHit")["projectile"]);
+    }
 }

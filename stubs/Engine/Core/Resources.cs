@@ -38,8 +38,8 @@ namespace UnityEngine
             }
             else if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
                 obj = new TextAsset(File.ReadAllText(file));
-            else if (artTypes.Contains(type.Name))
-                obj = (Object)Activator.CreateInstance(type, true);
+            else if (artTypes.Contains(type.Name)) // an image loaded as a Texture is a Texture2D, as the engine's is
+                obj = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type, true);
             if (obj != null)
             {
                 obj.name = Path.GetFileName(path);

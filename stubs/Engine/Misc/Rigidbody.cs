@@ -1,6 +1,8 @@
 // Stand-in for Unity's UnityEngine.Rigidbody, ForceMode and CollisionDetectionMode (plain, for running the game's scripts
 // outside the engine). A body that is awake and not kinematic moves its transform by its velocity each frame (with gravity
-// when useGravity); it does not collide.
+// when useGravity); when that brings its collider into another collider's box, the scripts on both objects get OnTriggerEnter (either
+// is a trigger) or OnCollisionEnter, and OnTriggerExit on leaving.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,6 +29,7 @@ namespace UnityEngine
         private static bool ticking;
 
         private bool sleeping;
+        private HashSet<Collider> touching = new HashSet<Collider>();
 
         public Rigidbody()
         {
@@ -71,7 +74,43 @@ namespace UnityEngine
                 if (rb.isKinematic || rb.sleeping || dt <= 0f) continue;
                 if (rb.useGravity) rb.velocity += Physics.gravity * dt;
                 rb.transform.position += rb.velocity * dt;
+                rb.Touch();
             }
+        }
+
+        private void Touch()
+        {
+            var own = GetComponent<Collider>();
+            if (own == null || !own.enabled) return;
+            Bounds a = own.bounds, b;
+            var now = new HashSet<Collider>();
+            foreach (var other in Collider.LiveColliders())
+                if (other.GetComponentInParent<Rigidbody>() != this && Math.Abs((b = other.bounds).center.x - a.center.x) < a.extents.x + b.extents.x &&
+                    Math.Abs(b.center.y - a.center.y) < a.extents.y + b.extents.y && Math.Abs(b.center.z - a.center.z) < a.extents.z + b.extents.z)
+                    now.Add(other);
+            foreach (var other in now)
+                if (!touching.Contains(other)) Contact(own, other, true);
+            foreach (var other in touching)
+                if (!now.Contains(other) && other != null) Contact(own, other, false);
+            touching = now;
+        }
+
+        private static void Contact(Collider own, Collider other, bool enter)
+        {
+            bool trigger = own.isTrigger || other.isTrigger;
+            if (!trigger && !enter) return;
+            string message = trigger ? (enter ? "OnTriggerEnter" : "OnTriggerExit") : "OnCollisionEnter";
+            var point = other.ClosestPoint(own.transform.position);
+            var normal = (own.transform.position - point).normalized;
+            Send(own, message, trigger ? other : new Collision(other, new ContactPoint(point, normal, own, other)));
+            Send(other, message, trigger ? own : new Collision(own, new ContactPoint(point, -normal, other, own)));
+        }
+
+        private static void Send(Component target, string message, object arg)
+        {
+            foreach (var script in target.GetComponents<MonoBehaviour>())
+                script.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
+                    System.Reflection.BindingFlags.NonPublic, null, new[] { arg.GetType() }, null)?.Invoke(script, new[] { arg });
         }
     }
 }
