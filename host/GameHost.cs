@@ -63,8 +63,6 @@ public static class GameHost
                      ("VoiceChatMenu", "<Keyboard>/b"), ("UISubmit", "<Keyboard>/enter"), ("UICancel", "<Keyboard>/escape"), ("UIDropItem", "<Keyboard>/delete") })
             map.AddAction(name, InputActionType.Button, key);
         Resources.Register("Input/PlayerControls", asset);
-        Resources.Register("Input/HoldAim", InputActionReference.Create(asset.FindAction("HoldAim")));
-        Resources.Register("Input/PressAim", InputActionReference.Create(asset.FindAction("PressAim")));
         foreach (var action in map.actions) Resources.Register("Input/Actions/" + action.name, InputActionReference.Create(action));
         foreach (var mixer in new[] { "Music", "Voice", "SFX" }) Resources.Register("Audio/" + mixer, new UnityEngine.Audio.AudioMixer { name = mixer });
         Resources.Register("Input/CameraInputData", ScriptableObject.CreateInstance<CameraInputData>());
