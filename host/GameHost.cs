@@ -173,7 +173,7 @@ public static class GameHost
         return parts.Length == 3 ? new Vector3(parts[0], parts[1], parts[2]) : parts.Length == 2 ? (object)new Vector2(parts[0], parts[1]) : parts[0];
     }
 
-    /// <summary>What a named object shows: its tree with active flags, texts, images, toggles, sliders, sounds and renderers turned off.</summary>
+    /// <summary>What a named object shows: its position, its tree with active flags, the selection, texts, images, toggles, sliders, sounds and renderers turned off.</summary>
     public static string Show(GameObject go)
     {
         var text = new StringBuilder();
@@ -184,7 +184,7 @@ public static class GameHost
     private static void Show(Transform t, int depth, StringBuilder text)
     {
         var go = t.gameObject;
-        var parts = new List<string> { new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)") };
+        var parts = new List<string> { new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)") + (EventSystem.current?.currentSelectedGameObject == go ? " (selected)" : "") + (depth == 0 ? " at " + t.position : "") };
         foreach (var c in go.GetComponents<Component>())
         {
             switch (c)
@@ -197,7 +197,7 @@ public static class GameHost
                 case Toggle x: parts.Add($"isOn={x.isOn}"); break;
                 case Slider x: parts.Add($"value={x.value}"); break;
                 case TMP_Dropdown x: parts.Add($"value={x.value}"); break;
-                case AudioSource a when a.clip != null: parts.Add($"clip={a.clip.name}{(a.isPlaying ? " playing" : "")}"); break;
+                case AudioSource a when (a.lastPlayedClip ?? a.clip) != null: parts.Add($"clip={(a.lastPlayedClip ?? a.clip).name}{(a.isPlaying ? " playing" : "")}"); break;
                 case Renderer r when !r.enabled: parts.Add("(not rendered)"); break;
             }
         }

@@ -39,8 +39,6 @@ public class GamePadInputEvents : MonoBehaviour
         if (UIManager.Instance.getInterface<GameObject>("LoginScreen").activeInHierarchy) return;
         
         SetSelectionForFocusedCanvas();
-        // inputHandler stays null if enabling happened on the login screen, and Update later
-        // relies on it.
         inputHandler = Player.Instance.GetInputHandler();
     }
 
@@ -60,6 +58,8 @@ public class GamePadInputEvents : MonoBehaviour
     }
 
     void Update() {
+        // Enabled on the login screen, OnEnable returned before taking the input handler.
+        inputHandler ??= Player.Instance.GetInputHandler();
 
         if (!Player.Instance.updatePlayer && UIManager.Instance.Inventory.activeInHierarchy)
         {

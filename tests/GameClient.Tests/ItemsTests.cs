@@ -92,6 +92,21 @@ public class ItemsTests : SessionTest
     }
 
     [Fact]
+    public void TheInventoryShowsItsHeadingAndBackgroundExceptOverTheVault()
+    {
+        LoginAlive();
+        Open("inventory");
+        Assert.True(Find("InventoryBanner").activeSelf);
+        Assert.Equal(0.957f, Find("InventoryBackground").GetComponent<Image>().color.a, 3);
+        Server.Send(MessageID.OpenInterface, new LongString("inventory"), 0);
+        FramesUntil(() => !Find("Inventory").activeSelf);
+        Open("BankVaultCanvas");
+        Open("inventory");
+        Assert.False(Find("InventoryBanner").activeSelf);
+        Assert.Equal(0f, Find("InventoryBackground").GetComponent<Image>().color.a);
+    }
+
+    [Fact]
     public void BankVaultShowsItemsAndDragMovesClickWithdrawsExitCloses()
     {
         Login();

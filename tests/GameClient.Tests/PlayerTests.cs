@@ -63,6 +63,10 @@ public class PlayerTests : SessionTest
         Assert.Equal(("1", "7", "Entity_7"), (shot["hits"], shot["entityId0"], shot["objectHit0"]));
         Assert.Equal(1, Player.Instance.ammo);
         Assert.True(Find("HitMarker").GetComponent<Image>().color.a > 0f);
+        var npc = NPCManager.Instance.GetNPC(7).animator;
+        Assert.True(npc.GetBool("BodyHit"));
+        Run("event Entity_7 ResetTriggers"); // the animation's event
+        Assert.False(npc.GetBool("BodyHit"));
         // The recoil turns the pitch only: the weapon's yaw recoil is 0.
         Assert.Equal(yaw, Player.Instance.cameraController.m_desiredYaw);
         Assert.NotEqual(pitch, Player.Instance.cameraController.m_desiredPitch);
@@ -126,14 +130,31 @@ public class PlayerTests : SessionTest
     }
 
     [Fact]
-    public void MiningARockSendsMineRock()
+    public void MiningTheRockSendsItsTypeAndPlaysItsHitSound()
     {
         Equip(12);
-        Run("target 0,1.6,1.5 Mining");
+        Run("action Look -50,0"); // the rock lies to the left
+        FramesUntil(() => Player.Instance.cameraController.m_desiredYaw <= -85f);
+        Run("action Look 0,0");
         Run("action Fire");
         Assert.True(Find("12").GetComponent<Animator>().GetBool("Swing"));
         Run("event 12 OnMinerWeaponMineCall");
-        Assert.Equal("0", Received("MineRock")["rockId"]);
+        Assert.Equal("1", Received("MineRock")["rockId"]); // Copper
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.lastPlayedClip != null && a.lastPlayedClip.name.StartsWith("rockHit"));
+    }
+
+    [Fact]
+    public void AShotAtTheTrainingDummysHeadGivesAHitMarkerItsSoundAndAnimation()
+    {
+        Equip(10);
+        var dummy = Find("TrainingDummy").transform;
+        dummy.position = Player.Instance.transform.position + new Vector3(0, 0, 10); // walking by in front of the player
+        Run("action Fire");
+        var sound = dummy.GetComponent<AudioSource>();
+        FramesUntil(() => sound.lastPlayedClip != null);
+        Assert.Equal("dummyHeadHit", sound.lastPlayedClip.name);
+        Assert.True(dummy.Find("DummyModel").GetComponent<Animator>().GetBool("headShot"));
+        Assert.True(Find("HitMarker").GetComponent<Image>().color.a > 0f);
     }
 
     [Fact]

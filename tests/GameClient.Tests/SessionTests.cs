@@ -14,6 +14,7 @@ public class SessionTests : SessionTest
         Assert.Equal("BackgroundSound_Ambient", music.clip.name);
         Assert.True(music.isPlaying);
         Assert.Equal("alice", Received("LoginRequest")["username"]);
+        Assert.Contains(" v" + Application.version + " ", Text("Footer"));
     }
 
     [Fact]
@@ -106,12 +107,14 @@ public class SessionTests : SessionTest
         Run("device XboxController");
         Run("action Chat");
         FramesUntil(() => Find("OnScreenKeyboard").activeSelf);
-        GameHost.Frames(1); // the keys' Start adds their listeners
+        FramesUntil(() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Find("Key_H")); // the pad's first key
         foreach (var key in new[] { "Key_H", "Key_Shift", "Key_I", "Key_Symbols", "Key_I", "Key_Delete", "Key_Space", "Key_I" }) Run("click " + key);
         Assert.Equal("hI 2", Find("ChatBoxInputField").GetComponent<TMPro.TMP_InputField>().text);
 
         Run("action Chat");
         Assert.Equal("hI 2", Received("ChatMessage")["text"]);
         FramesUntil(() => !Find("OnScreenKeyboard").activeSelf);
+        Server.Send(MessageID.OpenInterface, new server::GameServerStandIn.LongString("ForgeCanvas"), 1); // no first selection of its own
+        FramesUntil(() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == Find("Forge_Exit_Button")); // the pad is given one
     }
 }

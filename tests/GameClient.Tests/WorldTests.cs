@@ -22,6 +22,8 @@ public class WorldTests : SessionTest
         Server.Send(MessageID.NPCUpdate, (short)5, 0, (byte)1, 10f, 20f, (byte)5, 90f, 1f);
         FramesUntil(() => NPCManager.Instance.GetNPC(5) != null);
         var npc = NPCManager.Instance.GetNPC(5);
+        FramesUntil(() => npc.GetComponent<AudioSource>().lastPlayedClip != null);
+        Assert.StartsWith("zombieMoan", npc.GetComponent<AudioSource>().lastPlayedClip.name);
 
         SendFrame(M(MessageID.InitNPC, 5, 1, 3f, 1.5f, 0.5f, 1f, 1f),
             M(MessageID.NPCUpdate, (short)5, 0, (byte)1, 14f, 20f, (byte)5, 90f, 0.5f),
@@ -29,12 +31,16 @@ public class WorldTests : SessionTest
             M(MessageID.BloodSplat, 1f, 5, 1, 20, 0));
         FramesUntil(() => npc.transform.position.x > 12f); // type 1 is 2 wide: the target is x 15
         Assert.Equal(1.5f, npc.transform.localScale.x, 3);
+        Assert.Equal("NPCWeapon_1", npc.transform.Find("Weapon").GetComponent<MeshFilter>().sharedMesh.name); // message 32's weapon
         Assert.Equal(0.5f, npc.transform.Find("HealthBar(Clone)/HealthBarContainer/HealthBarFill").GetComponent<Image>().fillAmount, 3);
         Assert.NotNull(Find("Fireball"));
         Assert.Single(NetworkPooler.Instance.poolDictionary["vfx_Blood"]); // one of the two taken
 
         Server.Send(MessageID.NPCAnimation, (short)5, "death");
         FramesUntil(() => npc.isDead);
+        var soul = npc.transform.Find("SoulEffect").gameObject;
+        FramesUntil(() => soul.activeSelf); // it dissolves
+        Assert.False(npc.transform.Find("Body").GetComponent<Collider>().enabled);
         Server.Send(MessageID.ForceRemoveEntity, (short)(3194 + 5));
         FramesUntil(() => NPCManager.Instance.GetNPC(5) == null);
     }
@@ -65,6 +71,19 @@ public class WorldTests : SessionTest
 
         Server.Send(MessageID.ForceRemoveEntity, (short)7);
         FramesUntil(() => PlayerManager.Instance.GetPlayer(7) == null);
+    }
+
+    [Fact]
+    public void AnotherPlayersNameShowsOnlyWithinTenUnits()
+    {
+        Login();
+        byte[] Update(float z) => M(MessageID.UpdateRemotePlayer, 7, 0f, 0f, z, 0f, 0f, 100, "bob", 100f, 80f, 1f, (byte)0, "", "null");
+        Server.SendFrame(new[] { Update(5f) });
+        FramesUntil(() => PlayerManager.Instance.GetPlayer(7) != null);
+        var name = PlayerManager.Instance.GetPlayer(7).transform.Find("Canvas/CanvasContainer/Name").GetComponent<TMPro.TextMeshProUGUI>();
+        FramesUntil(() => name.enabled);
+        Server.SendFrame(new[] { Update(30f) });
+        FramesUntil(() => !name.enabled);
     }
 
     [Fact]
@@ -99,6 +118,9 @@ public class WorldTests : SessionTest
         Assert.Equal("80HP", Text("HealthText"));
         Assert.Contains(Pooler.Instance.pooledObjects, t => t.text == "+50");
         FramesUntil(() => Text("PlayerScoreText") == "50" && Text("kill_message") == "bob eliminated carl");
+        GameHost.Frames(5 * 60);
+        Assert.Throws<System.ArgumentException>(() => Find("marker(Clone)")); // after their time
+        Assert.Throws<System.ArgumentException>(() => Find("Explosion(Clone)"));
     }
 
     [Fact]
@@ -132,7 +154,12 @@ public class WorldTests : SessionTest
         Assert.Equal((0.02f, new Color(0.4f, 0.5f, 0.6f)), (RenderSettings.fogDensity, Camera.main.backgroundColor));
         Assert.Equal(30f, UIManager.Instance.UnderWaterSystem.MaxDuration);
         Assert.True(UIManager.Instance.IsInGameInstance);
-        Assert.NotNull(Find("NoClipCamera(Clone)"));
+        var noClip = Find("NoClipCamera(Clone)").transform;
+        var from = noClip.position;
+        Run("hold UpArrow");
+        GameHost.Frames(30);
+        Run("release UpArrow");
+        Assert.Equal(15f, Vector3.Distance(from, noClip.position), 0); // 30 units a second
         Assert.False(Find("PlayerCanvas").activeSelf);
         Assert.DoesNotContain("ftp://example.org/file", Application.OpenedURLs);
 
