@@ -27,7 +27,7 @@ namespace GameServerStandIn
     public sealed record LongString(string Value);
 
     /// <summary>The game's server, as far as the client needs: login, chat echo, logout, and any message sent by hand.</summary>
-    public class GameServer : IDisposable
+    public partial class GameServer : IDisposable
     {
         /// <summary>Player update: sent by the client as the literal 43, not a Packet_c member.</summary>
         public const int PlayerUpdate = 43;
@@ -96,7 +96,8 @@ namespace GameServerStandIn
         public IReadOnlyList<ReceivedMessage> Received { get { lock (received) return received.ToArray(); } }
         public int ClientCount { get { lock (sessions) return sessions.Count; } }
 
-        public void Start(int port = 3194)
+        /// <summary>Listens for the client on port and serves the web share page on webPort (SharePage.cs).</summary>
+        public void Start(int port = 3194, int webPort = 8080)
         {
             if (Accounts.Count == 0 && File.Exists(AccountsPath))
                 foreach (var line in File.ReadAllLines(AccountsPath))
@@ -111,12 +112,14 @@ namespace GameServerStandIn
             Print("listening on 127.0.0.1:" + Port);
             acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "GameServer accept" };
             acceptThread.Start();
+            StartWeb(webPort);
         }
 
         public void Stop()
         {
             listener?.Stop();
             listener = null;
+            StopWeb();
             Session[] all;
             lock (sessions) all = sessions.ToArray();
             foreach (var s in all) Close(s, "server stopped");

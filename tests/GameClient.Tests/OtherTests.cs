@@ -1,14 +1,10 @@
 extern alias server;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
+using System.Text.RegularExpressions;
 using server::GameServerStandIn;
 using TMPro;
 using Unity.VectorGraphics;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 
 /// <summary>The register-mobile-number menu, the QR screen, Discord presence and the world utilities, from the start.</summary>
@@ -66,40 +62,20 @@ public class OtherTests : SessionTest
     }
 
     [Fact]
-    public void QrScreenShowsTheSvgServedForThePlayerAsASprite()
+    public void QrScreenShowsTheSvgServedForTheLoggedInPlayerAndTheStartUpRequestLeavesNone()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        using var http = new HttpListener();
-        http.Prefixes.Add($"http://127.0.0.1:{port}/");
-        http.Start();
-        string asked = null;
-        _ = Task.Run(async () =>
-        {
-            while (http.IsListening)
-            {
-                var context = await http.GetContextAsync();
-                asked = context.Request.Url.AbsolutePath;
-                var body = Encoding.UTF8.GetBytes("<html><body><svg width=\"29\" height=\"29\"><rect x=\"0\" y=\"0\" width=\"7\" height=\"7\"/><path d=\"M22 22h7v7h-7z\"/></svg></body></html>");
-                context.Response.OutputStream.Write(body);
-                context.Response.Close();
-            }
-        });
-        UnityWebRequest.RedirectHost = $"http://127.0.0.1:{port}";
-        try
-        {
-            OpenWallet();
-            var image = Find("QRCode").GetComponent<SVGImage>();
-            FramesUntil(() => image.sprite != null);
-            Assert.Equal("/qr/gameshare/telegram/alice", asked);
-            Assert.Equal(new Vector2(29, 29), image.sprite.rect.size);
-        }
-        finally
-        {
-            UnityWebRequest.RedirectHost = null;
-        }
+        var image = Find("QRCode").GetComponent<SVGImage>();
+        FramesUntil(() => Server.WebAnswers.Count == 1);
+        Assert.Equal("/qr/gameshare/telegram/", Server.WebAnswers[0].Path);
+        GameHost.Frames(5, true);
+        Assert.Null(image.sprite);
+
+        OpenWallet();
+        FramesUntil(() => image.sprite != null);
+        var (path, page) = Server.WebAnswers.Last();
+        Assert.Equal("/qr/gameshare/telegram/alice", path);
+        var viewBox = Regex.Match(page, "<svg[^>]* viewBox=\"0 0 (\\d+) (\\d+)\"");
+        Assert.Equal(new Vector2(int.Parse(viewBox.Groups[1].Value), int.Parse(viewBox.Groups[2].Value)), image.sprite.rect.size);
     }
 
     [Fact]
