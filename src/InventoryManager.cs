@@ -296,7 +296,7 @@ public class InventoryManager : MonoBehaviour
             bankVaultItemCounts[i] = count[i];
             // Each count label is cleared first, so a slot that becomes empty loses its old
             // number.
-            var text = bankVaultItemsDict[i].GetComponentInChildren<TMP_Text>();
+            var text = bankVaultItemsDict[i].GetComponentInChildren<TMP_Text>(true);
             text.SetText("");
             if (bankVaultItems[i] != -1)
             {

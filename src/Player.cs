@@ -1537,7 +1537,6 @@ public class Player : MonoBehaviour
     public void spectatePlayer(int playerId)
     {
         // An id of -1 ends spectating and returns to the first-person camera.
-        spectatingPlayerId = playerId;
         thirdPersonCamera.gameObject.SetActive(false);
 
         //stop spectation camera
@@ -1547,6 +1546,7 @@ public class Player : MonoBehaviour
             return;
         }
 
+        spectatingPlayerId = playerId;
         PlayerEntity.spectatePlayer(playerId);
         ChangeGrassCameraAssignment(PlayerEntity.spectatedPlayersThirdPersonCamera);
     }

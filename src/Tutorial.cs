@@ -49,56 +49,44 @@ public class Tutorial : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps run in this fixed order. Each timed step pauses MAX_TIME (1 s) after setting
-    /// startTime, while the ammo step waits for a purchase instead.
+    /// Steps run in this fixed order. Each timed step waits until its action is done at least
+    /// MAX_TIME (1 s) after setting startTime, while the ammo step waits for a purchase instead.
     /// </summary>
     IEnumerator TutorialConditoner()
     {
-        RunCheck();
         //wait to run a a little
-        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
-        AimCheck();
+        yield return StartCoroutine(RunCheck());
         //wait to aim
-        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
-        InventoryCheck();
+        yield return StartCoroutine(AimCheck());
         //wait to press i
-        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
+        yield return StartCoroutine(InventoryCheck());
         yield return StartCoroutine(AmmoCheck());
-        KillEnemyCheck();
-        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
-        GrenadeCheck();
-        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
+        yield return StartCoroutine(KillEnemyCheck());
+        yield return StartCoroutine(GrenadeCheck());
         TutorialCompleted();
     }
 
-    private void RunCheck()
+    private IEnumerator RunCheck()
     {
         startTime = Time.time;
-        if (player.GetInputHandler().GetMovementData().RunClicked)
-        {
-            CheckCompletionTimer();
-        }
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time && player.GetInputHandler().GetMovementData().RunClicked);
+        CheckCompletionTimer();
     }
 
 
     //aim the gun
-    private void AimCheck()
+    private IEnumerator AimCheck()
     {
         startTime = Time.time;
-        if (player.IsAiming)
-        {
-            CheckCompletionTimer();
-        }
-
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time && player.IsAiming);
+        CheckCompletionTimer();
     }
 
-    private void InventoryCheck()
+    private IEnumerator InventoryCheck()
     {
         startTime = Time.time;
-        if (UIManager.Instance.Inventory.activeInHierarchy)
-        {
-            CheckCompletionTimer();
-        }
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time && UIManager.Instance.Inventory.activeInHierarchy);
+        CheckCompletionTimer();
     }
     //buy ammo 
     private IEnumerator AmmoCheck()
@@ -113,20 +101,18 @@ public class Tutorial : MonoBehaviour
         //check if the reserve ammo changed
     }
 
-    private void KillEnemyCheck()
+    private IEnumerator KillEnemyCheck()
     {
         startTime = Time.time;
+        yield return new WaitUntil(() => startTime + MAX_TIME < Time.time);
         CheckCompletionTimer();
     }
 
-    private void GrenadeCheck()
+    private IEnumerator GrenadeCheck()
     {
-        if(player.GetWeaponData().name == "13")
-        {
-            AudioManager.Instance.playSound("Success", 1f);
-            PacketManager.sendChatMessage("/run");
-        }
-
+        yield return new WaitUntil(() => player.GetWeaponData()?.SOName == "13");
+        AudioManager.Instance.playSound("Success", 1f);
+        PacketManager.sendChatMessage("/run");
     }
 
     private void TutorialCompleted()

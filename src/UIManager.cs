@@ -163,7 +163,7 @@ public class UIManager : MonoBehaviour
     
     private CSVReader csvReader;
     /// <summary>
-    /// Used to seed ipInputData in Awake and to refill the IP field in ResetIPToDefault.
+    /// Used to seed ipInputData in Awake and to reset it and the IP field in ResetIPToDefault.
     /// </summary>
     public static string defaultIP = "203.0.113.10";
 
@@ -596,7 +596,7 @@ public class UIManager : MonoBehaviour
 
     public void ResetIPToDefault()
     {
-        IP_InputField.text = defaultIP;
+        IP_InputField.text = ipInputData = defaultIP;
         hideInterface(SetIPParent.name);
     }
 

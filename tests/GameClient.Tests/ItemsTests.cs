@@ -173,6 +173,18 @@ public class ItemsTests : SessionTest
     }
 
     [Fact]
+    public void TheVaultOpenedBeforeItsContentsArriveIsEmpty()
+    {
+        Login();
+        Open("BankVaultCanvas");
+        Run("hover Vault_item_5");
+        Assert.Equal("", Text("Inventory_inspect"));
+        Run("click Vault_item_5");
+        GameHost.Frames(10, true);
+        Assert.DoesNotContain(Server.Received, m => m.Name == "WithdrawBankItem");
+    }
+
+    [Fact]
     public void ReleaseOnTheSameSlotOrOffASlotSendsNoMoveAndTheVaultBlocksDrops()
     {
         Login();

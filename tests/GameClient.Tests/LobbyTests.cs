@@ -94,16 +94,28 @@ public class LobbyTests : SessionTest
     }
 
     [Fact]
-    public void TutorialWaitsForBoughtAmmoAndSendsRunWhenTheGrenadeIsHeld()
+    public void EachTutorialStepSendsRunOnceThePlayerDoesIt()
     {
         Login();
-        Open("TutorialCanvas");
-        GameHost.Frames(240);
+        int Runs() => Server.Received.Count(m => m.Name == "ChatMessage" && m["text"] == "/run");
+        Run("action Move 0,1");
+        Run("frames 70");
+        Assert.Equal(0, Runs()); // walking is not running
+        Run("action Sprint down");
+        FramesUntil(() => Runs() == 1);
+        Run("action Sprint up");
+        Server.Send(MessageID.MainPlayerUpdate, 0f, 1f, (byte)5, 5, 100, "", 0, 0);
+        Server.Send(MessageID.AppearanceUpdate, -1, "Character_Angus", 10, -1, -1, -1, -1, -1);
+        Run("action HoldAim down");
+        FramesUntil(() => Runs() == 2);
+        Run("action HoldAim up");
+        Run("action Inventory");
+        FramesUntil(() => Runs() == 3);
+        Run("action Inventory");
         UpdateText("ReserveAmmo_HUD", "30");
-        var grenade = ScriptableObject.CreateInstance<Weapon>();
-        grenade.name = "13";
-        Player.Instance.StartCoroutine(Player.Instance.EquipWeaponCoroutine(grenade));
-        Assert.Equal("/run", Received("ChatMessage")["text"]);
+        FramesUntil(() => Runs() == 4);
+        Server.Send(MessageID.AppearanceUpdate, -1, "Character_Angus", 13, -1, -1, -1, -1, -1);
+        FramesUntil(() => Runs() == 5);
     }
 
     [Fact]

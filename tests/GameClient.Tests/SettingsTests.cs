@@ -146,7 +146,7 @@ public class SettingsTests : SessionTest
     }
 
     [Fact]
-    public void ShiftFOpensSetIpAndTheLoginButtonUsesTheTypedAddress()
+    public void ShiftFOpensSetIpAndTheLoginButtonUsesTheTypedAddressUntilReset()
     {
         Run("key LeftShift+F");
         Assert.True(Find("Set_IP").activeSelf);
@@ -160,6 +160,11 @@ public class SettingsTests : SessionTest
         Assert.Equal("127.0.0.2", Client.Instance.myServerIp);
         GameHost.Frames(10, true);
         Assert.True(Find("LoginScreen").activeSelf);
+
+        Run("key LeftShift+F");
+        Run("click Reset_IP_Button");
+        Run("click loginButton_LoginScreen");
+        FramesUntil(() => !Find("LoginScreen").activeSelf);
     }
 
     [Fact]

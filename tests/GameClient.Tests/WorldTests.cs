@@ -57,6 +57,8 @@ public class WorldTests : SessionTest
 
         Server.Send(MessageID.SpectatePlayer, 7);
         FramesUntil(() => bob.thirdPersonCameraObject.activeSelf);
+        Server.Send(MessageID.SpectatePlayer, -1);
+        FramesUntil(() => !bob.thirdPersonCameraObject.activeSelf);
         SendFrame(M(MessageID.DeathCamera, (byte)1), M(MessageID.OpenInterface, L("RespawnWaitCanvas"), 1));
         var playerCam = Player.Instance.cameraController.playerCam.gameObject;
         FramesUntil(() => !playerCam.activeSelf && Text("RespawnTimerText") == "9");
