@@ -145,7 +145,7 @@ public class OtherTests : SessionTest
 
         Run("action Move 0,1");
         FramesUntil(() => Player.Instance.transform.position.x > 40, 300);
-        Assert.True(Vector3.Distance(new Vector3(50, 0, 50), Player.Instance.transform.position) < 1);
+        Assert.True(Vector3.Distance(new Vector3(50, 25, 50), Player.Instance.transform.position) < 1);
     }
 
     /// <summary>Builds a small layout as a scene (fields set, then Awake), the way the utilities would sit in one.</summary>

@@ -31,7 +31,7 @@ public class PlayerTests : SessionTest
     }
 
     [Fact]
-    public void JumpSendsTheJumpBitAndSprintMovesAtRunSpeed()
+    public void JumpSendsTheJumpBitAndOnTheGroundTheWalkAndSprintSpeedsAreFull()
     {
         Login();
         Run("frames 20");
@@ -41,17 +41,18 @@ public class PlayerTests : SessionTest
         var controller = Player.Instance.playerController;
         Run("action Move 0,1");
         Run("frames 30");
-        float walk = controller.CurrentMagnitude;
+        // The ground is above the water line, where nothing slows the player.
+        Assert.Equal(4f, controller.CurrentMagnitude);
         Run("action Sprint down");
         Run("frames 5");
-        Assert.Equal(controller.RunSpeed / controller.WalkSpeed, controller.CurrentMagnitude / walk, 2);
+        Assert.Equal(7f, controller.CurrentMagnitude);
         Run("action Sprint up");
         Run("frames 2");
-        Assert.Equal(walk, controller.CurrentMagnitude, 2);
+        Assert.Equal(4f, controller.CurrentMagnitude);
     }
 
     [Fact]
-    public void AShotAtAnNpcSendsTheHitShowsTheHitMarkerAndSpendsAmmo()
+    public void AShotAtAnNpcSendsTheHitShowsTheHitMarkerAndDamageAndSpendsAmmo()
     {
         Equip(10, ammo: 2);
         LookAtTheNpc();
@@ -60,12 +61,19 @@ public class PlayerTests : SessionTest
 
         Run("action Fire");
         var shot = Received("PlayerShot");
-        Assert.Equal(("1", "7", "Entity_7"), (shot["hits"], shot["entityId0"], shot["objectHit0"]));
+        Assert.Equal(("1", "7", "Entity_7", "50"), (shot["hits"], shot["entityId0"], shot["objectHit0"], shot["hitFlag0"]));
+        Assert.Equal("19", Object.FindObjectOfType<FloatingDamageText>().GetText().text);
         Assert.Equal(1, Player.Instance.ammo);
         Assert.True(Find("HitMarker").GetComponent<Image>().color.a > 0f);
         // The recoil turns the pitch only: the weapon's yaw recoil is 0.
         Assert.Equal(yaw, Player.Instance.cameraController.m_desiredYaw);
         Assert.NotEqual(pitch, Player.Instance.cameraController.m_desiredPitch);
+
+        Look(0, 2, () => Player.Instance.cameraController.m_desiredPitch <= -2f); // at the head, 2 units over the NPC's feet
+        Run("frames 60");
+        Run("action Fire");
+        FramesUntil(() => Server.Received.Count(m => m.Name == "PlayerShot") == 2);
+        Assert.Equal("100", Received("PlayerShot")["hitFlag0"]);
     }
 
     [Fact]
@@ -82,7 +90,7 @@ public class PlayerTests : SessionTest
     public void AShotWithinTheCooldownIsNotFired()
     {
         Equip(10, ammo: 5);
-        Run("target 0,1.6,20");
+        Run("target 0,26.6,20");
         Run("action Fire");
         Run("frames 1");
         Run("action Fire");
@@ -117,6 +125,19 @@ public class PlayerTests : SessionTest
     }
 
     [Fact]
+    public void EveryWeaponItemEquips()
+    {
+        Login();
+        int errors = StandIn.Errors.Count;
+        foreach (int id in new[] { 1, 2, 6, 13 })
+        {
+            Server.Send(MessageID.AppearanceUpdate, -1, "Character_Angus", id, -1, -1, -1, -1, -1);
+            FramesUntil(() => Player.Instance.GetWeaponData() == OnDemandLoader.Load<Weapon>("config/" + id));
+        }
+        Assert.Equal(errors, StandIn.Errors.Count);
+    }
+
+    [Fact]
     public void MeleeSwingIsSentAfterTheSwingCooldown()
     {
         Equip(5);
@@ -129,7 +150,7 @@ public class PlayerTests : SessionTest
     public void MiningARockSendsMineRock()
     {
         Equip(12);
-        Run("target 0,1.6,1.5 Mining");
+        Run("target 0,26.6,1.5 Mining");
         Run("action Fire");
         Assert.True(Find("12").GetComponent<Animator>().GetBool("Swing"));
         Run("event 12 OnMinerWeaponMineCall");
@@ -157,16 +178,19 @@ public class PlayerTests : SessionTest
         Server.Send(MessageID.UpdateInventory, inventory);
         Server.Send(MessageID.AppearanceUpdate, -1, "Character_Angus", 150, -1, -1, -1, -1, -1);
         FramesUntil(() => InventoryManager.Instance.equipmentItems[0] == 150 && InventoryManager.Instance.inventoryItems[18] == 4);
+        Look(0, -2, () => Player.Instance.cameraController.m_desiredPitch >= 10f);
         Run("key Alpha1");
         Run("key Mouse0");
-        Assert.Equal("4", Received("ItemPlace")["itemId"]);
+        // The locked cursor is at the centre of the screen: its ray meets the ground (y 25) about 9.2 ahead, in cell z 9.
+        var place = Received("ItemPlace");
+        Assert.Equal(("4", "0.50", "25.00", "9.50"), (place["itemId"], place["x"], place["y"], place["z"]));
     }
 
     [Fact]
     public void ThePingKeySendsWhereTheCrosshairPoints()
     {
         Equip(10);
-        Run("target 0,1.6,20");
+        Run("target 0,26.6,20");
         Run("action Ping");
         Assert.Equal("19.50", Received("Ping")["z"]);
     }
@@ -174,8 +198,13 @@ public class PlayerTests : SessionTest
     private void LookAtTheNpc()
     {
         Server.Send(MessageID.NPCUpdate, (short)7, 0, (byte)1, 0f, 10f, (byte)1, 0f, 1f);
-        Run("action Look 0,-2");
-        FramesUntil(() => Player.Instance.cameraController.m_desiredPitch >= 6f);
+        Look(0, -2, () => Player.Instance.cameraController.m_desiredPitch >= 6f);
+    }
+
+    private static void Look(int x, int y, System.Func<bool> until)
+    {
+        Run($"action Look {x},{y}");
+        FramesUntil(until);
         Run("action Look 0,0");
     }
 
@@ -183,7 +212,7 @@ public class PlayerTests : SessionTest
     public void AShotgunSendsItsPelletsInOneShotAndShowsItsReticle()
     {
         Equip(7);
-        Run("target 0,1.6,20");
+        Run("target 0,26.6,20");
         Run("action Fire");
         Assert.Equal("8", Received("PlayerShot")["hits"]);
         Assert.Equal(4, Player.Instance.ammo);
@@ -194,7 +223,7 @@ public class PlayerTests : SessionTest
     public void ABurstRifleFiresItsBurstFromOnePress()
     {
         Equip(15, ammo: 10);
-        Run("target 0,1.6,20");
+        Run("target 0,26.6,20");
         Run("action Fire");
         FramesUntil(() => Server.Received.Count(m => m.Name == "PlayerShot") == 3);
         Run("frames 20");

@@ -25,11 +25,11 @@ public class RewardsTests : SessionTest
         FramesUntil(() => Find(name).activeSelf);
     }
 
-    /// <summary>Message 44 with the drop prefab at x (the player stands at the origin); returns the drop.</summary>
+    /// <summary>Message 44 with the drop prefab at x (the player stands at the origin, on the ground at y 25); returns the drop.</summary>
     private GameObject SendDrop(float x)
     {
         var before = Client.Instance.DroppedCryptoInInstance.Count;
-        Server.Send(MessageID.Graphics, new LongString("FractionalPriralix"), x, 0f, 0f, -1);
+        Server.Send(MessageID.Graphics, new LongString("FractionalPriralix"), x, 25f, 0f, -1);
         FramesUntil(() => Client.Instance.DroppedCryptoInInstance.Count > before);
         return Client.Instance.DroppedCryptoInInstance.Last().gameObject;
     }

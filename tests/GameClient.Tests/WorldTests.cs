@@ -43,7 +43,7 @@ public class WorldTests : SessionTest
     public void OtherPlayerIsCreatedMovedDressedFiresIsSpectatedAndRemoved()
     {
         Login();
-        byte[] Update(int id, float x) => M(MessageID.UpdateRemotePlayer, id, x, 1f, 20f, 0f, 0f, 100, "bob", 100f, 80f, 1f, (byte)0, "", "null");
+        byte[] Update(int id, float x) => M(MessageID.UpdateRemotePlayer, id, x, 25f, 20f, 0f, 0f, 100, "bob", 100f, 80f, 1f, (byte)0, "", "null");
         Server.SendFrame(new[] { Update(7, 10f) });
         FramesUntil(() => PlayerManager.Instance.GetPlayer(7) != null);
         var bob = PlayerManager.Instance.GetPlayer(7);
@@ -139,6 +139,18 @@ public class WorldTests : SessionTest
         SendFrame(M(MessageID.NoClip, 0), M(MessageID.SendFrame, L("url"), L("https://example.org/page")));
         FramesUntil(() => Application.OpenedURLs.Contains("https://example.org/page"));
         Assert.False(Client.NoClipped);
+    }
+
+    [Fact]
+    public void EachSoundGoesBackToThePoolOfEightWhenItEnds()
+    {
+        Login();
+        for (int i = 0; i < 20; i++)
+        {
+            Server.Send(MessageID.Sound, L("Click"), (byte)0);
+            FramesUntil(() => Object.FindObjectsOfType<AudioSource>().Any(a => a.clip != null && a.clip.name == "Click" && a.isPlaying));
+            GameHost.Frames(61); // the placeholder clip lasts one second
+        }
     }
 
     [Fact]

@@ -142,9 +142,12 @@ namespace UnityEngine
         Below = 4
     }
 
-    /// <summary>Moves its transform by the motion given; the ground is the plane y = 0 (the object is kept on or above it).</summary>
+    /// <summary>Moves its transform by the motion given; it stands on the ground under it: the height of a terrain there, or the
+    /// top of another solid collider that is at most a step above its feet (the object is kept on or above it).</summary>
     public class CharacterController : Collider
     {
+        private const float StepHeight = 0.3f;
+
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
@@ -158,9 +161,10 @@ namespace UnityEngine
             var before = transform.position;
             var p = before + motion;
             var flags = CollisionFlags.None;
-            if (p.y <= 0f)
+            float ground = Ground(p, before.y + StepHeight);
+            if (p.y <= ground)
             {
-                p.y = 0f;
+                p.y = ground;
                 flags |= CollisionFlags.Below;
             }
             transform.position = p;
@@ -178,6 +182,26 @@ namespace UnityEngine
             velocity = dt > 0f ? (p - before) / dt : Vector3.zero;
             collisionFlags = flags;
             return flags;
+        }
+
+        /// <summary>The highest ground under p: a terrain's height, or a collider's top no higher than reach (none: no ground).</summary>
+        private float Ground(Vector3 p, float reach)
+        {
+            float ground = float.NegativeInfinity;
+            foreach (var terrain in Terrain.activeTerrains)
+            {
+                var origin = terrain.transform.position;
+                var size = terrain.terrainData != null ? terrain.terrainData.size : Vector3.zero;
+                if (p.x >= origin.x && p.x <= origin.x + size.x && p.z >= origin.z && p.z <= origin.z + size.z)
+                    ground = Math.Max(ground, origin.y + terrain.SampleHeight(p));
+            }
+            foreach (var c in LiveColliders())
+            {
+                if (c.isTrigger || c.transform.root == transform.root || !c.TryGetShape(out var shape)) continue;
+                var b = shape.bounds;
+                if (p.x >= b.min.x && p.x <= b.max.x && p.z >= b.min.z && p.z <= b.max.z && b.max.y <= reach) ground = Math.Max(ground, b.max.y);
+            }
+            return ground;
         }
 
         private static void SendTrigger(Component target, string message, Collider other)

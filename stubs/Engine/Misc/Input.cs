@@ -115,7 +115,10 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
-        public static Vector3 mousePosition { get; private set; }
+        private static Vector3 m_MousePosition;
+
+        /// <summary>Where the mouse is; while the cursor is locked, the centre of the screen (as the engine reports it).</summary>
+        public static Vector3 mousePosition => Cursor.lockState == CursorLockMode.Locked ? new Vector3(Screen.width / 2f, Screen.height / 2f, 0f) : m_MousePosition;
 
         /// <summary>Whether a mouse is attached (host-settable; true by default).</summary>
         public static bool mousePresent { get; set; } = true;
@@ -154,7 +157,7 @@ namespace UnityEngine
         /// <summary>Sets an axis ("Horizontal", "Vertical", "Mouse X", "Mouse Y", "Mouse ScrollWheel"...) until it is set again.</summary>
         public static void SetAxis(string axisName, float value) => axes[axisName] = value;
 
-        public static void SetMousePosition(Vector3 position) => mousePosition = position;
+        public static void SetMousePosition(Vector3 position) => m_MousePosition = position;
 
         /// <summary>Releases every key and button and zeroes the axes.</summary>
         public static void ResetAll()

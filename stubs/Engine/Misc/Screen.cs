@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Screen, Resolution, Cursor, CursorLockMode, QualitySettings and RenderSettings (plain state
-// that the game's scripts set and read back; the desktop is 1920x1080 at 60 Hz).
+// that the game's scripts set and read back; the desktop is 1920x1080 at 60 Hz, the screen size is kept in PlayerPrefs).
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -25,8 +25,11 @@ namespace UnityEngine
 
         private static int refreshRate = 60;
 
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
+        // The engine keeps the screen size between runs in its player prefs; so does this stand-in.
+        private const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height";
+
+        public static int width => PlayerPrefs.GetInt(WidthKey, 1920);
+        public static int height => PlayerPrefs.GetInt(HeightKey, 1080);
         public static bool fullScreen { get; set; } = true;
 
         /// <summary>The display modes, lowest first.</summary>
@@ -44,8 +47,8 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
-            Screen.width = width;
-            Screen.height = height;
+            PlayerPrefs.SetInt(WidthKey, width);
+            PlayerPrefs.SetInt(HeightKey, height);
             fullScreen = fullscreen;
             if (preferredRefreshRate > 0) refreshRate = preferredRefreshRate;
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Terrain and TerrainData (plain: a height field over the terrain's area, flat at 0 until a
-// height map is set with TerrainData.SetHeights; nothing is drawn).
+// height map is set with TerrainData.SetHeights or heightRows; nothing is drawn).
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,18 @@ namespace UnityEngine
 
         /// <summary>Width (x), height range (y) and length (z) of the terrain in world units.</summary>
         public Vector3 size { get; set; } = new Vector3(1000f, 600f, 1000f);
+
+        /// <summary>Host-facing: the height map a terrain asset holds, as rows [z][x] of normalized (0..1) heights.</summary>
+        public float[][] heightRows
+        {
+            set
+            {
+                var map = new float[value.Length, value[0].Length];
+                for (int z = 0; z < value.Length; z++)
+                    for (int x = 0; x < value[z].Length; x++) map[z, x] = value[z][x];
+                SetHeights(0, 0, map);
+            }
+        }
 
         /// <summary>Sets normalized (0..1) heights, indexed [z, x], starting at sample (xBase, yBase); the map grows to fit.</summary>
         public void SetHeights(int xBase, int yBase, float[,] values)
