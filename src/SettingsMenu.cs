@@ -70,6 +70,7 @@ public class SettingsMenu : MonoBehaviour
 	}
 	private void Start()
 	{
+		SetDesktopResolutionOnStart();
 		SetSettingsPrefsOnGameStart();
 	}
 	private void SetDesktopResolutionOnStart()
@@ -79,7 +80,8 @@ public class SettingsMenu : MonoBehaviour
 		List<string> res = new List<string>();
 		var desktopRefreshRate = Screen.currentResolution.refreshRate;
 		int currentIndex = 0;
-		for (int i = 0; i < resolutions.Length; i++)
+		// Highest first, as the dropdown lists them and SetResolution counts them.
+		for (int i = resolutions.Length - 1; i >= 0; i--)
         {
 			string option = resolutions[i].width.ToString() + "x" + resolutions[i].height.ToString();
 			// Keeps only modes within one hertz of the desktop rate, so a 59 Hz and a 60 Hz mode
@@ -96,8 +98,6 @@ public class SettingsMenu : MonoBehaviour
         }
 		// The dropdown lists the kept modes highest first, so the entry at the stored index
 		// matches Screen.resolutions counted from the end; SetResolution relies on this ordering.
-		res.Reverse();
-
 		resolutionDropdown.ClearOptions();
 		resolutionDropdown.AddOptions(res);
 		resolutionDropdown.RefreshShownValue();

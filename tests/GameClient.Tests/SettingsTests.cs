@@ -51,7 +51,11 @@ public class SettingsTests : SessionTest
         Run("set SFX_Slider 0.5");
         Run("click GameplayButton");
         Run("set AimAssistToggle 0");
+        Run("click GraphicsButton");
+        Run("set Resolution_Dropdown 2");
         StartHost();
+
+        Assert.Equal((1366, 2), (Screen.width, Find("Resolution_Dropdown").GetComponent<TMPro.TMP_Dropdown>().value)); // the options show the screen's size
 
         Assert.Equal(0.5f, Find("SFX_Slider").GetComponent<Slider>().value);
         Assert.Equal(20 * Mathf.Log10(0.5f), Mixer("SFX", "sfxVol"), 3);
@@ -67,6 +71,7 @@ public class SettingsTests : SessionTest
         Assert.Equal(0f, Mixer("Voice", "voiceVol"), 3);
         Assert.Equal(5f, Find("Sensitivity_Slider").GetComponent<Slider>().value);
         Assert.Equal(2, QualitySettings.GetQualityLevel());
+        Assert.Equal((1920, 0), (Screen.width, Find("Resolution_Dropdown").GetComponent<TMPro.TMP_Dropdown>().value));
         Assert.Equal(60, Application.targetFrameRate);
         Assert.True(SettingsMenu.Instance.ToggleAimAssist && SettingsMenu.Instance.ToggleFPSCounter && SettingsMenu.Instance.TogglePostProcessing);
         Assert.True(Find("PostProcessing").activeSelf);
