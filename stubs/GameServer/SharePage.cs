@@ -50,12 +50,19 @@ namespace GameServerStandIn
                     + "</body></html>";
                 lock (webAnswers) webAnswers.Add((path, page));
                 Print("web GET " + path + (page == null ? " 404" : " 200"));
-                context.Response.StatusCode = page == null ? 404 : 200;
-                // Each answer closes its connection, so no kept-alive connection outlives a stopped server.
-                context.Response.KeepAlive = false;
-                context.Response.ContentType = "text/html; charset=utf-8";
-                context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(page ?? "Not found"));
-                context.Response.Close();
+                try
+                {
+                    context.Response.StatusCode = page == null ? 404 : 200;
+                    // Each answer closes its connection, so no kept-alive connection outlives a stopped server.
+                    context.Response.KeepAlive = false;
+                    context.Response.ContentType = "text/html; charset=utf-8";
+                    context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(page ?? "Not found"));
+                    context.Response.Close();
+                }
+                catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException || e is System.IO.IOException)
+                {
+                    // The client went, or the server stopped (the next GetContext then ends the loop), while it answered.
+                }
             }
         }
     }
