@@ -15,6 +15,10 @@ public class WorldTests : SessionTest
 
     private void SendFrame(params byte[][] messages) => Server.SendFrame(messages);
 
+    /// <summary>Message 48 for bob (or, with id -1, the local player) at x, z on the ground.</summary>
+    private static byte[] RemotePlayer(int id, float x, float z) =>
+        M(MessageID.UpdateRemotePlayer, id, x, 25f, z, 0f, 0f, 100, "bob", 100f, 80f, 1f, (byte)0, "", "null");
+
     [Fact]
     public void NpcIsSpawnedMovedHitFiresDiesAndIsRemoved()
     {
@@ -49,7 +53,7 @@ public class WorldTests : SessionTest
     public void OtherPlayerIsCreatedMovedDressedFiresIsSpectatedAndRemoved()
     {
         Login();
-        byte[] Update(int id, float x) => M(MessageID.UpdateRemotePlayer, id, x, 25f, 20f, 0f, 0f, 100, "bob", 100f, 80f, 1f, (byte)0, "", "null");
+        byte[] Update(int id, float x) => RemotePlayer(id, x, 20f);
         Server.SendFrame(new[] { Update(7, 10f) });
         FramesUntil(() => PlayerManager.Instance.GetPlayer(7) != null);
         var bob = PlayerManager.Instance.GetPlayer(7);
@@ -79,12 +83,11 @@ public class WorldTests : SessionTest
     public void AnotherPlayersNameShowsOnlyWithinTenUnits()
     {
         Login();
-        byte[] Update(float z) => M(MessageID.UpdateRemotePlayer, 7, 0f, 0f, z, 0f, 0f, 100, "bob", 100f, 80f, 1f, (byte)0, "", "null");
-        Server.SendFrame(new[] { Update(5f) });
+        Server.SendFrame(new[] { RemotePlayer(7, 0f, 5f) });
         FramesUntil(() => PlayerManager.Instance.GetPlayer(7) != null);
         var name = PlayerManager.Instance.GetPlayer(7).transform.Find("Canvas/CanvasContainer/Name").GetComponent<TMPro.TextMeshProUGUI>();
         FramesUntil(() => name.enabled);
-        Server.SendFrame(new[] { Update(30f) });
+        Server.SendFrame(new[] { RemotePlayer(7, 0f, 30f) });
         FramesUntil(() => !name.enabled);
     }
 
