@@ -128,6 +128,13 @@ public static class GameHost
             case "release":
                 Input.ReleaseKey(Enum.Parse<KeyCode>(arg(1), true));
                 break;
+            case "axis": // a mouse move for one frame: axis Mouse X 5, axis Mouse ScrollWheel 0.1
+                string axis = arg(1) + " " + arg(2);
+                int cut = axis.LastIndexOf(' ');
+                Input.SetAxis(axis.Substring(0, cut), float.Parse(axis.Substring(cut + 1), CultureInfo.InvariantCulture));
+                Frames(1);
+                Input.SetAxis(axis.Substring(0, cut), 0f);
+                break;
             case "action":
                 var action = Action(arg(1));
                 if (words.Length > 2 && words[2] == "up") action.Release();
@@ -160,7 +167,7 @@ public static class GameHost
                 return Show(Find(arg(1)));
             case "help":
                 return "type <field> <text> | click <name> | shiftclick <name> | hover <name> | unhover <name> | drag <from> <to|none> | " +
-                       "key <KeyCode>[+KeyCode] | hold <KeyCode> | release <KeyCode> | action <Name> [value | x,y | down | up] | set <name> <value> | device <Keyboard|gamepad name> | event <name> <Method> | target <x,y,z> [tag] | frames <n> | show <name> | quit";
+                       "key <KeyCode>[+KeyCode] | hold <KeyCode> | release <KeyCode> | action <Name> [value | x,y | down | up] | axis <Mouse X|Mouse Y|Mouse ScrollWheel> <value> | set <name> <value> | device <Keyboard|gamepad name> | event <name> <Method> | target <x,y,z> [tag] | frames <n> | show <name> | quit";
             default:
                 return "unknown command: " + words[0] + " (help lists them)";
         }
@@ -173,7 +180,7 @@ public static class GameHost
         return parts.Length == 3 ? new Vector3(parts[0], parts[1], parts[2]) : parts.Length == 2 ? (object)new Vector2(parts[0], parts[1]) : parts[0];
     }
 
-    /// <summary>What a named object shows: its position, its tree with active flags, the selection, texts, images, toggles, sliders, sounds and renderers turned off.</summary>
+    /// <summary>What a named object shows: its position, its tree with active flags, the selection, texts, images and their fill, toggles, sliders, sounds and renderers turned off.</summary>
     public static string Show(GameObject go)
     {
         var text = new StringBuilder();
@@ -192,7 +199,10 @@ public static class GameHost
                 case TMP_InputField f: parts.Add($"input=\"{f.text}\""); break;
                 case TMP_Text x: parts.Add($"text=\"{x.text}\""); break;
                 case Text x: parts.Add($"text=\"{x.text}\""); break;
-                case Image i when i.sprite != null: parts.Add($"sprite={i.sprite.name}"); break;
+                case Image i:
+                    if (i.sprite != null) parts.Add($"sprite={i.sprite.name}");
+                    if (i.fillAmount < 1f) parts.Add($"fill={i.fillAmount:0.00}");
+                    break;
                 case Unity.VectorGraphics.SVGImage v when v.sprite != null: parts.Add($"sprite={v.sprite.name} {v.sprite.rect.width}x{v.sprite.rect.height}"); break;
                 case Toggle x: parts.Add($"isOn={x.isOn}"); break;
                 case Slider x: parts.Add($"value={x.value}"); break;

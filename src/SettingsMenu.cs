@@ -405,6 +405,7 @@ public class SettingsMenu : MonoBehaviour
 		PlayerPrefs.DeleteKey(PREFS_QUALITY);
 		PlayerPrefs.DeleteKey(PREFS_FPS);
 		Screen.SetResolution(1920, 1080, true, Screen.currentResolution.refreshRate);
+		resolutionDropdown.value = PlayerPrefs.GetInt(PREFS_RESOLUTION, 0);
 		SetFPS(1);
 		// SetFPS has just stored 1, so the fallback here is never used.
 		fpsDropdown.value = PlayerPrefs.GetInt(PREFS_FPS, 1);

@@ -62,6 +62,7 @@ public class PlayerTests : SessionTest
         Run("action Fire");
         var shot = Received("PlayerShot");
         Assert.Equal(("1", "7", "Entity_7", "50"), (shot["hits"], shot["entityId0"], shot["objectHit0"], shot["hitFlag0"]));
+        Assert.InRange(F(shot["originY"]), 26f, 27f); // the rifle's muzzle, by the camera
         Assert.Equal("19", Object.FindObjectOfType<FloatingDamageText>().GetText().text);
         Assert.Equal(1, Player.Instance.ammo);
         Assert.True(Find("HitMarker").GetComponent<Image>().color.a > 0f);
@@ -185,6 +186,7 @@ public class PlayerTests : SessionTest
         Run("event 11 Throw");
         Assert.Equal("1.00", Received("ThrowItem")["dz"]);
         FramesUntil(() => Server.Received.Any(m => m.Name == "ThrowableExplosion"), 300);
+        Assert.Equal("25.00", Received("ThrowableExplosion")["y"]); // where the grenade lies on the ground
     }
 
     [Fact]

@@ -84,7 +84,9 @@ public class SettingsTests : SessionTest
         OpenOptions("GraphicsButton");
         Run("set Quality_Dropdown 3");
         Run("set FPS_Dropdown 5");
+        Run("set Resolution_Dropdown 2");
         Run("click Graphics_ButtonResetPrefs");
+        Assert.Equal(0, Find("Resolution_Dropdown").GetComponent<TMPro.TMP_Dropdown>().value); // 1920x1080
         Assert.False(Find("OptionsCanvas").activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("Quality"));
         Assert.Equal(1, PlayerPrefs.GetInt("fps"));

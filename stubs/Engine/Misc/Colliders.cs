@@ -146,7 +146,7 @@ namespace UnityEngine
     /// top of another solid collider that is at most a step above its feet (the object is kept on or above it).</summary>
     public class CharacterController : Collider
     {
-        private const float StepHeight = 0.3f;
+        internal const float StepHeight = 0.3f;
 
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
@@ -161,7 +161,7 @@ namespace UnityEngine
             var before = transform.position;
             var p = before + motion;
             var flags = CollisionFlags.None;
-            float ground = Ground(p, before.y + StepHeight);
+            float ground = Ground(p, before.y + StepHeight, transform.root);
             if (p.y <= ground)
             {
                 p.y = ground;
@@ -184,8 +184,8 @@ namespace UnityEngine
             return flags;
         }
 
-        /// <summary>The highest ground under p: a terrain's height, or a collider's top no higher than reach (none: no ground).</summary>
-        private float Ground(Vector3 p, float reach)
+        /// <summary>The highest ground under p: a terrain's height, or a collider's top no higher than reach, not under own (none: no ground).</summary>
+        internal static float Ground(Vector3 p, float reach, Transform own)
         {
             float ground = float.NegativeInfinity;
             foreach (var terrain in Terrain.activeTerrains)
@@ -197,7 +197,7 @@ namespace UnityEngine
             }
             foreach (var c in LiveColliders())
             {
-                if (c.isTrigger || c.transform.root == transform.root || !c.TryGetShape(out var shape)) continue;
+                if (c.isTrigger || c.transform.root == own || !c.TryGetShape(out var shape)) continue;
                 var b = shape.bounds;
                 if (p.x >= b.min.x && p.x <= b.max.x && p.z >= b.min.z && p.z <= b.max.z && b.max.y <= reach) ground = Math.Max(ground, b.max.y);
             }

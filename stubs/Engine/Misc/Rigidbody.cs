@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Rigidbody, ForceMode and CollisionDetectionMode (plain, for running the game's scripts
 // outside the engine). A body that is awake and not kinematic moves its transform by its velocity each frame (with gravity
-// when useGravity); when that brings its collider into another collider's box, the scripts on both objects get OnTriggerEnter (either
+// when useGravity) and stops on the ground under it, as a CharacterController stands (a terrain's height, or a solid collider's
+// top within a step); when that brings its collider into another collider's box, the scripts on both objects get OnTriggerEnter (either
 // is a trigger) or OnCollisionEnter, and OnTriggerExit on leaving.
 using System;
 using System.Collections.Generic;
@@ -73,7 +74,15 @@ namespace UnityEngine
             {
                 if (rb.isKinematic || rb.sleeping || dt <= 0f) continue;
                 if (rb.useGravity) rb.velocity += Physics.gravity * dt;
-                rb.transform.position += rb.velocity * dt;
+                var before = rb.transform.position;
+                var p = before + rb.velocity * dt;
+                float ground = CharacterController.Ground(p, before.y + CharacterController.StepHeight, rb.transform.root);
+                if (p.y <= ground)
+                {
+                    p.y = ground;
+                    rb.velocity = Vector3.zero;
+                }
+                rb.transform.position = p;
                 rb.Touch();
             }
         }
