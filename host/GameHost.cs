@@ -131,9 +131,10 @@ public static class GameHost
             case "axis": // a mouse move for one frame: axis Mouse X 5, axis Mouse ScrollWheel 0.1
                 string axis = arg(1) + " " + arg(2);
                 int cut = axis.LastIndexOf(' ');
-                Input.SetAxis(axis.Substring(0, cut), float.Parse(axis.Substring(cut + 1), CultureInfo.InvariantCulture));
+                string axisName = axis.Substring(0, cut);
+                Input.SetAxis(axisName, float.Parse(axis.Substring(cut + 1), CultureInfo.InvariantCulture));
                 Frames(1);
-                Input.SetAxis(axis.Substring(0, cut), 0f);
+                Input.SetAxis(axisName, 0f);
                 break;
             case "action":
                 var action = Action(arg(1));
