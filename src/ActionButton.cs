@@ -62,8 +62,8 @@ public class ActionButton
                 break;
 
             case "flipButton_PriralixFlipFountainScreen":
-                int result = int.Parse(GameObject.Find("countInputField").GetComponent<TMP_InputField>().text);
-                PacketManager.sendChatMessage(string.Format("/fountain {0}", result));
+                if (int.TryParse(GameObject.Find("countInputField").GetComponent<TMP_InputField>().text, out int result))
+                    PacketManager.sendChatMessage(string.Format("/fountain {0}", result));
                 break;
 
             case "joinlobby_exit_button":

@@ -15,9 +15,13 @@ public class BuildMode : MonoBehaviour
     }
 
     /// <summary>
-    /// Passing -1 ends preview mode without loading anything.
+    /// The previous preview object is destroyed first; passing -1 ends preview mode without loading
+    /// anything.
     /// </summary>
     public void preview(int itemId){
+        if(previewObject != null){
+            Destroy(previewObject);
+        }
         if(itemId != -1){
             GameObject item = OnDemandLoader.Load<GameObject>("items/"+itemId.ToString());
             previewObject = Instantiate(item);
@@ -42,7 +46,7 @@ public class BuildMode : MonoBehaviour
                 previewObject.SetActive(false);
             }
             if(Input.GetMouseButtonDown(0)){
-                PacketManager.sendPlaceItem(previewItemId, previewObject.transform.position.x, previewObject.transform.position.y, previewObject.transform.position.z, previewObject.transform.rotation.y);
+                PacketManager.sendPlaceItem(previewItemId, previewObject.transform.position.x, previewObject.transform.position.y, previewObject.transform.position.z, previewObject.transform.rotation.eulerAngles.y);
                 // Clearing straight after sending keeps the same click from placing a second time.
                 preview(-1);
             }

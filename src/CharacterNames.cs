@@ -31,7 +31,7 @@ public static class CharacterNames
     public const string MOCHIZUKI = "Character_Mochizuki";
     public const string MUSASHI = "Character_Musashi";
     public const string NAKANO = "Character_Nakano";
-    public const string PIGTAILGIRL = "Character_PinkPigTailTirl";
+    public const string PIGTAILGIRL = "Character_PinkPigTailGirl";
     public const string RAGNAR = "Character_Ragnar";
     public const string SHIYANG = "Character_ShiYang";
     public const string TLAHUCOLE = "Character_Tlahucole";

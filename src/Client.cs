@@ -478,7 +478,7 @@ public class Client : MonoBehaviour
                         {
                             InventoryManager.Instance.showInventory();
                         }
-                        return;
+                        break;
                     }
                     else
                     {
@@ -508,7 +508,7 @@ public class Client : MonoBehaviour
                             {
                                 Application.OpenURL(targetUri.AbsoluteUri);
                             }
-                            return;
+                            break;
                         }
                         if (go != null)
                         {
@@ -838,9 +838,9 @@ public class Client : MonoBehaviour
                         Vector3 finalPosition = GetNPCManager().GetNPC(worldId).transform.position;
                         finalPosition.y += 2f;
                         GameObject go = NetworkPooler.Instance.PooledInstantiate(gfxNameBlood, finalPosition, Quaternion.identity);
-                        go.transform.forward = new Vector3(0, 0, zDir * -1);
                         if (go == null)
-                            return;
+                            break;
+                        go.transform.forward = new Vector3(0, 0, zDir * -1);
 
                         VisualEffect vfx = go.GetComponentInChildren<VisualEffect>();
                         if (vfx != null)

@@ -61,6 +61,8 @@ public class DeathTimerController : MonoBehaviour
 
     void ResetDeathTimer()
     {
+        // Moved up beside the timer first, so it is not hidden with it.
+        spectatedPlayerUIContainer.transform.SetParent(transform.parent, false);
         spectatedPlayerUIContainer.SetActive(true);
         gameObject.SetActive(false);
     }

@@ -57,8 +57,9 @@ public class DiscordController : MonoBehaviour {
         }
     }
 
-    private void OnApplicationQuit() {
-        // Releases the SDK handle created in Start.
-        discord.Dispose();
+    private void OnDestroy() {
+        // Releases the SDK handle created in Start, also when the component is removed before
+        // quitting.
+        discord?.Dispose();
     }
 }

@@ -72,12 +72,12 @@ public class FPSCamera : MonoBehaviour
             _mouseAbsolute.x = Mathf.Clamp(_mouseAbsolute.x, -clampInDegrees.x * 0.5f, clampInDegrees.x * 0.5f);
 
         // Then clamp and apply the global y value.
+        if (clampInDegrees.y < 360)
+            _mouseAbsolute.y = Mathf.Clamp(_mouseAbsolute.y, -clampInDegrees.y * 0.5f, clampInDegrees.y * 0.5f);
+
         Quaternion xRotate = Quaternion.AngleAxis(-_mouseAbsolute.y, xRotation * Vector3.right);
         transform.localRotation = xRotate;
 
-
-        if (clampInDegrees.y < 360)
-            _mouseAbsolute.y = Mathf.Clamp(_mouseAbsolute.y, -clampInDegrees.y * 0.5f, clampInDegrees.y * 0.5f);
 
         // Multiplies the starting orientation back in after the pitch rotation.
         transform.localRotation *= xRotation;

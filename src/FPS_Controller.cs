@@ -44,10 +44,11 @@ public class FPS_Controller : MonoBehaviour
         Camera.localRotation = Quaternion.Euler(XRotation, 0, 0);
         transform.Rotate(Vector3.up * mouseX);
         translationV3 = (transform.forward * translationV3.x) + (transform.right * translationV3.z);
-        // Constant downward push to keep the controller grounded. It gets multiplied by deltaTime
-        // again at Move, so its strength depends on frame time.
-        translationV3.y = -50f * Time.deltaTime;
-        CharacterController.Move(translationV3 * MoveSpeed * Time.deltaTime);
+        // Constant downward push of 50 units a second, whatever the move speed, keeps the
+        // controller grounded.
+        translationV3 *= MoveSpeed;
+        translationV3.y = -50f;
+        CharacterController.Move(translationV3 * Time.deltaTime);
 
     }
 }

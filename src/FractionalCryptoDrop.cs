@@ -14,7 +14,10 @@ public class FractionalCryptoDrop : MonoBehaviour
         if (targetPlayer == null) return;
 
         if (transform.position.y < -20)
+        {
+            Client.Instance.DroppedCryptoInInstance.Remove(this);
             Destroy(gameObject);
+        }
 
         var distanceToTarget = Vector3.Distance(transform.position, targetPlayer.transform.position);
         MovementToPlayer(distanceToTarget);

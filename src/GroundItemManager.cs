@@ -53,11 +53,10 @@ public class GroundItemManager : MonoBehaviour
             var itemType = OnDemandLoader.Load<Weapon>("config/" + ids[i]).ItemType;
             AssignOutlineMaterial(groundItem);
 
-            // CreateItemGlow runs after this and sets scale and position again, so its values are
-            // the ones that remain for coins.
-            if (IsCryptoCoin(itemType)) CreateCryptoCoin(groundItem, i, x, z);
-
             CreateItemGlow(itemType, groundItem, i, x, z);
+
+            // Runs after CreateItemGlow, so a coin keeps its own scale and position.
+            if (IsCryptoCoin(itemType)) CreateCryptoCoin(groundItem, i, x, z);
 
             // Update parses this name back into the item id, so item prefabs must be named by
             // their numeric id.

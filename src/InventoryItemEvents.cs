@@ -237,8 +237,7 @@ public class InventoryItemEvents : Selectable, IPointerDownHandler, IPointerUpHa
             {
                 PacketManager.sendDropItem(InventoryManager.Instance.inventoryItems[slotId], slotId);
             }
-
-            if(ExchangeOpen())
+            else if(ExchangeOpen())
             {
                 int id = InventoryManager.Instance.inventoryItems[slotId];
                 string name = ItemDef.GetInstance().getItemName(id);
@@ -247,8 +246,7 @@ public class InventoryItemEvents : Selectable, IPointerDownHandler, IPointerUpHa
                 // a click packet.
                 UIManager.Instance.WeaponExchangeController.SetSellButtonText(level, name,id);
             }
-
-            if (!ForgeOpen() && !ExchangeOpen())
+            else if (!ForgeOpen() && !ExchangeOpen())
             {
                 // didn't move, wasn't drag - just click
                 PacketManager.sendClickItem(InventoryManager.Instance.inventoryItems[slotId], slotId);

@@ -104,9 +104,12 @@ public class InventoryManager : MonoBehaviour
     public int GetForableItemCount(int id)
     {
         int count = 0;
-        // Assumes the config asset exists; a missing asset fails on WeaponLevel before the null
-        // check below.
+        // An id with no config asset is no weapon, so nothing of it can be forged.
         Weapon weapon = OnDemandLoader.Load<Weapon>("config/"+id);
+        if (weapon == null)
+        {
+            return count;
+        }
         int tier = (int)weapon.WeaponLevel;
         if (tier > 6)
         {

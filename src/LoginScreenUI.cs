@@ -73,13 +73,12 @@ public class LoginScreenUI : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Return) && UIManager.Instance.UserNameInputField.text != null && UIManager.Instance.UserNameInputField.text != "" && UIManager.Instance.PasswordInputField.text != null && UIManager.Instance.PasswordInputField.text != "")
         {
-            if (Input.GetKeyDown(KeyCode.LeftControl))
+            if (Input.GetKey(KeyCode.LeftControl))
             {
                 //Local
                 ActionButton.loginActionButton("127.0.0.1");
             }
-
-            if(Input.GetKeyDown(KeyCode.LeftShift))
+            else if(Input.GetKey(KeyCode.LeftShift))
             {
                 //Live
                 ActionButton.loginActionButton("203.0.113.10");

@@ -16,6 +16,7 @@ public class NameUIFollow : MonoBehaviour
     public TextMeshProUGUI PlayersNameTag;
     private void Update()
     {
+        if (Player.Instance == null) return;
         if (Player.Instance.GetPlayerFirstPersonCamera())
         {
             var planes = GeometryUtility.CalculateFrustumPlanes(Player.Instance.GetPlayerFirstPersonCamera());

@@ -32,7 +32,7 @@ public class OnPreGameCanvas : MonoBehaviour
     {
         if (gameObject.scene.isLoaded)
         {
-            if (!UIManager.Instance.loginScreen)
+            if (Player.Instance != null && !UIManager.Instance.loginScreen)
             {
                 Player.Instance.UpdatePlayerOnMenuClose();
                 Player.Instance.OnlyCastPlayerShadows(true, "PlayerUI");

@@ -60,10 +60,12 @@ public class PacketManager
     {
         int position = 0;
         // 1 opcode byte + 1 length byte + one byte per char. Messages over 254 chars are not
-        // written by WriteString, so only the opcode goes out and the rest stays zero.
+        // written by WriteString, so the message is not queued.
         outStreamBuffer = new byte[2 + message.Length];
         WriteByte((byte)Packet_c.ChatMessage, ref position);
         WriteString(message, ref position); ;
+        if (position < outStreamBuffer.Length)
+            return;
         GISocket.Instance.addToOutStream(outStreamBuffer);
     }
 

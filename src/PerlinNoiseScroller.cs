@@ -33,8 +33,8 @@ public class PerlinNoiseScroller
         m_noiseOffset.z += t;
 
         m_noise.x = Mathf.PerlinNoise(m_noiseOffset.x, 0f);
-        m_noise.y = Mathf.PerlinNoise(m_noiseOffset.x, 1f);
-        m_noise.z = Mathf.PerlinNoise(m_noiseOffset.x, 2f);
+        m_noise.y = Mathf.PerlinNoise(m_noiseOffset.y, 1f);
+        m_noise.z = Mathf.PerlinNoise(m_noiseOffset.z, 2f);
 
         // PerlinNoise is about 0..1, so this centres it on zero before scaling. For example, 0.7
         // becomes 0.2 × amplitude.

@@ -924,9 +924,9 @@ public class Player : MonoBehaviour
                     SetPacketData(i, 0, hit.point, "", -1, 0);
                 }
             }
-            else // No Target Hit, but create a hit
+            else // No Target Hit, but create a hit at the end of the ray
             {
-                SetPacketData(i, 0, hit.point, "", -1, 0);
+                SetPacketData(i, 0, ray.GetPoint(weaponData.effectiveRange), "", -1, 0);
             }
         }
 

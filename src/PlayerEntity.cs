@@ -523,8 +523,10 @@ public class PlayerEntity : MonoBehaviour
 
         int randomURLS = Random.Range(0, 5);
         // Always uses the first URL; randomURLS is not read.
-        UnityWebRequest www = UnityWebRequestTexture.GetTexture(playerTextureURLS[0]);
+        using UnityWebRequest www = UnityWebRequestTexture.GetTexture(playerTextureURLS[0]);
         yield return www.SendWebRequest();
+        if (www.result != UnityWebRequest.Result.Success)
+            yield break;
         playerSkinTexture = DownloadHandlerTexture.GetContent(www);
         SkinnedMeshRenderer[] characters = mainPlayer.GetComponentsInChildren<SkinnedMeshRenderer>();
 

@@ -47,6 +47,7 @@ public class PrizeChest : MonoBehaviour
         chestLid.transform.DORotate(new Vector3(-50, 0), 1f, RotateMode.Fast);
         yield return new WaitForSeconds(0.5f);
         glowSpot.SetActive(true);
+        glowSpot.transform.DOScale(new Vector3(1f, 1f, 1f), 0.7f);
         itemSprite.SetActive(true);
         itemSprite.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.7f);
         float waitTime = 0.1f;

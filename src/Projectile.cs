@@ -30,6 +30,12 @@ public class Projectile : MonoBehaviour
         rb = GetComponent<Rigidbody>();
     }
 
+    private void OnEnable()
+    {
+        // A projectile taken again from the pool gets a new lifetime; Start runs only once.
+        destroyTime = Time.time + maximumLifeTime;
+    }
+
     void Start()
     {
         // Record the time at which this gameobject should be deleted

@@ -12,6 +12,13 @@ public class RocketShell : ProjectileBase
     private HashSet<NPC> hitNPCs                    = new HashSet<NPC>();
     private bool hasHit                             = false;
 
+    private void OnEnable()
+    {
+        // A rocket taken again from the pool starts with no hit.
+        hasHit = false;
+        hitNPCs.Clear();
+    }
+
     protected override void OnHitEntity(Collision col)
     {
         SpawnDamageVisuals(col);

@@ -266,9 +266,10 @@ public class SettingsMenu : MonoBehaviour
 
 	public void SetResolution(int resolutionIndex)
 	{
-		// Indexes the unfiltered array from the end, so it only lines up with the dropdown when no
-		// mode was dropped by the refresh-rate filter in SetDesktopResolutionOnStart.
-		var currentResolution = Screen.resolutions[Screen.resolutions.Length - 1 - resolutionIndex];
+		// Counts, from the end, only the modes that the refresh-rate filter in
+		// SetDesktopResolutionOnStart keeps, as the dropdown lists them.
+		var desktopRefreshRate = Screen.currentResolution.refreshRate;
+		var currentResolution = Screen.resolutions.Where(r => r.refreshRate >= desktopRefreshRate - 1 && r.refreshRate <= desktopRefreshRate + 1).Reverse().ElementAt(resolutionIndex);
 		Screen.SetResolution(currentResolution.width, currentResolution.height, true, Screen.currentResolution.refreshRate);
 		PlayerPrefs.SetInt(PREFS_RESOLUTION, resolutionIndex);
 	}
@@ -406,9 +407,9 @@ public class SettingsMenu : MonoBehaviour
 		PlayerPrefs.DeleteKey(PREFS_FPS);
 		Screen.SetResolution(1920, 1080, true, Screen.currentResolution.refreshRate);
 		resolutionDropdown.value = PlayerPrefs.GetInt(PREFS_RESOLUTION, 0);
-		SetFPS(1);
-		// SetFPS has just stored 1, so the fallback here is never used.
-		fpsDropdown.value = PlayerPrefs.GetInt(PREFS_FPS, 1);
+		SetFPS(defaultFPS_DropdownIndex);
+		// SetFPS has just stored the default, so the fallback here is never used.
+		fpsDropdown.value = PlayerPrefs.GetInt(PREFS_FPS, defaultFPS_DropdownIndex);
 		SetQuality(2);
 		qualityDropdown.value = PlayerPrefs.GetInt(PREFS_QUALITY, 2);
 	}
@@ -416,6 +417,8 @@ public class SettingsMenu : MonoBehaviour
     {
 		PlayerPrefs.DeleteKey(PREFS_MUSICAUDIO);
 		PlayerPrefs.DeleteKey(PREFS_SFXAUDIO);
+		PlayerPrefs.DeleteKey(PREFS_VOICEAUDIO);
+		SaveAudioSettings();
 	}
 	public void ResetGameplaySettings()
     {
@@ -426,6 +429,9 @@ public class SettingsMenu : MonoBehaviour
 		PlayerPrefs.SetFloat(PREFS_SENS, defaultSensitivity);
 		PlayerPrefs.SetInt(PREFS_AIMASSIST, defaultAimAssist);
 		PlayerPrefs.SetInt(PREFS_FPS, defaultFPS_DropdownIndex);
+		SaveGameplaySettings();
+		SaveControlSettings();
+		SaveGraphicSettings();
 	}
 	void OnApplicationQuit()
     {

@@ -5,10 +5,9 @@ using UnityEngine.UI;
 public class Tabable : MonoBehaviour
 {
     /// <summary>
-    /// Captured when the component is created, so it holds the EventSystem that was current at that
-    /// moment.
+    /// Read on each use, so it is the EventSystem that is current when Tab is pressed.
     /// </summary>
-    readonly EventSystem system = EventSystem.current;
+    EventSystem system => EventSystem.current;
     // Start is called before the first frame update
     void Start()
     {

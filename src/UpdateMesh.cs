@@ -18,6 +18,7 @@ public class UpdateMesh : MonoBehaviour
     public Material instancePreset;
     
     private Material _materialInstance;
+    private Mesh _soulMesh;
 
     public void Start()
     {
@@ -87,11 +88,15 @@ public class UpdateMesh : MonoBehaviour
         Mesh mesh = new Mesh();
         skinnedMesh.BakeMesh(mesh);
         Vector3[] vertices = mesh.vertices;
+        Destroy(mesh);
 
         Mesh meshCopy = new Mesh();
         meshCopy.vertices = vertices;
 
         effect.SetMesh("Mesh", meshCopy);
+        // The effect now holds the new copy, so the one from the bake before is released.
+        if (_soulMesh != null) Destroy(_soulMesh);
+        _soulMesh = meshCopy;
     }
 
     [Button]
@@ -102,6 +107,13 @@ public class UpdateMesh : MonoBehaviour
         colliders = transform.parent.gameObject.GetComponentsInChildren<Collider>().ToList();
     }
     
+    private void OnDestroy()
+    {
+        // Releases the dissolve's own material and soul mesh with the character.
+        if (_materialInstance != null) Destroy(_materialInstance);
+        if (_soulMesh != null) Destroy(_soulMesh);
+    }
+
     [Button]
     public void DeadStart()
     {

@@ -17,6 +17,8 @@ public class WaveText : MonoBehaviour
 
     private string cachedMessage = "";
 
+    private Sequence wavePopUp;
+
     private void Awake()
     {
         textGroup.alpha = 0;
@@ -56,15 +58,15 @@ public class WaveText : MonoBehaviour
     {
         textGroup.alpha = 0;
         seperator.SetActive(false);
-        // Clearing the text here also counts as a change on the next frame, so the pop-up sequence
-        // runs once with empty text.
+        // The cleared text is cached too, so the next frame does not take it for a change.
         waveText.text = "";
+        cachedMessage = "";
         waveHeading.text = "";
     }
 
     /// <summary>
     /// Total run is about 4.3 seconds: 0.15 grow and fade in, 0.5 shake, 3.5 hold, 0.15 shrink. A
-    /// new change starts a second sequence without stopping the first.
+    /// new change stops the sequence still running before it starts its own.
     /// </summary>
     private void OnTextChanged()
     {
@@ -72,7 +74,8 @@ public class WaveText : MonoBehaviour
         textGroup.alpha = 0;
         transform.localScale = new Vector3(1, 0, 1);
 
-        Sequence wavePopUp = DOTween.Sequence();
+        wavePopUp?.Kill();
+        wavePopUp = DOTween.Sequence();
         wavePopUp.Append(transform.DOScaleY(1, .15f))
                  .Join(textGroup.DOFade(1, .15f).SetEase(Ease.InSine))
                  .Append(transform.DOShakePosition(.5f, 15, 40, 90, false))

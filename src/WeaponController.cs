@@ -491,11 +491,11 @@ public class WeaponController : MonoBehaviour
         // always gives y.
         float randomPitch = UnityEngine.Random.Range(cameraRecoilRotation[1], Mathf.Abs(cameraRecoilRotation[1]));
 
-        // Applies the full pitch every frame for recoilDuration, so the total depends on frame
-        // rate; yaw scales by deltaTime*65.
+        // Yaw and pitch both scale by deltaTime*65 for recoilDuration, so the total does not
+        // depend on frame rate.
         while (Time.time < endTime)
         {
-            Player.Instance.ApplyRecoil(yawRecoil * Time.deltaTime * 65f, randomPitch);
+            Player.Instance.ApplyRecoil(yawRecoil * Time.deltaTime * 65f, randomPitch * Time.deltaTime * 65f);
             yield return null;
         }
     }

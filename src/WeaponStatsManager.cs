@@ -121,7 +121,7 @@ public class WeaponStatsManager : MonoBehaviour {
                         var maxValue = currentWeapon.isShotgun ? currentWeapon.maxDamage * currentWeapon.bulletsPerTap : currentWeapon.maxDamage;
                         upgradedValue = maxValue;
                         normalizedValue = maxValue / maxDataValue;
-                        targetValue = maxValue / maxDataValue;
+                        targetValue = (currentWeapon.isShotgun ? targetWeapon.maxDamage * targetWeapon.bulletsPerTap : targetWeapon.maxDamage) / maxDataValue;
                         break;
                     case WeaponStats.DataType.FIRE_RATE:
                         // Shown as shots per second: a 0.25 s cooldown reads 4.0 and fills 0.75; 1
@@ -133,9 +133,9 @@ public class WeaponStatsManager : MonoBehaviour {
                     case WeaponStats.DataType.MAG_SIZE:
                         maxDataValue = 100;
                         upgradedValue = currentWeapon.ammoClipAmount;
-                        // The bar is inverted: 30 rounds on the 100 scale fills 0.7.
-                        normalizedValue = 1 - (currentWeapon.ammoClipAmount / maxDataValue);
-                        targetValue = 1 - (targetWeapon.ammoClipAmount / maxDataValue);
+                        // 30 rounds on the 100 scale fills 0.3.
+                        normalizedValue = currentWeapon.ammoClipAmount / maxDataValue;
+                        targetValue = targetWeapon.ammoClipAmount / maxDataValue;
                         break;
                     case WeaponStats.DataType.CRIT_DAMAGE:
                         maxDataValue = 500;
@@ -160,7 +160,7 @@ public class WeaponStatsManager : MonoBehaviour {
                     case WeaponStats.DataType.ADS_SPEED:
                         maxDataValue = 15;
                         upgradedValue = currentWeapon.zoomSpeed;
-                        // Inverted like the magazine: zoomSpeed 3 on the 15 scale fills 0.8.
+                        // Inverted: zoomSpeed 3 on the 15 scale fills 0.8.
                         normalizedValue = 1 - (currentWeapon.zoomSpeed / maxDataValue);
                         targetValue = 1 - (targetWeapon.zoomSpeed / maxDataValue);
                         break;

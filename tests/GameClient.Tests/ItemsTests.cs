@@ -57,6 +57,10 @@ public class ItemsTests : SessionTest
         Assert.Contains("RIFLE</B>: <COLOR=#FFFFFF>AN AUTOMATIC RIFLE.", Text("Inventory_inspect"));
         Assert.Contains("Rifle Stats", Text("WeaponStats_Name"));
         Assert.Equal("40.0", Text("Stat_Damage_Value"));
+        GameHost.Frames(15); // the bars fill over 0.2 s
+        float Fill(string name) => Find(name).GetComponent<Image>().fillAmount;
+        // 40 damage and 30 rounds now, 60 and 40 at the next level
+        Assert.Equal((0.08f, 0.12f, 0.3f, 0.4f), (Fill("Stat_Damage_Base"), Fill("Stat_Damage_Upgraded"), Fill("Stat_MagSize_Base"), Fill("Stat_MagSize_Upgraded")));
         Run("unhover inventory_item_0");
 
         Assert.Equal("2 2", Fields(Next("ClickItem", "click inventory_item_2")));
@@ -185,6 +189,7 @@ public class ItemsTests : SessionTest
         ForgeController.oreCounts[1] = 100;
         Assert.Equal(3, inventory.GetForableItemCount(1));
         Assert.Equal(1, inventory.GetForableItemCount(8)); // not forgeable: its copies don't count
+        Assert.Equal(0, inventory.GetForableItemCount(-1)); // an empty slot's id has no config
     }
 
     [Fact]

@@ -82,6 +82,18 @@ public class PlayerTests : SessionTest
     }
 
     [Fact]
+    public void TheRecoilKicksAsFarAtAHigherFrameRate()
+    {
+        Equip(10);
+        Run("target 0,26.6,20");
+        float pitch = Player.Instance.cameraController.m_desiredPitch;
+        Random.InitState(1); // a kick near the pistol's full pitch recoil of 1
+        Run("action Fire");
+        StandIn.Frames(40, 1f / 240f);
+        Assert.InRange(Player.Instance.cameraController.m_desiredPitch - pitch, -4f, 0f); // 65 times the kick a second, for 0.05 s
+    }
+
+    [Fact]
     public void WithoutAmmoNothingIsFiredAndReloadIsAsked()
     {
         Equip(10, ammo: 0);
@@ -201,10 +213,14 @@ public class PlayerTests : SessionTest
         FramesUntil(() => InventoryManager.Instance.equipmentItems[0] == 150 && InventoryManager.Instance.inventoryItems[18] == 4);
         Look(0, -2, () => Player.Instance.cameraController.m_desiredPitch >= 10f);
         Run("key Alpha1");
+        Run("key Alpha1"); // a second preview replaces the first
+        for (int i = 0; i < 3; i++) Run("axis Mouse ScrollWheel 0.1"); // 10° a step
         Run("key Mouse0");
         // The locked cursor is at the centre of the screen: its ray meets the ground (y 25) about 9.2 ahead, in cell z 9.
         var place = Received("ItemPlace");
-        Assert.Equal(("4", "0.50", "25.00", "9.50"), (place["itemId"], place["x"], place["y"], place["z"]));
+        Assert.Equal(("4", "0.50", "25.00", "9.50", "30.00"), (place["itemId"], place["x"], place["y"], place["z"], place["rotY"]));
+        GameHost.Frames(1);
+        Assert.Throws<System.ArgumentException>(() => Find("4(Clone)")); // no preview is left
     }
 
     [Fact]

@@ -41,6 +41,7 @@ public class RewardsTests : SessionTest
         Server.Send(MessageID.OpenPrizeChest, Enumerable.Range(0, 39).Select(i => (object)(i % 10)).Append(7).ToArray());
         FramesUntil(() => Find("PrizeChest_ItemSprite").activeSelf);
         GameHost.Frames(9 * 60); // 0.5 s lid, then 8.25 s of steps
+        Assert.Equal(Vector3.one, Find("PrizeChest_GlowSpot").transform.localScale); // grown from 0
         Assert.True(Find("PrizeChest_Confetti").activeSelf);
         Assert.Equal("7", Find("PrizeChest_ItemSprite").GetComponent<Renderer>().material.mainTexture.name);
         Assert.NotNull(UIManager.Instance.RenderItem(7)); // the inventory can still show the item the chest showed
@@ -55,6 +56,10 @@ public class RewardsTests : SessionTest
     {
         Login();
         Open("PriralixFlipFountainCanvas");
+        int errors = StandIn.Errors.Count;
+        Run("type countInputField ten");
+        Run("click flipButton_PriralixFlipFountainScreen"); // not a number: nothing is sent, and nothing fails
+        Assert.Equal(errors, StandIn.Errors.Count);
         Run("type countInputField 25");
         SendsChat("click flipButton_PriralixFlipFountainScreen", "/fountain 25");
         Open("PriralixUI");

@@ -89,8 +89,8 @@ public class SettingsTests : SessionTest
         Assert.Equal(0, Find("Resolution_Dropdown").GetComponent<TMPro.TMP_Dropdown>().value); // 1920x1080
         Assert.False(Find("OptionsCanvas").activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("Quality"));
-        Assert.Equal(1, PlayerPrefs.GetInt("fps"));
-        Assert.Equal(30, Application.targetFrameRate);
+        Assert.Equal(2, PlayerPrefs.GetInt("fps"));
+        Assert.Equal(60, Application.targetFrameRate);
 
         Run("action Pause");
         Run("click ButtonOptions_EscapeMenu");

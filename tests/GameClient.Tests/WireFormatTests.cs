@@ -58,6 +58,7 @@ public class WireFormatTests
     {
         var bytes = Capture(() =>
         {
+            PacketManager.sendChatMessage(new string('a', 255)); // too long for its length byte: not queued
             PacketManager.sendChatMessage("hi there");
             PacketManager.sendLogoutPacket();
             GISocket.Instance.pushOutStream();

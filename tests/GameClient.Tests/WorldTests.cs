@@ -44,6 +44,8 @@ public class WorldTests : SessionTest
         FramesUntil(() => npc.isDead);
         var soul = npc.transform.Find("SoulEffect").gameObject;
         FramesUntil(() => soul.activeSelf); // it dissolves
+        var firstSoulMesh = soul.GetComponent<UnityEngine.VFX.VisualEffect>().GetMesh("Mesh");
+        FramesUntil(() => firstSoulMesh == null); // released once the next bake replaces it
         Assert.False(npc.transform.Find("Body").GetComponent<Collider>().enabled);
         Server.Send(MessageID.ForceRemoveEntity, (short)(3194 + 5));
         FramesUntil(() => NPCManager.Instance.GetNPC(5) == null);
@@ -72,11 +74,33 @@ public class WorldTests : SessionTest
         SendFrame(M(MessageID.DeathCamera, (byte)1), M(MessageID.OpenInterface, L("RespawnWaitCanvas"), 1));
         var playerCam = Player.Instance.cameraController.playerCam.gameObject;
         FramesUntil(() => !playerCam.activeSelf && Text("RespawnTimerText") == "9");
+        GameHost.Frames(10 * 60);
+        Assert.True(Find("SpectatorUI").activeInHierarchy && !Find("RespawnTimer").activeSelf); // the countdown ended
         Server.Send(MessageID.DeathCamera, (byte)0);
         FramesUntil(() => playerCam.activeSelf && !Find("RespawnWaitCanvas").activeSelf);
 
         Server.Send(MessageID.ForceRemoveEntity, (short)7);
         FramesUntil(() => PlayerManager.Instance.GetPlayer(7) == null);
+    }
+
+    [Fact]
+    public void AnotherPlayersGrenadeTakenAgainFromThePoolLivesItsFullTime()
+    {
+        Login();
+        SendFrame(RemotePlayer(7, 10f, 20f));
+        FramesUntil(() => PlayerManager.Instance.GetPlayer(7) != null);
+        Server.Send(MessageID.AppearanceUpdate, 7, "Character_Angus", 0, -1, -1, -1, -1, -1); // the rifle's muzzle throws it
+        FramesUntil(() => PlayerManager.Instance.GetPlayer(7).currentWeapon != null);
+        var grenades = NetworkPooler.Instance.poolDictionary["Grenade"];
+        for (int throws = 0; throws < 2; throws++)
+        {
+            Server.Send(MessageID.PlayerProjectile, 7, 0f, 0f, 1f, "Grenade");
+            FramesUntil(() => grenades.Count == 0);
+            GameHost.Frames(60);
+            Assert.Empty(grenades); // the second time too: the pool's one grenade gets its 3 s anew
+            GameHost.Frames(3 * 60);
+            Assert.Single(grenades);
+        }
     }
 
     [Fact]
@@ -168,9 +192,12 @@ public class WorldTests : SessionTest
         Assert.False(Find("PlayerCanvas").activeSelf);
         Assert.DoesNotContain("ftp://example.org/file", Application.OpenedURLs);
 
-        SendFrame(M(MessageID.NoClip, 0), M(MessageID.SendFrame, L("url"), L("https://example.org/page")));
+        SendFrame(M(MessageID.NoClip, 0), M(MessageID.OpenInterface, L("inventory"), 1), M(MessageID.SendFrame, L("url"), L("https://example.org/page")),
+            M(MessageID.SendFrame, L("Collected_Priralix_Amount"), L("after"))); // the messages after "inventory" and "url" run too
         FramesUntil(() => Application.OpenedURLs.Contains("https://example.org/page"));
         Assert.False(Client.NoClipped);
+        Assert.True(Find("Inventory").activeSelf);
+        Assert.Equal("after", Text("Collected_Priralix_Amount"));
     }
 
     [Fact]

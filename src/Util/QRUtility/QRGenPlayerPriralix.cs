@@ -144,7 +144,7 @@ namespace Util.QRUtility
 
             // Pivot is centered and 128 is the gradient texture resolution.
             return VectorUtils.BuildSprite(geometry, pixelsPerUnit, VectorUtils.Alignment.Center, Vector2.zero, 128,
-                true);
+                flipYAxis);
         }
 
 

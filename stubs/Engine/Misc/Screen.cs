@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Screen, Resolution, Cursor, CursorLockMode, QualitySettings and RenderSettings (plain state
-// that the game's scripts set and read back; the desktop is 1920x1080 at 60 Hz, the screen size is kept in PlayerPrefs).
+// that the game's scripts set and read back; the desktop is 1920x1080 at 60 Hz, the monitor also
+// offers 144 Hz at 1920x1080, the screen size is kept in PlayerPrefs).
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -20,7 +21,8 @@ namespace UnityEngine
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1366, height = 768, refreshRate = 60 },
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+            new Resolution { width = 1920, height = 1080, refreshRate = 144 }
         };
 
         private static int refreshRate = 60;

@@ -1,4 +1,4 @@
-// Stand-in for DOTween's Tween, Tweener and Sequence (DG.Tweening), plain, for running the game's scripts outside the engine.
+// Stand-in for DOTween's Tween, Tweener, Sequence and TweenExtensions.Kill (DG.Tweening), plain, for running the game's scripts outside the engine.
 // Tweens really run: each frame (UnityEngine.StandIn.OnFrame) they move from the value they find when they
 // start (after their delay) to their end value over their duration, eased, then fire OnComplete.
 // A Sequence plays appended tweens one after another and joined ones alongside the previous append.
@@ -277,6 +277,16 @@ namespace DG.Tweening
                 default:
                     return -t * (t - 2f);
             }
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        // Stops the tween where it is, with no OnComplete; a sequence's tweens stop with it.
+        public static void Kill(this Tween t)
+        {
+            if (t != null)
+                t.killed = true;
         }
     }
 }
