@@ -84,9 +84,7 @@ public class SettingsMenu : MonoBehaviour
 		for (int i = resolutions.Length - 1; i >= 0; i--)
         {
 			string option = resolutions[i].width.ToString() + "x" + resolutions[i].height.ToString();
-			// Keeps only modes within one hertz of the desktop rate, so a 59 Hz and a 60 Hz mode
-			// both pass on a 60 Hz desktop.
-			if (resolutions[i].refreshRate >= desktopRefreshRate - 1 && resolutions[i].refreshRate <= desktopRefreshRate + 1)
+			if (IsAtDesktopRate(resolutions[i], desktopRefreshRate))
             {
 				res.Add(option);
 				if (resolutions[i].width == Screen.width && resolutions[i].height == Screen.height)
@@ -104,6 +102,12 @@ public class SettingsMenu : MonoBehaviour
 		// The stored index overrides the match found in the loop; with no saved key it falls back
 		// to entry 0, the highest resolution.
 		resolutionDropdown.value = PlayerPrefs.GetInt(PREFS_RESOLUTION, 0);
+	}
+	// Keeps only modes within one hertz of the desktop rate, so a 59 Hz and a 60 Hz mode both pass
+	// on a 60 Hz desktop.
+	private static bool IsAtDesktopRate(Resolution resolution, int desktopRefreshRate)
+	{
+		return resolution.refreshRate >= desktopRefreshRate - 1 && resolution.refreshRate <= desktopRefreshRate + 1;
 	}
 	void Update()
 	{
@@ -266,10 +270,9 @@ public class SettingsMenu : MonoBehaviour
 
 	public void SetResolution(int resolutionIndex)
 	{
-		// Counts, from the end, only the modes that the refresh-rate filter in
-		// SetDesktopResolutionOnStart keeps, as the dropdown lists them.
+		// Counts, from the end, only the modes at the desktop rate, as the dropdown lists them.
 		var desktopRefreshRate = Screen.currentResolution.refreshRate;
-		var currentResolution = Screen.resolutions.Where(r => r.refreshRate >= desktopRefreshRate - 1 && r.refreshRate <= desktopRefreshRate + 1).Reverse().ElementAt(resolutionIndex);
+		var currentResolution = Screen.resolutions.Where(r => IsAtDesktopRate(r, desktopRefreshRate)).Reverse().ElementAt(resolutionIndex);
 		Screen.SetResolution(currentResolution.width, currentResolution.height, true, Screen.currentResolution.refreshRate);
 		PlayerPrefs.SetInt(PREFS_RESOLUTION, resolutionIndex);
 	}
