@@ -28,8 +28,8 @@ public class FPS_Controller : MonoBehaviour
 
     private void Update()
     {
-         // The vertical axis goes into x and horizontal into z; line 602 maps x to forward and z
-         // to right.
+         // The vertical axis goes into x and horizontal into z; the move line below maps x to
+         // forward and z to right.
          translationV3.x = Input.GetAxis("Vertical");
          translationV3.z = Input.GetAxis("Horizontal");
 
