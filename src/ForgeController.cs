@@ -138,10 +138,10 @@ public class ForgeController : MonoBehaviour
             }
         }
 
-        foreach (int forgedItemID in forgableItemIDs)
+        foreach (int forgableItemID in forgableItemIDs)
         {
-            ForgableItem thing = Instantiate(forgableItemPrefab, forgableItemParent);
-            thing.SetSprite(forgedItemID);
+            ForgableItem forgableItem = Instantiate(forgableItemPrefab, forgableItemParent);
+            forgableItem.SetSprite(forgableItemID);
         }
     }
 
