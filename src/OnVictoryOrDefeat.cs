@@ -19,12 +19,12 @@ public class OnVictoryOrDefeat : MonoBehaviour
 
     IEnumerator LerpTimeScale()
     {
-        float duration = 0;
+        float progress = 0;
         float maxDuration = 1.5f;
-        while (duration < 1)
+        while (progress < 1)
         {
-            Time.timeScale = Mathf.Lerp(1, 0.1f, duration);
-            duration += Time.deltaTime / maxDuration;
+            Time.timeScale = Mathf.Lerp(1, 0.1f, progress);
+            progress += Time.deltaTime / maxDuration;
             yield return null;
         }
 
