@@ -51,15 +51,15 @@ public class RocketShell : ProjectileBase
     private void SplitDamage(Vector3 spawnPos)
     {
         // With the defaults, 1000 / 5 gives 200 for each number, shown somewhere from 170 to 230.
-        float damageRand = visualDamageAmount / splitAmount;
+        float averageDamage = visualDamageAmount / splitAmount;
         for (int i = 0; i < splitAmount; i++)
         {
             FloatingDamageText floatText = NetworkPooler.Instance.PooledInstantiate("FloatingDamageText", spawnPos, Quaternion.identity).GetComponent<FloatingDamageText>();
             floatText.MaxWaitTime = 3;          //increase for a longer effect
             floatText.GetText().color= Color.red;
 
-            float returnVal = UnityEngine.Random.Range(damageRand - 30, damageRand + 30);
-            floatText.GetText().SetText(Mathf.RoundToInt(returnVal).ToString());                                    //damage amount for visual effect
+            float shownDamage = UnityEngine.Random.Range(averageDamage - 30, averageDamage + 30);
+            floatText.GetText().SetText(Mathf.RoundToInt(shownDamage).ToString());                                    //damage amount for visual effect
         }
     }
 
@@ -68,11 +68,11 @@ public class RocketShell : ProjectileBase
         // Stops the rocket where it hit while it waits for the delayed return to the pool.
         rb.velocity         = Vector3.zero;
         rb.angularVelocity  = Vector3.zero;
-        string name         = NetworkPooler.GetBaseName(transform.name);
+        string baseName     = NetworkPooler.GetBaseName(transform.name);
         // Objects whose name has no matching pool are never destroyed here.
-        if (NetworkPooler.Instance.poolDictionary.ContainsKey(name))
+        if (NetworkPooler.Instance.poolDictionary.ContainsKey(baseName))
         {
-            NetworkPooler.Instance.PooledDestroy(name, this.gameObject, 5.0f);
+            NetworkPooler.Instance.PooledDestroy(baseName, this.gameObject, 5.0f);
         }
     }
 }
