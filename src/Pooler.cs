@@ -18,7 +18,7 @@ public class Pooler : MonoBehaviour
     public List<TextMeshProUGUI> pooledObjects = new List<TextMeshProUGUI>();
     private int amountToPool = 25;
 
-    readonly WaitForSeconds three = new WaitForSeconds(3);
+    readonly WaitForSeconds recycleDelay = new WaitForSeconds(3);
 
     private void Awake()
     {
@@ -66,7 +66,7 @@ public class Pooler : MonoBehaviour
 
     private IEnumerator Recycle(GameObject floatingText)
     {
-        yield return three; //time dead for after the action finishes playing
+        yield return recycleDelay; //time dead for after the action finishes playing
 
         floatingText.SetActive(false);
     }
