@@ -103,8 +103,8 @@ public class ProjectileBase : MonoBehaviour
     {
         // Pool key comes from the base object name, so renamed clones still go back to the right
         // pool.
-        string name = NetworkPooler.GetBaseName(transform.name);
-        NetworkPooler.Instance.PooledDestroy(name, this.gameObject);
+        string baseName = NetworkPooler.GetBaseName(transform.name);
+        NetworkPooler.Instance.PooledDestroy(baseName, this.gameObject);
     }
 
     private void OnCollisionEnter(Collision col)
