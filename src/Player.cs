@@ -409,7 +409,7 @@ public class Player : MonoBehaviour
     {
         // Speed scales with height: at y 12.2 or lower it is 5% of max, at 22 or higher it is
         // full. At y 17.1 the value is 0.5 and the multiplier 0.525.
-        float value = Mathf.InverseLerp(12.2f, 22, transform.position.y);
+        float value = Mathf.InverseLerp(Client.MAX_WATER_DEPTH, Client.WATER_HEIGHT, transform.position.y);
         float waterEffectMultiplier = Mathf.Lerp(0.05f, 1f, value);
         playerController.WalkSpeed = waterEffectMultiplier * playerController.MaxWalkSpeed;
         playerController.RunSpeed = waterEffectMultiplier * playerController.MaxRunSpeed;

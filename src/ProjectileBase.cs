@@ -81,7 +81,7 @@ public class ProjectileBase : MonoBehaviour
         visualEffect.SetInt(DECAL_COUNT, 1);
 
         // At a height of 22 or below, no decal is drawn, overriding the count set just above.
-        if (hitEffect.transform.position.y <= 22.0f)
+        if (hitEffect.transform.position.y <= Client.WATER_HEIGHT)
         {
             visualEffect.SetInt(DECAL_COUNT, 0);
         }

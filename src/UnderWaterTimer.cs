@@ -33,7 +33,7 @@ public class UnderWaterTimer : MonoBehaviour
 			if (timer >= MaxDuration)
 				timer = MaxDuration;
 
-			if (Player.Instance.GetPlayerFirstPersonCameraPosition().y > 22)
+			if (Player.Instance.GetPlayerFirstPersonCameraPosition().y > Client.WATER_HEIGHT)
 			{
 				timer = 0;
 				Debug.ClearDeveloperConsole();
