@@ -23,8 +23,8 @@ public class UnderWaterTimer : MonoBehaviour
     {
 		if (Player.Instance.IsAlive())
 		{
-			float value = Mathf.Clamp01(timer / MaxDuration); 
-			float underWaterTimerFillAmount = Mathf.CeilToInt((1 - value) * MaxDuration) / MaxDuration;
+			float elapsedFraction = Mathf.Clamp01(timer / MaxDuration); 
+			float underWaterTimerFillAmount = Mathf.CeilToInt((1 - elapsedFraction) * MaxDuration) / MaxDuration;
 
 			underWaterTimer.fillAmount = underWaterTimerFillAmount;
 
