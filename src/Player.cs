@@ -265,31 +265,31 @@ public class Player : MonoBehaviour
         weaponSlot = transform.Find("Root/Hips/Spine_01/Spine_02/Spine_03/Clavicle_R/Shoulder_R/Elbow_R/Hand_R/Weapon").gameObject;
         cameraWeaponSlot = GameObject.Find("FirstPersonCamera_Holder/CameraController/Camera_Pivot/FirstPerson_Camera/WeaponCam/WeaponPositioner/WeaponSlot").gameObject;
 
-        foreach (Transform weaponSlot in cameraWeaponSlot.transform)
+        foreach (Transform firstPersonWeapon in cameraWeaponSlot.transform)
         {
             // First-person models start hidden; SetWeapon shows one at a time.
-            weaponSlot.gameObject.SetActive(false);
-            firstPersonWeaponList.Add(weaponSlot.gameObject);
+            firstPersonWeapon.gameObject.SetActive(false);
+            firstPersonWeaponList.Add(firstPersonWeapon.gameObject);
         }
-        foreach (GameObject weaponSlot in firstPersonWeaponList)
+        foreach (GameObject firstPersonWeapon in firstPersonWeaponList)
         {
             // Every slot child must be named by an int id. A non-number throws FormatException and
             // a duplicate name throws ArgumentException.
-            firstPersonWeaponDictionary.Add(int.Parse(weaponSlot.name), weaponSlot);
+            firstPersonWeaponDictionary.Add(int.Parse(firstPersonWeapon.name), firstPersonWeapon);
         }
-        foreach (Transform weaponSlot in weaponSlot.transform)
+        foreach (Transform thirdPersonWeapon in weaponSlot.transform)
         {
-            thirdPersonWeaponList.Add(weaponSlot.gameObject);
-        }
-
-        foreach (Transform weaponSlot in PlayerEntity.listOfManualInitWeaponslot)
-        {
-            thirdPersonWeaponList.Add(weaponSlot.gameObject);
+            thirdPersonWeaponList.Add(thirdPersonWeapon.gameObject);
         }
 
-        foreach (GameObject weaponSlot in thirdPersonWeaponList)
+        foreach (Transform thirdPersonWeapon in PlayerEntity.listOfManualInitWeaponslot)
         {
-            thirdPersonWeaponDictionary.Add(int.Parse(weaponSlot.name), weaponSlot);
+            thirdPersonWeaponList.Add(thirdPersonWeapon.gameObject);
+        }
+
+        foreach (GameObject thirdPersonWeapon in thirdPersonWeaponList)
+        {
+            thirdPersonWeaponDictionary.Add(int.Parse(thirdPersonWeapon.name), thirdPersonWeapon);
         }
     }
 
@@ -621,13 +621,13 @@ public class Player : MonoBehaviour
         // Cleared first so that an unequip, or a weapon without a projectileOrigin child, leaves
         // no stale origin.
         PlayerEntity.projectileOrigin = null;
-        foreach (Transform weaponSlot in cameraWeaponSlot.transform)
+        foreach (Transform firstPersonWeapon in cameraWeaponSlot.transform)
         {
-            weaponSlot.gameObject.SetActive(false);
+            firstPersonWeapon.gameObject.SetActive(false);
         }
-        foreach (Transform weaponSlot in weaponSlot.transform)
+        foreach (Transform thirdPersonWeapon in weaponSlot.transform)
         {
-            weaponSlot.gameObject.SetActive(false);
+            thirdPersonWeapon.gameObject.SetActive(false);
         }
 
         if (itemId != -1 )
