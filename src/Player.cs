@@ -570,8 +570,7 @@ public class Player : MonoBehaviour
             float knockbackY = 1f;
             float knockbackZ = knockback.x * knockbackForce * knockbackForceMultiplier;
             knockbackAddition += Vector3.up * knockbackY;
-            Vector2 knockbackVector = new Vector2(knockbackX, knockbackZ);
-            this.knockbackVector = knockbackVector;
+            knockbackVector = new Vector2(knockbackX, knockbackZ);
             knockbackTimer = 0;
         }
         // While over 3.5, the horizontal part replaces, not adds to, the x and z of
@@ -580,8 +579,7 @@ public class Player : MonoBehaviour
         if (knockbackVector.magnitude > 3.5f)
         {
 
-            Vector3 knockbackDelta = new Vector3(knockbackVector.x, knockbackAddition.y, knockbackVector.y);
-            knockbackAddition = knockbackDelta;
+            knockbackAddition = new Vector3(knockbackVector.x, knockbackAddition.y, knockbackVector.y);
 
             knockbackVector = Vector2.SmoothDamp(knockbackVector, Vector2.zero, ref knockbackRef, 0.25f);
         }
@@ -639,8 +637,7 @@ public class Player : MonoBehaviour
             current_3D_Weapon = thirdPersonWeaponDictionary[itemId];
             current_3D_Weapon.SetActive(true);
             current_3D_Weapon.layer = LayerMask.NameToLayer("PlayerUI");
-            var projectileOrigin = currentWeapon.transform?.Find("projectileOrigin")?.gameObject;
-            PlayerEntity.projectileOrigin = projectileOrigin;
+            PlayerEntity.projectileOrigin = currentWeapon.transform?.Find("projectileOrigin")?.gameObject;
         }
     }
 
@@ -1003,8 +1000,7 @@ public class Player : MonoBehaviour
         FloatingDamageText floatingDamageText = damageTextObject.GetComponent<FloatingDamageText>();
         floatingDamageText.MaxWaitTime = 1f;
         // Only hitFlag 100 (head) is red; bullseye text uses the other overload.
-        Color color = (hitFlag == 100) ? Color.red : Color.white;
-        floatingDamageText.GetText().color = color;
+        floatingDamageText.GetText().color = (hitFlag == 100) ? Color.red : Color.white;
         floatingDamageText.GetText().SetText(Mathf.RoundToInt(calculatedDamage).ToString());
     }
 
@@ -1013,8 +1009,7 @@ public class Player : MonoBehaviour
         GameObject damageTextObject = NetworkPooler.Instance.PooledInstantiate("FloatingDamageText", hit.point, Quaternion.identity);
         FloatingDamageText floatingDamageText = damageTextObject.GetComponent<FloatingDamageText>();
         floatingDamageText.MaxWaitTime = 1f;
-        Color color = Color.yellow;
-        floatingDamageText.GetText().color = color;
+        floatingDamageText.GetText().color = Color.yellow;
         floatingDamageText.GetText().SetText(textToDisplay);
     }
 
