@@ -109,8 +109,8 @@ public class Player : MonoBehaviour
 
     private void AddCameraShakerComponent()
     {
-        GameObject FirstPersonHolderCameraShakeMount = transform.Find("FirstPersonCamera_Holder").gameObject;
-        CameraShaker cameraShaker = FirstPersonHolderCameraShakeMount.AddComponent<CameraShaker>();
+        GameObject cameraShakeMount = transform.Find("FirstPersonCamera_Holder").gameObject;
+        CameraShaker cameraShaker = cameraShakeMount.AddComponent<CameraShaker>();
         cameraShaker.DefaultPosInfluence = new Vector3(.15f, .15f, .15f);
         cameraShaker.DefaultRotInfluence = new Vector3(1, 1, 1);
     }
@@ -408,9 +408,9 @@ public class Player : MonoBehaviour
     private void HandleUnderWaterSpeed()
     {
         // Speed scales with height: at y 12.2 or lower it is 5% of max, at 22 or higher it is
-        // full. At y 17.1 the value is 0.5 and the multiplier 0.525.
-        float value = Mathf.InverseLerp(Client.MAX_WATER_DEPTH, Client.WATER_HEIGHT, transform.position.y);
-        float waterEffectMultiplier = Mathf.Lerp(0.05f, 1f, value);
+        // full. At y 17.1 heightFraction is 0.5 and the multiplier 0.525.
+        float heightFraction = Mathf.InverseLerp(Client.MAX_WATER_DEPTH, Client.WATER_HEIGHT, transform.position.y);
+        float waterEffectMultiplier = Mathf.Lerp(0.05f, 1f, heightFraction);
         playerController.WalkSpeed = waterEffectMultiplier * playerController.MaxWalkSpeed;
         playerController.RunSpeed = waterEffectMultiplier * playerController.MaxRunSpeed;
 
@@ -674,18 +674,18 @@ public class Player : MonoBehaviour
     private void Shoot()
     {
 
-        bool shotButtonPressed;
+        bool canFireShot;
         if (weaponData != null)
         {
             // Automatic weapons fire while the key is held; others need a fresh press.
             shootButton = weaponData.isAutomatic ? inputHandler.FireKeyPressed : inputHandler.FireKeyPressedThisFrame;
             // A shot needs the equip delay over, health above zero and shootCooldown elapsed since
             // lastShotTime.
-            shotButtonPressed = canShoot && HitPoints != 0 && Time.time - lastShotTime > weaponData.shootCooldown && shootButton;
+            canFireShot = canShoot && HitPoints != 0 && Time.time - lastShotTime > weaponData.shootCooldown && shootButton;
 
             if (weaponData.isGun || weaponData.isRocketLauncher)
             {
-                if (shotButtonPressed)
+                if (canFireShot)
                 {
                     if (CurrentWeapon.hasAttackEffect)
                     {
@@ -709,7 +709,7 @@ public class Player : MonoBehaviour
                     CurrentWeapon.UnPlayAttackLocalEffect();
                 }
             }
-            else if (shotButtonPressed && weaponData.weaponType == Weapon.WEAPON_TYPE.MINER)
+            else if (canFireShot && weaponData.weaponType == Weapon.WEAPON_TYPE.MINER)
             {
                 MineWeapon();
             }
@@ -785,12 +785,12 @@ public class Player : MonoBehaviour
         // plays and lastShotTime is untouched.
         if (BreakShot()) { return; }
 
-        bool IsRocketLauncher = weaponData.isRocketLauncher;
-        bool IsShotGun = weaponData.isShotgun;
+        bool isRocketLauncher = weaponData.isRocketLauncher;
+        bool isShotgun = weaponData.isShotgun;
         bool isMeleeFlame = weaponData.isMeleeFlameAttack;
 
         bool playerHasAmmo = true;
-        if (IsRocketLauncher ? rocketAmmo <= 0 : ammo <= 0) { playerHasAmmo = false; }
+        if (isRocketLauncher ? rocketAmmo <= 0 : ammo <= 0) { playerHasAmmo = false; }
 
 
 
@@ -827,7 +827,7 @@ public class Player : MonoBehaviour
         }
         
         lastShotTime = Time.time;
-        if (IsRocketLauncher)
+        if (isRocketLauncher)
         {
 
             rocketAmmo--;
@@ -847,7 +847,7 @@ public class Player : MonoBehaviour
         int[] npcIds = new int[shotCount];
         int[] hitShields = new int[shotCount];
 
-        void OnRayHitTheNps(NPC npc, RaycastHit hit, bool isRocket, int index, int hitShield)
+        void OnRayHitNpc(NPC npc, RaycastHit hit, bool isRocket, int index, int hitShield)
         {
             if(npc.type != 0)
             {
@@ -870,12 +870,12 @@ public class Player : MonoBehaviour
             SetPacketData(index, hitFlag, hit.point, root.name, npc.GetID(), hitShield);
         }
 
-        void SetPacketData(int index, int hitFlag, Vector3 hitPoint, string nameOfUnit, int npsId, int hitShield)
+        void SetPacketData(int index, int hitFlag, Vector3 hitPoint, string nameOfUnit, int npcId, int hitShield)
         {
             hitFlags[index] = hitFlag;
             hitPoints[index] = hitPoint;
             names[index] = nameOfUnit;
-            npcIds[index] = npsId;
+            npcIds[index] = npcId;
             hitShields[index] = hitShield;
         }
 
@@ -893,7 +893,7 @@ public class Player : MonoBehaviour
             // shotguns, whose pellets always scatter.
             Vector2 randomizedPoint = crosshair + spread;
 
-            if (IsAiming && !IsShotGun) // For shot gun, shoot randomly
+            if (IsAiming && !isShotgun) // For shot gun, shoot randomly
             {
                 randomizedPoint = crosshair;
             }
@@ -914,7 +914,7 @@ public class Player : MonoBehaviour
                 }
                 if (hit.transform.root.TryGetComponent(out NPC npc))
                 {
-                    OnRayHitTheNps(npc, hit, IsRocketLauncher, i, hitShield);
+                    OnRayHitNpc(npc, hit, isRocketLauncher, i, hitShield);
                 }
                 else
                 {//Hit Environment
@@ -943,8 +943,8 @@ public class Player : MonoBehaviour
     /// </summary>
     public float CalculateWeaponDamage(Vector3 PlayerPos, Vector3 NPCPos, int maxDamage, int effectiveRange, int hitFlag)
     {
-        float distanceFormNpc = Vector3.Distance(PlayerPos, NPCPos);
-        return maxDamage * CalcDamage(effectiveRange, (int)distanceFormNpc) * (hitFlag / 100f);
+        float distanceFromNpc = Vector3.Distance(PlayerPos, NPCPos);
+        return maxDamage * CalcDamage(effectiveRange, (int)distanceFromNpc) * (hitFlag / 100f);
     }
 
     /// <summary>
@@ -958,11 +958,11 @@ public class Player : MonoBehaviour
         return Mathf.Log10((10.0f / effectiveRange) * remaining);
     }
 
-    public void ApplyDamage(RaycastHit hit, int npcID, float calculatedDamage, int hitFlag)
+    public void ApplyDamage(RaycastHit hit, int npcType, float calculatedDamage, int hitFlag)
     {
 
         string effect;
-        switch (npcID)
+        switch (npcType)
         {
             case 3:
                 // NPC type 3 shows sparks only when its shield was hit; type 9 always shows
@@ -991,7 +991,7 @@ public class Player : MonoBehaviour
                 CreateDamageText(hit, hitFlag, calculatedDamage);
             }
         }
-        CreateHitEffects(effect, hit, npcID, calculatedDamage);
+        CreateHitEffects(effect, hit, npcType, calculatedDamage);
     }
 
     private void CreateDamageText(RaycastHit hit, int hitFlag, float calculatedDamage = 0)
@@ -1065,16 +1065,16 @@ public class Player : MonoBehaviour
         }
     }
 
-    private void CreateHitEffects(string effect, RaycastHit hit,int npcID, float estimatedDamage)
+    private void CreateHitEffects(string effect, RaycastHit hit,int npcType, float estimatedDamage)
     {
         GameObject hitEffect = NetworkPooler.Instance.PooledInstantiate(effect, hit.point, Quaternion.identity);
-        VisualEffect VFX = hitEffect.GetComponentInChildren<VisualEffect>();
+        VisualEffect visualEffect = hitEffect.GetComponentInChildren<VisualEffect>();
 
         Vector3 impactPointToPlayerPosition = (transform.position - hit.transform.position).normalized;
         // Faces the effect horizontally toward the shooter; the projection drops the vertical
         // part.
         hitEffect.transform.forward = Vector3.ProjectOnPlane(impactPointToPlayerPosition, Vector3.up);
-        if (VFX != null)
+        if (visualEffect != null)
         {
             Ray ray = new Ray(hit.point, Vector3.down);
             Vector4 color;
@@ -1084,9 +1084,9 @@ public class Player : MonoBehaviour
                 // under the hit. If nothing is found, it is left unchanged.
                 float heightOnTerrain = terrainRayCast.point.y;
                 heightOnTerrain -= 0.4f; // Applied here so change can be visualized before build
-                VFX.SetFloat("TerrainHeight", heightOnTerrain);
+                visualEffect.SetFloat("TerrainHeight", heightOnTerrain);
             }
-            switch (npcID)
+            switch (npcType)
             {
                 case 3:
                     color = Client.Instance.RedBloodColour * Client.Instance.colourIntensityModifier;
@@ -1102,16 +1102,16 @@ public class Player : MonoBehaviour
                     break;
             }
 
-            VFX.SetVector4(Client.Instance.bloodID, color);
+            visualEffect.SetVector4(Client.Instance.bloodID, color);
             // Damage outside the open range 0 to 250, including negative falloff results and NaN,
             // falls back to a rate of 40.
             float clampedDamage = estimatedDamage > 0 && estimatedDamage < 250 ? estimatedDamage : 40;
-            VFX.SetFloat(visualEffect_Rate, clampedDamage);
+            visualEffect.SetFloat(visualEffect_Rate, clampedDamage);
         }
 
         // Pooled objects without a VisualEffect are returned after 1 second, those with one after
         // 5.
-        NetworkPooler.Instance.PooledDestroy(effect, hitEffect, VFX == null? 1: 5);
+        NetworkPooler.Instance.PooledDestroy(effect, hitEffect, visualEffect == null? 1: 5);
     }
 
     private void HandleInput()
@@ -1196,19 +1196,19 @@ public class Player : MonoBehaviour
         {
             KeyCode key = (KeyCode)i;
             // Keys 1 to 6 map to inventory slots 18 to 23; Alpha3 gives slot 20.
-            int k = i - (int)KeyCode.Alpha1 + 18;
-            if (Input.GetKeyDown(key) && InventoryManager.Instance.inventoryItems[k] != -1)
+            int slot = i - (int)KeyCode.Alpha1 + 18;
+            if (Input.GetKeyDown(key) && InventoryManager.Instance.inventoryItems[slot] != -1)
             {
                 // With item 150 in the first equipment slot, the key previews a build instead of
                 // using the item.
                 if (InventoryManager.Instance.equipmentItems[0] == 150)
                 {
                     Debug.Log("Building");
-                    BuildMode.Instance.preview(InventoryManager.Instance.inventoryItems[k]);
+                    BuildMode.Instance.preview(InventoryManager.Instance.inventoryItems[slot]);
                 }
                 else
                 {
-                    PacketManager.sendClickItem(InventoryManager.Instance.inventoryItems[k], k);
+                    PacketManager.sendClickItem(InventoryManager.Instance.inventoryItems[slot], slot);
                 }
             }
         }
@@ -1362,10 +1362,10 @@ public class Player : MonoBehaviour
         return weaponData;
     }
 
-    private void ReloadWeapon(int ammoType, bool reloadState)
+    private void ReloadWeapon(int currentAmmo, bool reloadState)
     {
 
-        if (ammoType < weaponData.ammoClipAmount)
+        if (currentAmmo < weaponData.ammoClipAmount)
         {
             //Ensures Zoom is Cancelled when reloading
             if (IsAiming)
@@ -1397,9 +1397,9 @@ public class Player : MonoBehaviour
         CanAim = true;
         canReload = true;
         animator.speed = 1f;
-        var wController = currentWeapon.GetComponent<WeaponController>();
-        if (wController && currentWeapon != null){ 
-            wController.SetAnimatorSpeedToDefault();
+        var weaponController = currentWeapon.GetComponent<WeaponController>();
+        if (weaponController && currentWeapon != null){ 
+            weaponController.SetAnimatorSpeedToDefault();
         }
     }
 
