@@ -463,7 +463,7 @@ public class Player : MonoBehaviour
                 }
                 else
                 {
-                    HandleVictorySceenCanvas();
+                    HandleVictoryScreenCanvas();
                     UIManager.Instance.hideInterface(ESCAPE_MENU);
                     UIManager.Instance.ChatBox.UsingChatBox = false;
                 }
@@ -491,7 +491,7 @@ public class Player : MonoBehaviour
         }
     }
 
-    private void HandleVictorySceenCanvas()
+    private void HandleVictoryScreenCanvas()
     {
         if (!UIManager.Instance.IsGameLobbyCanvasesActive() && !UIManager.Instance.VictoryCanvas.activeSelf)
         {
