@@ -20,9 +20,9 @@ public class NameUIFollow : MonoBehaviour
         if (Player.Instance.GetPlayerFirstPersonCamera())
         {
             var planes = GeometryUtility.CalculateFrustumPlanes(Player.Instance.GetPlayerFirstPersonCamera());
-            var rootCollider = RootParentCollider.bounds;
+            var rootBounds = RootParentCollider.bounds;
 
-            var canSeeCollider = GeometryUtility.TestPlanesAABB(planes, rootCollider) &&
+            var canSeeCollider = GeometryUtility.TestPlanesAABB(planes, rootBounds) &&
                                  Vector3.Distance(RootParentCollider.gameObject.transform.position, Player.Instance.GetPlayerFirstPersonCameraPosition()) < 10;
             
             PlayersNameTag.enabled = canSeeCollider;
