@@ -55,7 +55,7 @@ public class RegisterMobileNumber : MonoBehaviour
         inputField.contentType = TMP_InputField.ContentType.Password;
         inputField.ForceLabelUpdate();
 
-        OnToggleNumberVisabilityPressed();
+        OnToggleNumberVisibilityPressed();
         // This default code is not tied to the dropdown selection; it changes only when a country
         // is picked.
         countryCodeText.SetText("+93");
@@ -69,7 +69,7 @@ public class RegisterMobileNumber : MonoBehaviour
         PopulateDropdown();
 
         submitButton.onClick.AddListener(OnSubmitPressed);
-        toggleNumberVisability.onClick.AddListener(OnToggleNumberVisabilityPressed);
+        toggleNumberVisability.onClick.AddListener(OnToggleNumberVisibilityPressed);
         closeMenuButton.onClick.AddListener(OnCloseMenuPressed);
         countryCodeDropdown.onValueChanged.AddListener(OnCountrySelected);
     }
@@ -148,7 +148,7 @@ public class RegisterMobileNumber : MonoBehaviour
         gameObject.SetActive(false);
     }
 
-    private void OnToggleNumberVisabilityPressed()
+    private void OnToggleNumberVisibilityPressed()
     {
         isVisible = !isVisible;
         toggleVisabilityIcon.sprite = isVisible ? visibleIcon : invisibleIcon;
