@@ -372,7 +372,7 @@ public class Client : MonoBehaviour
 
             switch (packetType)
             {
-                case 40: //loginresponse
+                case MessageID.Login: //loginresponse
                     {
                         Debug.Log("login response");
                         int LoginResponse = p.readByte();
@@ -420,10 +420,10 @@ public class Client : MonoBehaviour
                         {
                             UIManager.Instance.LoginMessage.text = "Error connecting to server.";
                         }
-                        lastPacketId = 40;
+                        lastPacketId = MessageID.Login;
                     }
                     break;
-                case 2: //Entity Update
+                case MessageID.NPCUpdate: //Entity Update
                     {
                         int npcId = p.readShort();
                         int worldId = p.readInt();
@@ -434,10 +434,10 @@ public class Client : MonoBehaviour
                         float xOffset = p.readFloat();
                         float zOffset = p.readFloat();
                         npcManager.processEntityUpdate(npcId, worldId, health, x, z, direction, xOffset, zOffset);
-                        lastPacketId = 2;
+                        lastPacketId = MessageID.NPCUpdate;
                     }
                     break;
-                case 3: //chatmessage
+                case MessageID.ChatMessage: //chatmessage
                     {
                         int npcId = p.readInt();
                         int chatColor = p.readInt();
@@ -450,21 +450,21 @@ public class Client : MonoBehaviour
                         GameObject chatBox = UIManager.Instance.getInterface<GameObject>("ChatBox");
                         chatBox.GetComponent<ChatBox>().SendMessageToChat(chatColor, message, playerName);
 
-                        lastPacketId = 3;
+                        lastPacketId = MessageID.ChatMessage;
                     }
                     break;
 
-                case 4: { //close socket
+                case MessageID.Logout: { //close socket
 
                         int check = p.readInt(); //close socket.
                         if (check == 1243953842)
                         {
                             GISocket.Instance.close();
                         }
-                        lastPacketId = 4;
+                        lastPacketId = MessageID.Logout;
                     }; break;
 
-                case 5: //show interface
+                case MessageID.OpenInterface: //show interface
 
                     string interfaceName = p.readLongString();
                     int show = p.readInt();
@@ -491,10 +491,10 @@ public class Client : MonoBehaviour
                             UIManager.Instance.showInterface(interfaceName);
                         }
                     }
-                    lastPacketId = 5;
+                    lastPacketId = MessageID.OpenInterface;
                     break;
 
-                case 6: //update client UI
+                case MessageID.SendFrame: //update client UI
                     {
                         string gameObjectName = p.readLongString();
                         string newValue = p.readLongString();
@@ -529,21 +529,21 @@ public class Client : MonoBehaviour
                                 img.sprite = OnDemandLoader.Load<Sprite>($"Sprites/{newValue}");
                             }
                         }
-                        lastPacketId = 6;
+                        lastPacketId = MessageID.SendFrame;
                     }
                     break;
 
-                case 7: //animation update
+                case MessageID.NPCAnimation: //animation update
                     {
                         int id = p.readShort();
                         string animation = p.readString();
                         if (!(npcManager is null))
                             npcManager.AnimationUpdate(id, animation);
-                        lastPacketId = 7;
+                        lastPacketId = MessageID.NPCAnimation;
                         break;
                     }
 
-                case 41: // ProjectileUpdate
+                case MessageID.PlayerProjectile: // ProjectileUpdate
                     int projectileId = p.readInt();
                     Vector3 position = new Vector3(p.readFloat(), p.readFloat(), p.readFloat());
                     string projectileName = p.readString();
@@ -551,10 +551,10 @@ public class Client : MonoBehaviour
                     if (playerManager is not null)
                         playerManager.ProcessProjectileUpdate(projectileId, position, projectileName);
 
-                    lastPacketId = 41;
+                    lastPacketId = MessageID.PlayerProjectile;
                     break;
 
-                case 42: //playerAppearanceUpdate
+                case MessageID.AppearanceUpdate: //playerAppearanceUpdate
                     {
                         int playerId = p.readInt();
                         string playerName = p.readString();
@@ -565,10 +565,10 @@ public class Client : MonoBehaviour
                         }
                         playerManager.ProcessAppearenceUpdate(playerId, playerName, equiptmentIDs[0]);
                         if (playerId == -1) InventoryManager.Instance.updateEquipment(equiptmentIDs, new int[] { 1, 1, 1, 1, 1, 1 });
-                        lastPacketId = 42;
+                        lastPacketId = MessageID.AppearanceUpdate;
                     }
                     break;
-                case 43: //play sound
+                case MessageID.Sound: //play sound
                     string sound = p.readLongString();
                     if (p.readByte() == 1)
                     {
@@ -579,9 +579,9 @@ public class Client : MonoBehaviour
                     }
                     else
                         AudioManager.Instance.playSound(sound, 1);
-                    lastPacketId = 43;
+                    lastPacketId = MessageID.Sound;
                     break;
-                case 44: //load gfx
+                case MessageID.Graphics: //load gfx
                     {
                         string gfx = p.readLongString();
                         float x2 = p.readFloat();
@@ -611,10 +611,10 @@ public class Client : MonoBehaviour
 
 
                         }
-                        lastPacketId = 44;
+                        lastPacketId = MessageID.Graphics;
                     }
                     break;
-                case 45: //PlayerUpdate
+                case MessageID.MainPlayerUpdate: //PlayerUpdate
                     {
                         float x3 = p.readFloat();
                         float z3 = p.readFloat();
@@ -628,10 +628,10 @@ public class Client : MonoBehaviour
                         int hitpoints = p.readInt();
 
                         Player.Instance.mainPlayerUpdate(x3, z3, direction, runningSpeedX, runningSpeedZ, localPlayerAnimationState, maxHitPoints, hitpoints);
-                        lastPacketId = 45;
+                        lastPacketId = MessageID.MainPlayerUpdate;
                     }
                     break;
-                case 46:
+                case MessageID.UpdateInventory:
                     for (int i = 0; i < 24; i++)
                     {
                         inventoryIDs[i] = p.readInt();
@@ -641,9 +641,9 @@ public class Client : MonoBehaviour
                         inventoryAmounts[i] = p.readInt();
                     }
                     InventoryManager.Instance.updateInventory(inventoryIDs, inventoryAmounts);
-                    lastPacketId = 46;
+                    lastPacketId = MessageID.UpdateInventory;
                     break;
-                case 47: //Ground Item update 
+                case MessageID.UpdateGroundItems: //Ground Item update 
 
                     int itemCounter = p.readInt();
                     int[] itemIDs = new int[itemCounter];
@@ -657,9 +657,9 @@ public class Client : MonoBehaviour
                         itemPos[i] = p.readInt();
                     }
                     GroundItemManager.Instance.UpdateGroundItems(itemCounter, itemIDs, itemAmounts, itemPos);
-                    lastPacketId = 47;
+                    lastPacketId = MessageID.UpdateGroundItems;
                     break;
-                case 48: //PlayerUpdateExtra
+                case MessageID.UpdateRemotePlayer: //PlayerUpdateExtra
 
                     int packetPlayerID = p.readInt();
                     float x4 = p.readFloat();
@@ -680,19 +680,19 @@ public class Client : MonoBehaviour
                     string siegePassLevel = p.readString();
 
                     playerManager.ProcessUpdate(packetPlayerID, x4, z4, x4offset, z4offset, speedX, direction2, username, maxHP, HP, walkSpeed, onCooldown, fullScodLevel, siegePassLevel);
-                    lastPacketId = 48;
+                    lastPacketId = MessageID.UpdateRemotePlayer;
                     break;
 
-                case 49: //projectiles coming from entities besides the player.
+                case MessageID.EnemyProjectile: //projectiles coming from entities besides the player.
                     int projectileNpcId = p.readInt();
                     int projectileWorldId = p.readInt();
                     string fileName = p.readString();
 
                     if (npcManager is not null){ npcManager.ProcessProjectileUpdate(projectileNpcId, projectileWorldId, fileName);}
-                    lastPacketId = 49;
+                    lastPacketId = MessageID.EnemyProjectile;
                     break;
 
-                case 50: //update Enviornment Lighting
+                case MessageID.RenderSettings: //update Enviornment Lighting
                     p.readFloat();
 
                     float r1 = p.readFloat();
@@ -728,19 +728,19 @@ public class Client : MonoBehaviour
 
                     Camera.main.backgroundColor = RenderSettings.fogColor;
 
-                    lastPacketId = 50;
+                    lastPacketId = MessageID.RenderSettings;
                     break;
 
-                case 18:
+                case MessageID.Knockback:
                     float knockbackAngle = p.readFloat();
                     float knockbackForceMultiplier = p.readFloat();
                     Player.Instance.knockbackTimer = Time.time;
                     Player.Instance.knockbackAngle = knockbackAngle;
                     Player.Instance.knockbackForceMultiplier = knockbackForceMultiplier;
-                    lastPacketId = 18;
+                    lastPacketId = MessageID.Knockback;
                     break;
 
-                case 19: //show arrow
+                case MessageID.PlayerPing: //show arrow
                 {
                     float nxx = p.readFloat();
                     float nyy = p.readFloat();
@@ -758,10 +758,10 @@ public class Client : MonoBehaviour
                     {
                         markerGo.transform.position = new Vector3(nxx, nyy, nzz);
                     }
-                    lastPacketId = 19;
+                    lastPacketId = MessageID.PlayerPing;
                 }
                 break;
-                case 20: //remove entity
+                case MessageID.ForceRemoveEntity: //remove entity
                     int idx = p.readShort();
                     if (idx >= 3194)
                     {
@@ -773,17 +773,17 @@ public class Client : MonoBehaviour
                         PlayerManager.Instance.RemovePlayerWithID(idx);
                     }
 
-                    lastPacketId = 20;
+                    lastPacketId = MessageID.ForceRemoveEntity;
                     break;
 
-                case 21: // spectatePlayer
+                case MessageID.SpectatePlayer: // spectatePlayer
 
                     int spectateID = p.readInt();
                     Player.Instance.spectatePlayer(spectateID);
-                    lastPacketId = 21;
+                    lastPacketId = MessageID.SpectatePlayer;
                     break;
 
-                case 22: //Death Camera start/end
+                case MessageID.DeathCamera: //Death Camera start/end
                     int hasDied = p.readByte();
                     if (hasDied == 1)
                     {
@@ -793,10 +793,10 @@ public class Client : MonoBehaviour
                     {
                         Player.Instance.CancelDeathCamera();
                     }
-                    lastPacketId = 22;
+                    lastPacketId = MessageID.DeathCamera;
                     break;
 
-                case 23: //ShakeCamera
+                case MessageID.CameraShake: //ShakeCamera
                     float amount = p.readFloat();
                     float duration = p.readFloat();
                     float fadeInTime = p.readFloat();
@@ -804,17 +804,17 @@ public class Client : MonoBehaviour
 
                     CameraShaker.Instance.ShakeOnce(amount, duration, fadeInTime, fadeOutTime);
 
-                    lastPacketId = 23;
+                    lastPacketId = MessageID.CameraShake;
                     break;
-                case 24: //Send Popup
+                case MessageID.FanFair: //Send Popup
                     {
                         var name = p.readString();
                         UnityEngine.Debug.Log(name);
                         UIManager.Instance.fanfairMessageQueue.Enqueue(name);
-                        lastPacketId = 24;
+                        lastPacketId = MessageID.FanFair;
                     }
                     break;
-                case 25: //playBloodParticle
+                case MessageID.BloodSplat: //playBloodParticle
                     {
                         float zDir = p.readFloat();
                         int worldId = p.readInt();
@@ -851,10 +851,10 @@ public class Client : MonoBehaviour
                         }
                         NetworkPooler.Instance.PooledDestroy(gfxNameBlood, go, vfx == null ? 1f : 5f);
 
-                        lastPacketId = 25;
+                        lastPacketId = MessageID.BloodSplat;
                         break;
                     }
-                case 26:
+                case MessageID.UpdateBankVault:
                     {
                         int[] vaultIds = new int[25];
                         int[] vaultAmounts = new int[25];
@@ -867,10 +867,10 @@ public class Client : MonoBehaviour
                             vaultAmounts[i] = p.readInt();
                         }
                         InventoryManager.Instance.updateBankVault(vaultIds, vaultAmounts);
-                        lastPacketId = 26;
+                        lastPacketId = MessageID.UpdateBankVault;
                     }
                     break;
-                case 27: //Game Instance Rooms
+                case MessageID.CreateGameRoom: //Game Instance Rooms
                     {
                         UIManager.Instance.DeleteGameRoomButtons();
                         int count = p.readInt();
@@ -887,11 +887,11 @@ public class Client : MonoBehaviour
                             GameRoomButton btn = Instantiate(OnDemandLoader.Load<GameRoomButton>("Prefabs/interfaces/GameInstance_Button"), Vector3.zero, Quaternion.identity, parent);
                             btn.AssignButtonInfo(name, playerCount, type == 0 ? 2 : 4);
                         }
-                        lastPacketId = 27;
+                        lastPacketId = MessageID.CreateGameRoom;
                     }
                     break;
 
-                case 28: //instance built.
+                case MessageID.EnterLobby: //instance built.
                     if (PortalVFX_Object != null)
                         PortalVFX_Object.SetActive(false);
                     Player.Instance.InSoloInstance = false;
@@ -902,10 +902,10 @@ public class Client : MonoBehaviour
                         Destroy(crypto.gameObject);
                     }
                     DroppedCryptoInInstance.Clear();
-                    lastPacketId = 28;
+                    lastPacketId = MessageID.EnterLobby;
                     break;
 
-                case 29:
+                case MessageID.CharacterSelectionStats:
                     //pregames stats
                     {
                         string character = p.readString();
@@ -936,27 +936,27 @@ public class Client : MonoBehaviour
                         player.playerController.MaxRunSpeed = runSpeed;
                         player.playerController.MaxWalkSpeed = walkSpeed1;
                         player.MaxHitPoints = (int)health;
-                        lastPacketId = 29;
+                        lastPacketId = MessageID.CharacterSelectionStats;
                     }
                     break;
 
-                case 30:
+                case MessageID.VictoryScreenTextColour:
                     {
                         int defeat = p.readInt();
                         UIManager.Instance.VictoryText.color = defeat == 0 ? Color.red : Color.green;
                         UIManager.Instance.victoryScreenAudioClip = defeat == 0 ? "SW_Defeat" : "SW_Victory";
-                        lastPacketId = 30;
+                        lastPacketId = MessageID.VictoryScreenTextColour;
                         break;
                     }
 
-                case 31:
+                case MessageID.UnderWaterTimer:
                     int maxDuration = p.readInt();
                     UIManager.Instance.UnderWaterSystem.gameObject.SetActive(true);
                     UIManager.Instance.UnderWaterSystem.MaxDuration = maxDuration;
-                    lastPacketId = 31;
+                    lastPacketId = MessageID.UnderWaterTimer;
                     break;
 
-                case 32:
+                case MessageID.InitNPC:
                     //InitialNPC Data
                     int entityId = p.readInt();
                     int maxHealth = p.readInt();
@@ -970,34 +970,34 @@ public class Client : MonoBehaviour
                     float speed = p.readFloat();
 
                     NPCManager.Instance.InitializeNpc(entityId, maxHealth, x5, z5, xOffset5, zOffset5, speed);
-                    lastPacketId = 32;
+                    lastPacketId = MessageID.InitNPC;
                     break;
 
-                case 33:
+                case MessageID.VoiceChat:
                     int commandType = p.readInt();
 
                     if (commandType == 1)
                     {
                         var text = p.readString();
                     }
-                    lastPacketId = 33;
+                    lastPacketId = MessageID.VoiceChat;
                     break;
 
-                case 34: //SoundEffectConstant
+                case MessageID.WeaponReloadSound: //SoundEffectConstant
                     string audioFileName = p.readLongString();
                     float volume = p.readFloat();
                     AudioManager.Instance.playSound(audioFileName, volume);
-                    lastPacketId = 34;
+                    lastPacketId = MessageID.WeaponReloadSound;
                     break;
 
-                case 35:
+                case MessageID.InGameInstance:
                     bool result = p.readInt() == 1;
 
                     UIManager.Instance.InGameInstance(result);
 
-                    lastPacketId = 35;
+                    lastPacketId = MessageID.InGameInstance;
                     break;
-                case 36:
+                case MessageID.GameInstanceStats:
 
                     var stats = UIManager.Instance.InGameStatsController;
                     //reset
@@ -1022,9 +1022,9 @@ public class Client : MonoBehaviour
                     }
 
 
-                    lastPacketId = 36;
+                    lastPacketId = MessageID.GameInstanceStats;
                     break;
-                case 37: //noclip
+                case MessageID.NoClip: //noclip
                     bool isNoClipping = p.readInt() == 1;
                     NoClipped = isNoClipping;
 
@@ -1047,10 +1047,10 @@ public class Client : MonoBehaviour
                     playerCanvas.SetActive(!isNoClipping);
                     quickInventory.SetActive(!isNoClipping);
 
-                    lastPacketId = 37;
+                    lastPacketId = MessageID.NoClip;
                     break;
 
-                case 38: //update sell weapons
+                case MessageID.SellListingExchange: //update sell weapons
                     int counter = p.readInt();
                     int[] itemIdsSell = new int[counter];
                     int[] teraCostsSell = new int[counter];
@@ -1063,10 +1063,10 @@ public class Client : MonoBehaviour
                         gPCostsSell[i] = p.readInt();
                     }
                     UIManager.Instance.WeaponExchangeController.UpdateSellItems(itemIdsSell, teraCostsSell, gPCostsSell);
-                    lastPacketId = 38;
+                    lastPacketId = MessageID.SellListingExchange;
                     break;
 
-                case 39: //update buy stats
+                case MessageID.BuyListingExchange: //update buy stats
                     {
                         int count = p.readInt();
                         int[] itemIdsBuy = new int[count];
@@ -1081,15 +1081,15 @@ public class Client : MonoBehaviour
                             names[i] = p.readString();
                         }
                         UIManager.Instance.WeaponExchangeController.UpdateBuyItems(itemIdsBuy, teraCostsBuy, gPCostsBuy, names);
-                        lastPacketId = 39;
+                        lastPacketId = MessageID.BuyListingExchange;
                     }
                     break;
 
-                case 51:
+                case MessageID.LoadScene:
                     string someString = p.readString();
                     break;
 
-                case 52: //Prize Chest Item Received
+                case MessageID.OpenPrizeChest: //Prize Chest Item Received
                     int[] itemIds = new int[40];
                     for (int i = 0; i < 40; i++)
                     {
@@ -1097,10 +1097,10 @@ public class Client : MonoBehaviour
                     }
 
                     PrizeChest.Instance.openChest(itemIds);
-                    lastPacketId = 52;
+                    lastPacketId = MessageID.OpenPrizeChest;
                     break;
 
-                case 53:
+                case MessageID.SetButtonEnabled:
                     {
                         string buttonName = p.readString();
                         bool enabled = p.readInt() == 1;
@@ -1113,10 +1113,10 @@ public class Client : MonoBehaviour
                                 imageComponent.color = enabled ? new Color(0.227f, 0.227f, 0.2274f) : new Color(0.5f, 0.0707f, 0.0707f);
                             }
                         }
-                        lastPacketId = 53;
+                        lastPacketId = MessageID.SetButtonEnabled;
                         break;
                     }
-                case 54: //Forge Controller Update
+                case MessageID.ForgingData: //Forge Controller Update
                     {
                         ForgeController.siegePassTier = p.readInt();
                         for (int i = 0; i < 7; i++)
