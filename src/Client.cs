@@ -426,29 +426,29 @@ public class Client : MonoBehaviour
                 case MessageID.NPCUpdate: //Entity Update
                     {
                         int npcId = p.readShort();
-                        int worldId = p.readInt();
-                        int health = p.readByte();
+                        int flags = p.readInt();
+                        int npcType = p.readByte();
                         float x = p.readFloat();
                         float z = p.readFloat();
-                        int direction = p.readByte();
-                        float xOffset = p.readFloat();
-                        float zOffset = p.readFloat();
-                        npcManager.processEntityUpdate(npcId, worldId, health, x, z, direction, xOffset, zOffset);
+                        int deltaMultiplier = p.readByte();
+                        float face = p.readFloat();
+                        float normalizedHealth = p.readFloat();
+                        npcManager.processEntityUpdate(npcId, flags, npcType, x, z, deltaMultiplier, face, normalizedHealth);
                         lastPacketId = MessageID.NPCUpdate;
                     }
                     break;
                 case MessageID.ChatMessage: //chatmessage
                     {
                         int npcId = p.readInt();
-                        int chatColor = p.readInt();
-                        string message = p.readString();
-                        string playerName = p.readString();
+                        int rank = p.readInt();
+                        string senderName = p.readString();
+                        string chatText = p.readString();
 
-                        if (message != "")
-                            PopSpeechBubble(npcId, Player.Instance.GetID(), playerName);
+                        if (senderName != "")
+                            PopSpeechBubble(npcId, Player.Instance.GetID(), chatText);
 
                         GameObject chatBox = UIManager.Instance.getInterface<GameObject>("ChatBox");
-                        chatBox.GetComponent<ChatBox>().SendMessageToChat(chatColor, message, playerName);
+                        chatBox.GetComponent<ChatBox>().SendMessageToChat(rank, senderName, chatText);
 
                         lastPacketId = MessageID.ChatMessage;
                     }
@@ -545,11 +545,11 @@ public class Client : MonoBehaviour
 
                 case MessageID.PlayerProjectile: // ProjectileUpdate
                     int projectileId = p.readInt();
-                    Vector3 position = new Vector3(p.readFloat(), p.readFloat(), p.readFloat());
+                    Vector3 direction = new Vector3(p.readFloat(), p.readFloat(), p.readFloat());
                     string projectileName = p.readString();
 
                     if (playerManager is not null)
-                        playerManager.ProcessProjectileUpdate(projectileId, position, projectileName);
+                        playerManager.ProcessProjectileUpdate(projectileId, direction, projectileName);
 
                     lastPacketId = MessageID.PlayerProjectile;
                     break;
@@ -557,13 +557,13 @@ public class Client : MonoBehaviour
                 case MessageID.AppearanceUpdate: //playerAppearanceUpdate
                     {
                         int playerId = p.readInt();
-                        string playerName = p.readString();
+                        string skinName = p.readString();
 
                         for (int i = 0; i < 6; i++)
                         {
                             equiptmentIDs[i] = p.readInt();
                         }
-                        playerManager.ProcessAppearenceUpdate(playerId, playerName, equiptmentIDs[0]);
+                        playerManager.ProcessAppearenceUpdate(playerId, skinName, equiptmentIDs[0]);
                         if (playerId == -1) InventoryManager.Instance.updateEquipment(equiptmentIDs, new int[] { 1, 1, 1, 1, 1, 1 });
                         lastPacketId = MessageID.AppearanceUpdate;
                     }
@@ -616,18 +616,18 @@ public class Client : MonoBehaviour
                     break;
                 case MessageID.MainPlayerUpdate: //PlayerUpdate
                     {
-                        float x3 = p.readFloat();
-                        float z3 = p.readFloat();
-                        int direction = p.readByte();
+                        float reloadTime = p.readFloat();
+                        float reloadSpeedMultiplier = p.readFloat();
+                        int rocketAmmo = p.readByte();
 
-                        int runningSpeedX = p.readInt();
-                        int runningSpeedZ = p.readInt();
+                        int ammo = p.readInt();
+                        int health = p.readInt();
 
-                        string localPlayerAnimationState = p.readString();
-                        int maxHitPoints = p.readInt();
-                        int hitpoints = p.readInt();
+                        string animation = p.readString();
+                        int score = p.readInt();
+                        int damage = p.readInt();
 
-                        Player.Instance.mainPlayerUpdate(x3, z3, direction, runningSpeedX, runningSpeedZ, localPlayerAnimationState, maxHitPoints, hitpoints);
+                        Player.Instance.mainPlayerUpdate(reloadTime, reloadSpeedMultiplier, rocketAmmo, ammo, health, animation, score, damage);
                         lastPacketId = MessageID.MainPlayerUpdate;
                     }
                     break;
@@ -647,48 +647,48 @@ public class Client : MonoBehaviour
 
                     int itemCounter = p.readInt();
                     int[] itemIDs = new int[itemCounter];
-                    int[] itemAmounts = new int[itemCounter];
-                    int[] itemPos = new int[itemCounter];
+                    int[] itemXs = new int[itemCounter];
+                    int[] itemZs = new int[itemCounter];
 
                     for (int i = 0; i < itemCounter; i++)
                     {
                         itemIDs[i] = p.readInt();
-                        itemAmounts[i] = p.readInt();
-                        itemPos[i] = p.readInt();
+                        itemXs[i] = p.readInt();
+                        itemZs[i] = p.readInt();
                     }
-                    GroundItemManager.Instance.UpdateGroundItems(itemCounter, itemIDs, itemAmounts, itemPos);
+                    GroundItemManager.Instance.UpdateGroundItems(itemCounter, itemIDs, itemXs, itemZs);
                     lastPacketId = MessageID.UpdateGroundItems;
                     break;
                 case MessageID.UpdateRemotePlayer: //PlayerUpdateExtra
 
                     int packetPlayerID = p.readInt();
-                    float x4 = p.readFloat();
-                    float z4 = p.readFloat();
-                    float x4offset = p.readFloat();
-                    float z4offset = p.readFloat();
-                    float speedX = p.readFloat();
-                    int direction2 = p.readInt();
+                    float posX = p.readFloat();
+                    float posY = p.readFloat();
+                    float posZ = p.readFloat();
+                    float rotationY = p.readFloat();
+                    float lookAngle = p.readFloat();
+                    int hitPoints = p.readInt();
 
                     string username = p.readString();
 
-                    float maxHP = p.readFloat();
-                    float HP = p.readFloat();
-                    float walkSpeed = p.readFloat();
+                    float animX = p.readFloat();
+                    float animZ = p.readFloat();
+                    float magnitude = p.readFloat();
 
-                    int onCooldown = p.readByte();
-                    string fullScodLevel = p.readString();
-                    string siegePassLevel = p.readString();
+                    int actionFlags = p.readByte();
+                    string forceAnim = p.readString();
+                    string voiceID = p.readString();
 
-                    playerManager.ProcessUpdate(packetPlayerID, x4, z4, x4offset, z4offset, speedX, direction2, username, maxHP, HP, walkSpeed, onCooldown, fullScodLevel, siegePassLevel);
+                    playerManager.ProcessUpdate(packetPlayerID, posX, posY, posZ, rotationY, lookAngle, hitPoints, username, animX, animZ, magnitude, actionFlags, forceAnim, voiceID);
                     lastPacketId = MessageID.UpdateRemotePlayer;
                     break;
 
                 case MessageID.EnemyProjectile: //projectiles coming from entities besides the player.
                     int projectileNpcId = p.readInt();
-                    int projectileWorldId = p.readInt();
+                    int targetPlayerId = p.readInt();
                     string fileName = p.readString();
 
-                    if (npcManager is not null){ npcManager.ProcessProjectileUpdate(projectileNpcId, projectileWorldId, fileName);}
+                    if (npcManager is not null){ npcManager.ProcessProjectileUpdate(projectileNpcId, targetPlayerId, fileName);}
                     lastPacketId = MessageID.EnemyProjectile;
                     break;
 
@@ -959,17 +959,17 @@ public class Client : MonoBehaviour
                 case MessageID.InitNPC:
                     //InitialNPC Data
                     int entityId = p.readInt();
-                    int maxHealth = p.readInt();
+                    int weaponId = p.readInt();
 
-                    float x5 = p.readFloat();
-                    float z5 = p.readFloat();
+                    float moveSpeed = p.readFloat();
+                    float scale = p.readFloat();
 
-                    float xOffset5 = p.readFloat();
-                    float zOffset5 = p.readFloat();
+                    float hue = p.readFloat();
+                    float saturation = p.readFloat();
 
-                    float speed = p.readFloat();
+                    float brightness = p.readFloat();
 
-                    NPCManager.Instance.InitializeNpc(entityId, maxHealth, x5, z5, xOffset5, zOffset5, speed);
+                    NPCManager.Instance.InitializeNpc(entityId, weaponId, moveSpeed, scale, hue, saturation, brightness);
                     lastPacketId = MessageID.InitNPC;
                     break;
 
@@ -991,9 +991,9 @@ public class Client : MonoBehaviour
                     break;
 
                 case MessageID.InGameInstance:
-                    bool result = p.readInt() == 1;
+                    bool insideInstance = p.readInt() == 1;
 
-                    UIManager.Instance.InGameInstance(result);
+                    UIManager.Instance.InGameInstance(insideInstance);
 
                     lastPacketId = MessageID.InGameInstance;
                     break;
@@ -1006,19 +1006,19 @@ public class Client : MonoBehaviour
                         Destroy(item.gameObject);
                     }
                     int arrayLength = p.readInt();
-                    int winCond = p.readInt();
-                    int result1 = p.readInt();
+                    int currentWave = p.readInt();
+                    int livesRemaining = p.readInt();
 
-                    stats.SetData(result1, winCond);
+                    stats.SetData(livesRemaining, currentWave);
 
                     for (int i = 0; i < arrayLength; i++)
                     {
                         string name = p.readString();
-                        int eliminations = p.readInt();
-                        int deaths = p.readInt();
-                        int assists = p.readInt();
+                        int damage = p.readInt();
+                        int headshots = p.readInt();
+                        int kills = p.readInt();
                         var newPlayerInGameStat = Instantiate(stats.InGameStatsPrefab, stats.PlayerStatsParent);
-                        newPlayerInGameStat.SetData(name, eliminations, deaths, assists);
+                        newPlayerInGameStat.SetData(name, damage, headshots, kills);
                     }
 
 
@@ -1053,16 +1053,16 @@ public class Client : MonoBehaviour
                 case MessageID.SellListingExchange: //update sell weapons
                     int counter = p.readInt();
                     int[] itemIdsSell = new int[counter];
-                    int[] teraCostsSell = new int[counter];
-                    int[] gPCostsSell = new int[counter];
+                    int[] amountsSell = new int[counter];
+                    int[] pricesSell = new int[counter];
 
                     for (int i = 0; i < counter; i++)
                     {
                         itemIdsSell[i] = p.readInt();
-                        teraCostsSell[i] = p.readInt();
-                        gPCostsSell[i] = p.readInt();
+                        amountsSell[i] = p.readInt();
+                        pricesSell[i] = p.readInt();
                     }
-                    UIManager.Instance.WeaponExchangeController.UpdateSellItems(itemIdsSell, teraCostsSell, gPCostsSell);
+                    UIManager.Instance.WeaponExchangeController.UpdateSellItems(itemIdsSell, amountsSell, pricesSell);
                     lastPacketId = MessageID.SellListingExchange;
                     break;
 
@@ -1070,17 +1070,17 @@ public class Client : MonoBehaviour
                     {
                         int count = p.readInt();
                         int[] itemIdsBuy = new int[count];
-                        int[] teraCostsBuy = new int[count];
-                        int[] gPCostsBuy = new int[count];
-                        string[] names = new string[count];
+                        int[] amountsBuy = new int[count];
+                        int[] pricesBuy = new int[count];
+                        string[] sellerNames = new string[count];
                         for (int i = 0; i < count; i++)
                         {
                             itemIdsBuy[i] = p.readInt();
-                            teraCostsBuy[i] = p.readInt();
-                            gPCostsBuy[i] = p.readInt();
-                            names[i] = p.readString();
+                            amountsBuy[i] = p.readInt();
+                            pricesBuy[i] = p.readInt();
+                            sellerNames[i] = p.readString();
                         }
-                        UIManager.Instance.WeaponExchangeController.UpdateBuyItems(itemIdsBuy, teraCostsBuy, gPCostsBuy, names);
+                        UIManager.Instance.WeaponExchangeController.UpdateBuyItems(itemIdsBuy, amountsBuy, pricesBuy, sellerNames);
                         lastPacketId = MessageID.BuyListingExchange;
                     }
                     break;
