@@ -160,15 +160,15 @@ public class Client : MonoBehaviour
     {
         Instance = this;
         Instantiate(UIObjects);
-        var temp = "World";
+        var sceneName = "World";
         if (MapSelection == MAPS.SiegeWorldsMap)
         {
-            temp = "SiegeWorldsMap";
+            sceneName = "SiegeWorldsMap";
         }
 
-        if (!SceneManager.GetSceneByName(temp).isLoaded)
+        if (!SceneManager.GetSceneByName(sceneName).isLoaded)
         {
-            SceneManager.LoadScene(temp, LoadSceneMode.Additive);
+            SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
         }
     }
     private void Start()
@@ -271,7 +271,7 @@ public class Client : MonoBehaviour
         OnScreenKeyboard.Instance.isPassWordField = UIManager.Instance.ChatInputField.contentType == TMP_InputField.ContentType.Password;
     }
 
-    bool tempbool;
+    bool playerRendererDisabled;
     private void EditorToggleHideHUD()
     {
         if (Input.GetKeyDown(KeyCode.H))
@@ -286,8 +286,8 @@ public class Client : MonoBehaviour
                 chatBoxCanvas.SetActive(!chatBoxCanvas.activeSelf);
                 quickInventory.SetActive(!quickInventory.activeSelf);
 
-                tempbool = !tempbool;
-                Player.Instance.OnlyCastPlayerShadows(tempbool, "PlayerUI");
+                playerRendererDisabled = !playerRendererDisabled;
+                Player.Instance.OnlyCastPlayerShadows(playerRendererDisabled, "PlayerUI");
             }
         }
     }
@@ -317,9 +317,9 @@ public class Client : MonoBehaviour
             {
                 if (available >= 4)
                 {
-                    byte[] longByte = new byte[4];
-                    stream.readInputStream(ref longByte, 4);
-                    pktSize = ((longByte[0] & 0xff) << 24) | ((longByte[1] & 0xff) << 16) | ((longByte[2] & 0xff) << 8) | (longByte[3] & 0xff);
+                    byte[] sizeBytes = new byte[4];
+                    stream.readInputStream(ref sizeBytes, 4);
+                    pktSize = ((sizeBytes[0] & 0xff) << 24) | ((sizeBytes[1] & 0xff) << 16) | ((sizeBytes[2] & 0xff) << 8) | (sizeBytes[3] & 0xff);
                     pktSize -= 4;
                     available -= 4;
                 }
@@ -337,8 +337,8 @@ public class Client : MonoBehaviour
                     byte[] data = new byte[pktSize];
                     stream.readInputStream(ref data, pktSize);
                     pktSize = -1;
-                    Packet mypacket = new Packet(data);
-                    processPacket(mypacket);
+                    Packet packet = new Packet(data);
+                    processPacket(packet);
                     return true;
                 }
                 return false;
@@ -584,16 +584,16 @@ public class Client : MonoBehaviour
                 case MessageID.Graphics: //load gfx
                     {
                         string gfx = p.readLongString();
-                        float x2 = p.readFloat();
-                        float y2 = p.readFloat();
-                        float z2 = p.readFloat();
+                        float x = p.readFloat();
+                        float y = p.readFloat();
+                        float z = p.readFloat();
                         int parent = p.readInt();
 
-                        GameObject go3 = OnDemandLoader.Load<GameObject>("gfx/" + gfx);
-                        if (go3 != null)
+                        GameObject gfxPrefab = OnDemandLoader.Load<GameObject>("gfx/" + gfx);
+                        if (gfxPrefab != null)
                         {
-                            GameObject go = Instantiate(go3);
-                            go.transform.position = new Vector3(x2, y2, z2);
+                            GameObject go = Instantiate(gfxPrefab);
+                            go.transform.position = new Vector3(x, y, z);
                             if (go.transform.TryGetComponent<FractionalCryptoDrop>(out var cryptoComponent))
                             {
                                 cryptoComponent.targetPlayer = Player.Instance.PlayerEntity;
@@ -602,10 +602,10 @@ public class Client : MonoBehaviour
 
                             if (parent != -1 && parent < 3194)
                             {
-                                var @player = PlayerManager.Instance.GetPlayer(parent);
-                                if (@player != null)
+                                var player = PlayerManager.Instance.GetPlayer(parent);
+                                if (player != null)
                                 {
-                                    go.transform.parent = @player.transform;
+                                    go.transform.parent = player.transform;
                                 }
                             }
 
@@ -695,15 +695,15 @@ public class Client : MonoBehaviour
                 case MessageID.RenderSettings: //update Enviornment Lighting
                     p.readFloat();
 
-                    float r1 = p.readFloat();
-                    float g1 = p.readFloat();
-                    float b1 = p.readFloat();
+                    float ambientR = p.readFloat();
+                    float ambientG = p.readFloat();
+                    float ambientB = p.readFloat();
 
-                    float llInten = p.readFloat();
+                    float lightIntensity = p.readFloat();
 
-                    float r2 = p.readFloat();
-                    float g2 = p.readFloat();
-                    float b2 = p.readFloat();
+                    float lightR = p.readFloat();
+                    float lightG = p.readFloat();
+                    float lightB = p.readFloat();
 
                     float density = p.readFloat();
 
@@ -712,15 +712,15 @@ public class Client : MonoBehaviour
                     float fogB = p.readFloat();
 
                     RenderSettings.ambientMode = UnityEngine.Rendering.AmbientMode.Flat;
-                    RenderSettings.ambientSkyColor = new Color(r1, g1, b1);
+                    RenderSettings.ambientSkyColor = new Color(ambientR, ambientG, ambientB);
                     RenderSettings.fog = true;
 
 
                     var light = GameObject.Find("Light")?.GetComponent<Light>();
                     if (light)
                     {
-                        light.intensity = llInten;
-                        light.color = new Color(r2, g2, b2);
+                        light.intensity = lightIntensity;
+                        light.color = new Color(lightR, lightG, lightB);
                     }
 
                     RenderSettings.fogDensity = density;
@@ -742,9 +742,9 @@ public class Client : MonoBehaviour
 
                 case MessageID.PlayerPing: //show arrow
                 {
-                    float nxx = p.readFloat();
-                    float nyy = p.readFloat();
-                    float nzz = p.readFloat();
+                    float x = p.readFloat();
+                    float y = p.readFloat();
+                    float z = p.readFloat();
                     string follow = p.readString();
                     GameObject markerGo = Instantiate(OnDemandLoader.Load<GameObject>("gfx/marker"));
                     var followGO = GameObject.Find(follow);
@@ -756,7 +756,7 @@ public class Client : MonoBehaviour
                     }
                     else
                     {
-                        markerGo.transform.position = new Vector3(nxx, nyy, nzz);
+                        markerGo.transform.position = new Vector3(x, y, z);
                     }
                     lastPacketId = MessageID.PlayerPing;
                 }
@@ -915,7 +915,7 @@ public class Client : MonoBehaviour
                         float damageReducedMultiplier = p.readFloat();
                         float normalizedDamageReducedMultiplier = 1 + (1 - damageReducedMultiplier);
 
-                        float walkSpeed1 = p.readFloat();
+                        float walkSpeed = p.readFloat();
                         float runSpeed = p.readFloat();
                         float attackSpeed = p.readFloat();
                         float damage = p.readFloat();
@@ -931,10 +931,10 @@ public class Client : MonoBehaviour
                         pre.SetMoveSpeedStat(attackSpeed, runSpeed);
                         pre.SetDamageStat(damage);
 
-                        player.playerController.WalkSpeed = walkSpeed1;
+                        player.playerController.WalkSpeed = walkSpeed;
                         player.playerController.RunSpeed = runSpeed;
                         player.playerController.MaxRunSpeed = runSpeed;
-                        player.playerController.MaxWalkSpeed = walkSpeed1;
+                        player.playerController.MaxWalkSpeed = walkSpeed;
                         player.MaxHitPoints = (int)health;
                         lastPacketId = MessageID.CharacterSelectionStats;
                     }
@@ -1105,10 +1105,10 @@ public class Client : MonoBehaviour
                         string buttonName = p.readString();
                         bool enabled = p.readInt() == 1;
                         Debug.Log("button name: " + buttonName + " enabled: " + enabled);
-                        GameObject g = GameObject.Find(buttonName);
-                        if (g != null)
+                        GameObject buttonObject = GameObject.Find(buttonName);
+                        if (buttonObject != null)
                         {
-                            if (g.TryGetComponent<Image>(out Image imageComponent))
+                            if (buttonObject.TryGetComponent<Image>(out Image imageComponent))
                             {
                                 imageComponent.color = enabled ? new Color(0.227f, 0.227f, 0.2274f) : new Color(0.5f, 0.0707f, 0.0707f);
                             }
@@ -1122,10 +1122,10 @@ public class Client : MonoBehaviour
                         for (int i = 0; i < 7; i++)
                         {
                             ForgeController.oreCounts[i] = p.readInt();
-                            var g = GameObject.Find("ore_count_" + i);
-                            if (g != null)
+                            var oreCountObject = GameObject.Find("ore_count_" + i);
+                            if (oreCountObject != null)
                             {
-                                if (g.TryGetComponent<TextMeshProUGUI>(out TextMeshProUGUI textMeshProUGUI))
+                                if (oreCountObject.TryGetComponent<TextMeshProUGUI>(out TextMeshProUGUI textMeshProUGUI))
                                 {
                                     textMeshProUGUI.text = ForgeController.oreCounts[i].ToString();
                                 }
