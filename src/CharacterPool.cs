@@ -128,64 +128,64 @@ public class CharacterPool : MonoBehaviour
     {
         // skinName is the list position and also the suffix used to find the select object, so
         // entries have to stay in order from 0 to 41.
-        List<CharacterData> tmpCharacterData = new List<CharacterData>();
-        tmpCharacterData.Add(new CharacterData() { skinName = 0, selectionSkinName = "Angus Macaskill", root = GetObjectByInstanceId(0) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 1, selectionSkinName = "Bonnie Oakland", root = GetObjectByInstanceId(1) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 2, selectionSkinName = "Butch Cassidy", root = GetObjectByInstanceId(2) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 3, selectionSkinName = "Chalk", root = GetObjectByInstanceId(3) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 4, selectionSkinName = "Crazy Horse", root = GetObjectByInstanceId(4) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 5, selectionSkinName = "Doge Fan", root = GetObjectByInstanceId(5) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 6, selectionSkinName = "Dulla Bhatti", root = GetObjectByInstanceId(6) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 7, selectionSkinName = "Flamma", root = GetObjectByInstanceId(7) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 8, selectionSkinName = "Jeanette of Arc", root = GetObjectByInstanceId(8) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 9, selectionSkinName = "Koraka", root = GetObjectByInstanceId(9) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 10, selectionSkinName = "Lady Hao", root = GetObjectByInstanceId(10) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 11, selectionSkinName = "Lozen", root = GetObjectByInstanceId(11) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 12, selectionSkinName = "Mochizuki", root = GetObjectByInstanceId(12) });
+        List<CharacterData> characters = new List<CharacterData>();
+        characters.Add(new CharacterData() { skinName = 0, selectionSkinName = "Angus Macaskill", root = GetSelectObjectByIndex(0) });
+        characters.Add(new CharacterData() { skinName = 1, selectionSkinName = "Bonnie Oakland", root = GetSelectObjectByIndex(1) });
+        characters.Add(new CharacterData() { skinName = 2, selectionSkinName = "Butch Cassidy", root = GetSelectObjectByIndex(2) });
+        characters.Add(new CharacterData() { skinName = 3, selectionSkinName = "Chalk", root = GetSelectObjectByIndex(3) });
+        characters.Add(new CharacterData() { skinName = 4, selectionSkinName = "Crazy Horse", root = GetSelectObjectByIndex(4) });
+        characters.Add(new CharacterData() { skinName = 5, selectionSkinName = "Doge Fan", root = GetSelectObjectByIndex(5) });
+        characters.Add(new CharacterData() { skinName = 6, selectionSkinName = "Dulla Bhatti", root = GetSelectObjectByIndex(6) });
+        characters.Add(new CharacterData() { skinName = 7, selectionSkinName = "Flamma", root = GetSelectObjectByIndex(7) });
+        characters.Add(new CharacterData() { skinName = 8, selectionSkinName = "Jeanette of Arc", root = GetSelectObjectByIndex(8) });
+        characters.Add(new CharacterData() { skinName = 9, selectionSkinName = "Koraka", root = GetSelectObjectByIndex(9) });
+        characters.Add(new CharacterData() { skinName = 10, selectionSkinName = "Lady Hao", root = GetSelectObjectByIndex(10) });
+        characters.Add(new CharacterData() { skinName = 11, selectionSkinName = "Lozen", root = GetSelectObjectByIndex(11) });
+        characters.Add(new CharacterData() { skinName = 12, selectionSkinName = "Mochizuki", root = GetSelectObjectByIndex(12) });
         // Index 13 has an empty display name but still holds its place so the later indices stay
         // aligned.
-        tmpCharacterData.Add(new CharacterData() { skinName = 13, selectionSkinName = "", root = GetObjectByInstanceId(13) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 14, selectionSkinName = "Taka Nakano", root = GetObjectByInstanceId(14) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 15, selectionSkinName = "Pigtail Girl", root = GetObjectByInstanceId(15) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 16, selectionSkinName = "Ragnar", root = GetObjectByInstanceId(16) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 17, selectionSkinName = "Shi Yang", root = GetObjectByInstanceId(17) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 18, selectionSkinName = "Tlahucole", root = GetObjectByInstanceId(18) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 19, selectionSkinName = "Yaa Antesawa", root = GetObjectByInstanceId(19) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 20, selectionSkinName = "Zap", root = GetObjectByInstanceId(20) });
+        characters.Add(new CharacterData() { skinName = 13, selectionSkinName = "", root = GetSelectObjectByIndex(13) });
+        characters.Add(new CharacterData() { skinName = 14, selectionSkinName = "Taka Nakano", root = GetSelectObjectByIndex(14) });
+        characters.Add(new CharacterData() { skinName = 15, selectionSkinName = "Pigtail Girl", root = GetSelectObjectByIndex(15) });
+        characters.Add(new CharacterData() { skinName = 16, selectionSkinName = "Ragnar", root = GetSelectObjectByIndex(16) });
+        characters.Add(new CharacterData() { skinName = 17, selectionSkinName = "Shi Yang", root = GetSelectObjectByIndex(17) });
+        characters.Add(new CharacterData() { skinName = 18, selectionSkinName = "Tlahucole", root = GetSelectObjectByIndex(18) });
+        characters.Add(new CharacterData() { skinName = 19, selectionSkinName = "Yaa Antesawa", root = GetSelectObjectByIndex(19) });
+        characters.Add(new CharacterData() { skinName = 20, selectionSkinName = "Zap", root = GetSelectObjectByIndex(20) });
 
-        tmpCharacterData.Add(new CharacterData() { skinName = 21, selectionSkinName = "Knight", root = GetObjectByInstanceId(21) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 22, selectionSkinName = "Bruiser", root = GetObjectByInstanceId(22) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 23, selectionSkinName = "Tactician", root = GetObjectByInstanceId(23) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 24, selectionSkinName = "Druid", root = GetObjectByInstanceId(24) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 25, selectionSkinName = "Knight King", root = GetObjectByInstanceId(25) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 26, selectionSkinName = "Knight Queen", root = GetObjectByInstanceId(26) });
+        characters.Add(new CharacterData() { skinName = 21, selectionSkinName = "Knight", root = GetSelectObjectByIndex(21) });
+        characters.Add(new CharacterData() { skinName = 22, selectionSkinName = "Bruiser", root = GetSelectObjectByIndex(22) });
+        characters.Add(new CharacterData() { skinName = 23, selectionSkinName = "Tactician", root = GetSelectObjectByIndex(23) });
+        characters.Add(new CharacterData() { skinName = 24, selectionSkinName = "Druid", root = GetSelectObjectByIndex(24) });
+        characters.Add(new CharacterData() { skinName = 25, selectionSkinName = "Knight King", root = GetSelectObjectByIndex(25) });
+        characters.Add(new CharacterData() { skinName = 26, selectionSkinName = "Knight Queen", root = GetSelectObjectByIndex(26) });
 
-        tmpCharacterData.Add(new CharacterData() { skinName = 27, selectionSkinName = "Biker", root = GetObjectByInstanceId(27) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 28, selectionSkinName = "Fire Fighter", root = GetObjectByInstanceId(28) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 29, selectionSkinName = "Gangster", root = GetObjectByInstanceId(29) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 30, selectionSkinName = "Grandma", root = GetObjectByInstanceId(30) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 31, selectionSkinName = "Grandpa", root = GetObjectByInstanceId(31) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 32, selectionSkinName = "Hipster Girl", root = GetObjectByInstanceId(32) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 33, selectionSkinName = "Hipster Guy", root = GetObjectByInstanceId(33) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 34, selectionSkinName = "Jock", root = GetObjectByInstanceId(34) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 35, selectionSkinName = "Paramedic", root = GetObjectByInstanceId(35) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 36, selectionSkinName = "Punk Girl", root = GetObjectByInstanceId(36) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 37, selectionSkinName = "Punk Guy", root = GetObjectByInstanceId(37) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 38, selectionSkinName = "Engineer", root = GetObjectByInstanceId(38) });
+        characters.Add(new CharacterData() { skinName = 27, selectionSkinName = "Biker", root = GetSelectObjectByIndex(27) });
+        characters.Add(new CharacterData() { skinName = 28, selectionSkinName = "Fire Fighter", root = GetSelectObjectByIndex(28) });
+        characters.Add(new CharacterData() { skinName = 29, selectionSkinName = "Gangster", root = GetSelectObjectByIndex(29) });
+        characters.Add(new CharacterData() { skinName = 30, selectionSkinName = "Grandma", root = GetSelectObjectByIndex(30) });
+        characters.Add(new CharacterData() { skinName = 31, selectionSkinName = "Grandpa", root = GetSelectObjectByIndex(31) });
+        characters.Add(new CharacterData() { skinName = 32, selectionSkinName = "Hipster Girl", root = GetSelectObjectByIndex(32) });
+        characters.Add(new CharacterData() { skinName = 33, selectionSkinName = "Hipster Guy", root = GetSelectObjectByIndex(33) });
+        characters.Add(new CharacterData() { skinName = 34, selectionSkinName = "Jock", root = GetSelectObjectByIndex(34) });
+        characters.Add(new CharacterData() { skinName = 35, selectionSkinName = "Paramedic", root = GetSelectObjectByIndex(35) });
+        characters.Add(new CharacterData() { skinName = 36, selectionSkinName = "Punk Girl", root = GetSelectObjectByIndex(36) });
+        characters.Add(new CharacterData() { skinName = 37, selectionSkinName = "Punk Guy", root = GetSelectObjectByIndex(37) });
+        characters.Add(new CharacterData() { skinName = 38, selectionSkinName = "Engineer", root = GetSelectObjectByIndex(38) });
 
-        tmpCharacterData.Add(new CharacterData() { skinName = 39, selectionSkinName = "Ash", root = GetObjectByInstanceId(39) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 40, selectionSkinName = "Thorn", root = GetObjectByInstanceId(40) });
-        tmpCharacterData.Add(new CharacterData() { skinName = 41, selectionSkinName = "Rakshaz", root = GetObjectByInstanceId(41) });
+        characters.Add(new CharacterData() { skinName = 39, selectionSkinName = "Ash", root = GetSelectObjectByIndex(39) });
+        characters.Add(new CharacterData() { skinName = 40, selectionSkinName = "Thorn", root = GetSelectObjectByIndex(40) });
+        characters.Add(new CharacterData() { skinName = 41, selectionSkinName = "Rakshaz", root = GetSelectObjectByIndex(41) });
         // The list is built completely before it is assigned, so readers never see a half-filled
         // list.
-        listOfCharacter = tmpCharacterData;
+        listOfCharacter = characters;
     }
 
     /// <summary>
     /// Searches inactive children too, so hidden select entries are still found; an entry gives
     /// null if no child has the matching name.
     /// </summary>
-    private static GameObject GetObjectByInstanceId(int id)
+    private static GameObject GetSelectObjectByIndex(int id)
     {
         string name = string.Format("Character_{0}", id);
         // Throws if "Character_Select_Contents" is not in the scene when Awake runs.
