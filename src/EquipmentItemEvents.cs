@@ -12,12 +12,12 @@ using TMPro;
 public class EquipmentItemEvents : Selectable, IPointerDownHandler, IPointerUpHandler, IDragHandler, IPointerExitHandler
 {
     private int slotId;
-    private Vector3 original;
+    private Vector3 originalPosition;
 
 	protected override void Start()
 	{
 		base.Start();
-        original = gameObject.transform.position;
+        originalPosition = gameObject.transform.position;
         // The slot index comes from the GameObject name after its first 15 chars. Names have to
         // follow that pattern, or Parse throws.
         slotId = int.Parse(gameObject.name.Substring(15));
@@ -95,14 +95,14 @@ public class EquipmentItemEvents : Selectable, IPointerDownHandler, IPointerUpHa
 
         // Unequips only if the slot has moved no more than 3 units from where it started. A drop
         // further away is not treated as a click.
-        if(!(Vector3.Distance(transform.position, original) > 3f))
+        if(!(Vector3.Distance(transform.position, originalPosition) > 3f))
         {
             if(InventoryManager.Instance.equipmentItems[slotId] != -1)
                 PacketManager.sendUnequipItem(slotId);
         }
 
         // Always snaps back; the server's reply decides what actually ends up in the slot.
-        gameObject.transform.position = original;
+        gameObject.transform.position = originalPosition;
 
     }
 
