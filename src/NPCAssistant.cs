@@ -30,12 +30,12 @@ public class NPCAssistant
         trajectory.Normalize();
         
         // load projectile
-        Projectile g = OnDemandLoader.Load<Projectile>("projectiles/" + projectile);
+        Projectile projectilePrefab = OnDemandLoader.Load<Projectile>("projectiles/" + projectile);
 
         // create and fire projectile
-        if (g != null)
+        if (projectilePrefab != null)
         {
-            Projectile p = n.Instantiate2(g);
+            Projectile p = n.Instantiate2(projectilePrefab);
             // Instantiate returns the clone or throws, so p is always set here.
             p.name = projectile;
             if (p != null)
