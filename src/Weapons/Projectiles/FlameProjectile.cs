@@ -8,8 +8,8 @@ namespace Weapons.Projectiles
         private double destroyTime;
         private Transform _Origin;
         private string _Tag;
-        private bool status = false;
-        private InputHandler _Target;
+        private bool followingSpray = false;
+        private InputHandler _PlayerInput;
 
 
         private void Awake()
@@ -26,38 +26,38 @@ namespace Weapons.Projectiles
         
         /// <summary>
         /// Attaches the projectile to the player's "FlamethrowerSpray" child and reads input from
-        /// the player's InputHandler. Setting status lets FixedUpdate start following the spray.
+        /// the player's InputHandler. Setting followingSpray lets FixedUpdate start following the spray.
         /// </summary>
-        public void InstantiateOrigin(PlayerEntity player, Transform position, string nameTag)
+        public void InstantiateOrigin(PlayerEntity player, Transform projectileOrigin, string nameTag)
         {
-            _Origin = position.Find("FlamethrowerSpray");
+            _Origin = projectileOrigin.Find("FlamethrowerSpray");
             _Tag = nameTag;
             _Origin.gameObject.SetActive(true);
             
-            _Target = player.transform.GetComponent<InputHandler>();
+            _PlayerInput = player.transform.GetComponent<InputHandler>();
             destroyTime = Time.time + destroyDeltaTime;
-            status = true;
+            followingSpray = true;
         }
 
         private void FixedUpdate()
         {
-            if (!status) return;
+            if (!followingSpray) return;
 
-            if (!_Target) return;
+            if (!_PlayerInput) return;
 
             // While fire is held, the projectile copies the spray's pose every physics step. On
-            // release, status clears and the spray is hidden, so nothing more happens until
+            // release, followingSpray clears and the spray is hidden, so nothing more happens until
             // InstantiateOrigin is called again.
-            if (_Target.FireKeyPressed)
+            if (_PlayerInput.FireKeyPressed)
             {
-                var tranform1 = transform;
-                tranform1.position = _Origin.position;
-                tranform1.rotation = _Origin.rotation;
+                var projectileTransform = transform;
+                projectileTransform.position = _Origin.position;
+                projectileTransform.rotation = _Origin.rotation;
                 _Origin.gameObject.SetActive(true);
                 return;
             }
             
-            if (status) { status = false; }
+            if (followingSpray) { followingSpray = false; }
             _Origin.gameObject.SetActive(false);
         }
 
