@@ -17,9 +17,9 @@ namespace Util.Mesh
             // give -1.
             var groupDictionary = new Dictionary<string, GameObject>();
             // ToList snapshots the renderers before reparenting changes the hierarchy.
-            foreach (var meshFilter in gameObject.transform.GetComponentsInChildren<MeshRenderer>().ToList())
+            foreach (var meshRenderer in gameObject.transform.GetComponentsInChildren<MeshRenderer>().ToList())
             {
-                var materials = meshFilter.sharedMaterials;
+                var materials = meshRenderer.sharedMaterials;
                 List<int> materialIndexList = new List<int>();
                 foreach (var material in materials)
                 {
@@ -31,15 +31,15 @@ namespace Util.Mesh
                     materialKey += string.Format(" {0}", materialIndex);
                 GameObject materialObject;
                 if (groupDictionary.TryGetValue(materialKey, out materialObject))
-                    meshFilter.gameObject.transform.parent = materialObject.transform;
+                    meshRenderer.gameObject.transform.parent = materialObject.transform;
                 else
                 {
-                    var obj = new GameObject(materialKey);
+                    var groupObject = new GameObject(materialKey);
                     // Groups become direct children of this object. Assigning parent keeps each
                     // object's world pose.
-                    obj.transform.parent = transform;
-                    groupDictionary.Add(materialKey, obj);
-                    meshFilter.gameObject.transform.parent = obj.transform;
+                    groupObject.transform.parent = transform;
+                    groupDictionary.Add(materialKey, groupObject);
+                    meshRenderer.gameObject.transform.parent = groupObject.transform;
                 }
             }
         }
@@ -48,17 +48,17 @@ namespace Util.Mesh
         public void SortObjectsByMaterial()
         {
             var groupDictionary = new Dictionary<string, GameObject>();
-            var MeshFilters = new List<MeshRenderer>();
+            var meshRenderers = new List<MeshRenderer>();
             // Only direct children are scanned. They are collected first so reparenting does not
             // shift GetChild indices during iteration.
             for (int i = 0; i < transform.childCount; i++)
             {
-                var obj = transform.GetChild(i);
+                var child = transform.GetChild(i);
                 try
                 {
-                    var meshFilter = obj.GetComponent<MeshRenderer>();
-                    if (meshFilter)
-                        MeshFilters.Add(meshFilter);
+                    var meshRenderer = child.GetComponent<MeshRenderer>();
+                    if (meshRenderer)
+                        meshRenderers.Add(meshRenderer);
                 }
                 catch (System.Exception e)
                 {
@@ -66,9 +66,9 @@ namespace Util.Mesh
                 }
             }
 
-            foreach (var meshFilter in MeshFilters)
+            foreach (var meshRenderer in meshRenderers)
             {
-                var materials = meshFilter.sharedMaterials;
+                var materials = meshRenderer.sharedMaterials;
                 List<int> materialIndexList = new List<int>();
                 foreach (var material in materials)
                 {
@@ -80,13 +80,13 @@ namespace Util.Mesh
                     materialKey += string.Format(" {0}", materialIndex);
                 GameObject materialObject;
                 if (groupDictionary.TryGetValue(materialKey, out materialObject))
-                    meshFilter.gameObject.transform.parent = materialObject.transform;
+                    meshRenderer.gameObject.transform.parent = materialObject.transform;
                 else
                 {
-                    var obj = new GameObject(materialKey);
-                    obj.transform.parent = transform;
-                    groupDictionary.Add(materialKey, obj);
-                    meshFilter.gameObject.transform.parent = obj.transform;
+                    var groupObject = new GameObject(materialKey);
+                    groupObject.transform.parent = transform;
+                    groupDictionary.Add(materialKey, groupObject);
+                    meshRenderer.gameObject.transform.parent = groupObject.transform;
                 }
             }
         }
