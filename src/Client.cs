@@ -457,7 +457,7 @@ public class Client : MonoBehaviour
                 case MessageID.Logout: { //close socket
 
                         int check = p.readInt(); //close socket.
-                        if (check == 1243953842)
+                        if (check == Config.LOGOUT_KEY)
                         {
                             GISocket.Instance.close();
                         }
