@@ -27,8 +27,7 @@ public class Packet
 
     public int getType() 
     {
-        int packetType = readByte();
-        return packetType;
+        return readByte();
     }
 
     public int size() 
@@ -58,11 +57,11 @@ public class Packet
     // Reads a 16 bit integer from the packet
     public int readShort() 
     {
-        int val2 = 255 & payload[position + 1];
+        int byte1 = 255 & payload[position + 1];
         // Shift binds tighter than &, so this is (b << 8) masked; 0x12 0x34 gives 4660.
-        int val1 = 65280 & payload[position] << 8 ;
+        int byte0 = 65280 & payload[position] << 8 ;
         position += 2;
-        return val2 + val1;
+        return byte1 + byte0;
     
     }
 
@@ -70,13 +69,13 @@ public class Packet
     // Reads a 32 bit integer from the packet
     public int readInt() 
     {
-        int val4 = (255 & payload[position+3]);
-        int val3 = 65280 & payload[position+2] << 8 ;
-        int val2 = 16711680 & payload[position+1] << 16 ;
+        int byte3 = (255 & payload[position+3]);
+        int byte2 = 65280 & payload[position+2] << 8 ;
+        int byte1 = 16711680 & payload[position+1] << 16 ;
         // Big-endian: 00 00 01 00 reads as 256. A top bit of 1 gives a negative int.
-        int val1 = (255 & payload[position]) << 24 ;
+        int byte0 = (255 & payload[position]) << 24 ;
         position += 4;
-        return val4 + val3 + val2 + val1;
+        return byte3 + byte2 + byte1 + byte0;
     }
 
     // Reads an Ascii String prefixed by a one byte length.
