@@ -9,11 +9,11 @@ class RSDatLoader
 	/// </summary>
 	public Mesh loadModel(Packet p)
     {
-		int vertice_index = p.readInt();
-		int vertice_uv_index = p.readInt();
-		int normal_index = p.readInt();
-		int uv_index = p.readInt();
-		int colour_index = p.readInt();
+		int vertex_int_count = p.readInt();
+		int triangle_index_count = p.readInt();
+		int normal_int_count = p.readInt();
+		int uv_int_count = p.readInt();
+		int colour_int_count = p.readInt();
 
 		List<Vector3> vertices = new List<Vector3>();
 		List<int> triangles = new List<int>();
@@ -23,7 +23,7 @@ class RSDatLoader
 
 		int k = 0;
 		// Three ints make one vertex, so a count of 9 yields 3 vertices.
-		for (; k < vertice_index; k += 3)
+		for (; k < vertex_int_count; k += 3)
 		{
 			// Values are fixed-point thousandths. For example, 1500 becomes 1.5.
 			float x = p.readInt() / 1000f;
@@ -33,14 +33,13 @@ class RSDatLoader
 		}
 
 		k = 0;
-		for (; k < vertice_uv_index; k += 1)
+		for (; k < triangle_index_count; k += 1)
 		{
-			int a = p.readInt();
-			triangles.Add(a);
+			triangles.Add(p.readInt());
 		}
 
 		k = 0;
-		for (; k < normal_index; k += 3)
+		for (; k < normal_int_count; k += 3)
 		{
 			float x = p.readInt() / 1000f;
 			float y = p.readInt() / 1000f;
@@ -49,7 +48,7 @@ class RSDatLoader
 		}
 
 		k = 0;
-		for (; k < uv_index; k += 2)
+		for (; k < uv_int_count; k += 2)
 		{
 			float u = p.readInt() / 1000f;
 			float v = p.readInt() / 1000f;
@@ -57,7 +56,7 @@ class RSDatLoader
 		}
 
 		k = 0;
-		for (; k < colour_index; k += 3)
+		for (; k < colour_int_count; k += 3)
 		{
 			float r = p.readInt() / 1000f;
 			float g = p.readInt() / 1000f;
