@@ -15,13 +15,13 @@ public class MeshCloner : MonoBehaviour
     {
         foreach (GameObject building in GameObjects)
         {
-            var trans = building.transform;
-            var spawnedPartyPrefab =
-                Instantiate(preset, trans.position, trans.rotation);
+            var buildingTransform = building.transform;
+            var clone =
+                Instantiate(preset, buildingTransform.position, buildingTransform.rotation);
 
             // The clone has no parent, so copying localScale matches only when the source's
             // parents are unscaled.
-            spawnedPartyPrefab.transform.localScale = trans.localScale;
+            clone.transform.localScale = buildingTransform.localScale;
         }
     }
 }
