@@ -36,9 +36,9 @@ public class NetworkPooler : MonoBehaviour
                 try {
                     // Instances sit under the pooler and start inactive; a failed instantiate is
                     // logged, leaving that pool smaller than its size.
-                    GameObject obj = Instantiate(pool.prefab, transform);
-                    obj.SetActive(false);
-                    objectPool.Enqueue(obj);
+                    GameObject newObject = Instantiate(pool.prefab, transform);
+                    newObject.SetActive(false);
+                    objectPool.Enqueue(newObject);
                 } catch (System.Exception e) {
                     Debug.Log("Error: " + e.Message);
                 }
@@ -65,21 +65,21 @@ public class NetworkPooler : MonoBehaviour
         if (poolDictionary[tag].Count <= 0) {
             foreach (Pool pool in Pools) {
                 if (pool.tag == tag) {
-                    GameObject obj = Instantiate(pool.prefab);
-                    poolDictionary[tag].Enqueue(obj);
+                    GameObject newObject = Instantiate(pool.prefab);
+                    poolDictionary[tag].Enqueue(newObject);
                 }
             }
         }
         
         if (poolDictionary[tag].Count > 0) {
-            GameObject obj = poolDictionary[tag].Dequeue();
-            if (obj != null) {
-                obj.SetActive(true);
+            GameObject pooledObject = poolDictionary[tag].Dequeue();
+            if (pooledObject != null) {
+                pooledObject.SetActive(true);
                 // Detached from the pooler so the position and rotation below are world-space.
-                obj.transform.SetParent(null);
-                obj.transform.position = position;
-                obj.transform.rotation = rotation;
-                return obj;
+                pooledObject.transform.SetParent(null);
+                pooledObject.transform.position = position;
+                pooledObject.transform.rotation = rotation;
+                return pooledObject;
             }
         }
         
