@@ -256,8 +256,8 @@ public class CrosshairManager : MonoBehaviour
     /// <returns></returns>
     private IEnumerator HitMarker()
     {
-        float startTime = 0.0f;
-        float endTime = 0.75f;
+        float progress = 0.0f;
+        float duration = 0.75f;
 
         Color transparentColor = new Color(1.0f, 1.0f, 1.0f, 0.0f);
         Color normal = new Color(1.0f, 1.0f, 1.0f, 0.5f);
@@ -267,13 +267,13 @@ public class CrosshairManager : MonoBehaviour
 
         hitMarker.color = transparentColor;
 
-        // startTime runs from 0 to 1 over endTime seconds, about 0.75 s; because it is fed back
+        // progress runs from 0 to 1 over duration seconds, about 0.75 s; because it is fed back
         // into Lerp, the marker nears full colour and zero scale well before the end.
-        while (startTime < 1.0f)
+        while (progress < 1.0f)
         {
-            hitMarker.color = Color.Lerp(hitMarker.color, normal, startTime);
-            hitMarker.transform.localScale = Vector3.Lerp(hitMarker.transform.localScale, Vector3.zero, startTime);
-            startTime += Time.deltaTime / endTime;
+            hitMarker.color = Color.Lerp(hitMarker.color, normal, progress);
+            hitMarker.transform.localScale = Vector3.Lerp(hitMarker.transform.localScale, Vector3.zero, progress);
+            progress += Time.deltaTime / duration;
             yield return null;
         }
 
