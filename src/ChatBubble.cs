@@ -115,13 +115,13 @@ public class ChatBubble : MonoBehaviour
 
     IEnumerator FadeSpeechBubble(float startAlpha, float endAlpha, float maxDuration)
     {
-        float duration = 0;
-        // duration goes from 0 to 1 as the lerp factor, growing by deltaTime/maxDuration. For
+        float progress = 0;
+        // progress goes from 0 to 1 as the lerp factor, growing by deltaTime/maxDuration. For
         // example, 0.75 s at 60 fps takes about 45 frames.
-        while (duration < 1.0f)
+        while (progress < 1.0f)
         {
-            canvasGroup.alpha = Mathf.Lerp(startAlpha, endAlpha, duration);
-            duration += Time.deltaTime / maxDuration;
+            canvasGroup.alpha = Mathf.Lerp(startAlpha, endAlpha, progress);
+            progress += Time.deltaTime / maxDuration;
             yield return null;
         }
 
