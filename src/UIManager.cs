@@ -280,34 +280,34 @@ public class UIManager : MonoBehaviour
     private void FindAllUIElements()
     {
         //Link values on Text to the On Click Event
-        Button[] ButtonPressed = FindObjectsOfType<Button>();
-        for (int i = 0; i < ButtonPressed.Length; i++)
+        Button[] buttons = FindObjectsOfType<Button>();
+        for (int i = 0; i < buttons.Length; i++)
         {
-            Button targetButton = ButtonPressed[i];
+            Button targetButton = buttons[i];
             // The copy to a local makes each lambda capture its own button, not a shared loop
             // variable.
             targetButton.onClick.AddListener(() => ActionButton.ButtonPressed(targetButton.gameObject.name));
         }
         
-        TMP_Dropdown[] DropDownSelected = FindObjectsOfType<TMP_Dropdown>();
-        for (int i = 0; i < DropDownSelected.Length; i++)
+        TMP_Dropdown[] dropdowns = FindObjectsOfType<TMP_Dropdown>();
+        for (int i = 0; i < dropdowns.Length; i++)
         {
-            TMP_Dropdown targetDropDown = DropDownSelected[i];
+            TMP_Dropdown targetDropDown = dropdowns[i];
             targetDropDown.onValueChanged.AddListener(dropDownValue => ActionButton.DropdownValueChanged(targetDropDown));
         }
 
-        Toggle[] ToggleInteracted = FindObjectsOfType<Toggle>();
-        for (int i = 0; i < ToggleInteracted.Length; i++)
+        Toggle[] toggles = FindObjectsOfType<Toggle>();
+        for (int i = 0; i < toggles.Length; i++)
         {
-            Toggle targetToggle = ToggleInteracted[i];
+            Toggle targetToggle = toggles[i];
             targetToggle.onValueChanged.AddListener(toggleValue => ActionButton.ToggleValueChanged(targetToggle));
         }
         
-        Slider[] SliderInteracted = FindObjectsOfType<Slider>();
-        for (int i = 0; i < SliderInteracted.Length; i++)
+        Slider[] sliders = FindObjectsOfType<Slider>();
+        for (int i = 0; i < sliders.Length; i++)
         {
-            Slider targetSlider = SliderInteracted[i];
-            targetSlider.onValueChanged.AddListener(toggleValue => ActionButton.SliderValueChanged(targetSlider));
+            Slider targetSlider = sliders[i];
+            targetSlider.onValueChanged.AddListener(sliderValue => ActionButton.SliderValueChanged(targetSlider));
         }
     }
 
@@ -396,9 +396,9 @@ public class UIManager : MonoBehaviour
         //Kill message
         if (fanfairMessageQueue.Count > 0 && !fanfair_KillMessage.gameObject.activeInHierarchy)
         {
-            var fanfair = fanfairMessageQueue.Dequeue();
+            var message = fanfairMessageQueue.Dequeue();
             fanfair_KillMessage.gameObject.SetActive(true);
-            fanfair_KillMessage.SetText(fanfair);
+            fanfair_KillMessage.SetText(message);
         }
     }
 
@@ -668,8 +668,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void showInterface(string name)
     {
-        var obj = getInterface<GameObject>(name);
-        obj?.SetActive(true);
+        getInterface<GameObject>(name)?.SetActive(true);
 
         MostRecentCanvasOpenedName = name;
     }
@@ -682,8 +681,7 @@ public class UIManager : MonoBehaviour
             MostRecentCanvasOpenedName = "LoginScreen";
         }
         
-        var obj = getInterface<GameObject>(name);
-        obj?.SetActive(false);
+        getInterface<GameObject>(name)?.SetActive(false);
     }
     
     public void displayLoginScreen()
