@@ -101,7 +101,7 @@ public class InputHandler : MonoBehaviour
         GetMovementInputData();
         HandleLook(updatePlayer);
         HandleMove(updatePlayer);
-        HandeSway();
+        HandleSway();
         // The gamepad event component only runs while a gamepad is the active device.
         gamePadEvents.enabled = UsingGamePad;
     }
@@ -124,7 +124,7 @@ public class InputHandler : MonoBehaviour
         movementInputData.InputVectorY = updatePlayer ? move.y : 0;
     }
 
-    private void HandeSway()
+    private void HandleSway()
     {
         Vector2 sway = weaponSwayAction.ReadValue<Vector2>();
         weaponSwayData.SwayX = sway.x;
