@@ -23,14 +23,14 @@ public class InputMessageHandler : MonoBehaviour
     {
         // The icon set is chosen on every call, so hints follow a live switch between gamepad and
         // keyboard.
-        var Config = Player.Instance.GetInputHandler().UsingGamePad ? _joystickConfig : _keyboardConfig;
+        var iconsConfig = Player.Instance.GetInputHandler().UsingGamePad ? _joystickConfig : _keyboardConfig;
 
         // Tokens look like [[Name]] with word characters only; "[[Jump]]" becomes the mapped text
         // for "Jump".
         return Regex.Replace(input, @"\[\[(\w+)\]\]", (match) =>
         {
             var key = match.Groups[1].Value;
-            var value = Config.Replace(key);
+            var value = iconsConfig.Replace(key);
             // Unknown keys render as "?" instead of leaving the raw token.
             return value != null ? value : "?";
         });
