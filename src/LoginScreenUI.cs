@@ -76,7 +76,7 @@ public class LoginScreenUI : MonoBehaviour
             if (Input.GetKey(KeyCode.LeftControl))
             {
                 //Local
-                ActionButton.loginActionButton("127.0.0.1");
+                ActionButton.loginActionButton(Config.LOCAL_HOST);
             }
             else if(Input.GetKey(KeyCode.LeftShift))
             {
@@ -85,7 +85,7 @@ public class LoginScreenUI : MonoBehaviour
             }
             else
             {
-                ActionButton.loginActionButton("127.0.0.1");
+                ActionButton.loginActionButton(Config.LOCAL_HOST);
             }
         }
     }
