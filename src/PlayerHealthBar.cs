@@ -4,9 +4,9 @@ using TMPro;
 
 public class PlayerHealthBar : MonoBehaviour
 {
-    public void ChangeMaxHealth(int newMaxhHealth, int currentHealth)
+    public void ChangeMaxHealth(int newMaxHealth, int currentHealth)
     {
-        maxHealth = newMaxhHealth;
+        maxHealth = newMaxHealth;
         ChangeHealth(currentHealth);
     }
 
