@@ -36,7 +36,7 @@ public class PreGameManager : MonoBehaviour
             // player entity yet.
             Client.Instance.SetMapNameAndImage(mapName, mapImage);
 
-            foreach (CharacterPool.CharacterData char_ in CharacterPool.listOfCharacter)
+            foreach (CharacterPool.CharacterData character in CharacterPool.listOfCharacter)
             {
                 // With no player or entity nothing is sent, and the loop stops at once rather than
                 // skipping to the next character.
@@ -50,12 +50,12 @@ public class PreGameManager : MonoBehaviour
                     return;
                 }
 
-                if (char_.skinName == Player.Instance.PlayerEntity.GetSkinID())
+                if (character.skinName == Player.Instance.PlayerEntity.GetSkinID())
                 {
                     // The server knows characters by the root object's name and the button packet
                     // uses the client index, so the first matching skin is translated and only
                     // that one is sent.
-                    int charIndex = CharacterPool.ServerToClientIndex[char_.root.name];
+                    int charIndex = CharacterPool.ServerToClientIndex[character.root.name];
                     PacketManager.sendButtonClick("Character_" + charIndex);
                     return;
                 }
