@@ -68,8 +68,8 @@ namespace Util.QRUtility
             // stored name is appended.
             if (Player.Instance != null)
                 _playerName = Client.Instance.myUsername;
-            string svgUrl = await LoadSvgFromUrlAsync(inputText + _playerName);
-            Sprite sprite = ConvertSvgToSprite(svgUrl);
+            string svgContent = await LoadSvgFromUrlAsync(inputText + _playerName);
+            Sprite sprite = ConvertSvgToSprite(svgContent);
             // Assigned even when null, which clears an old image. Only a non-null sprite marks
             // generation as done.
             source.sprite = sprite;
