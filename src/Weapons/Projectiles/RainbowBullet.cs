@@ -25,15 +25,15 @@ namespace Weapons.Projectiles
             // bullet to the pool.
             if (col.gameObject.layer != LayerMask.NameToLayer(ENEMY_TAG))
             {
-                var col_normal = col.GetContact(0).normal;
+                var normal = col.GetContact(0).normal;
                 // The effect is pushed 0.25 units out along the contact normal and its up axis is
                 // aligned to that normal.
-                var col_point = col.GetContact(0).point + col_normal * 0.25f;
+                var position = col.GetContact(0).point + normal * 0.25f;
 
-                var guts = NetworkPooler.Instance.PooledPlayEffect("FuturisticHitEffect", col_point,
+                var hitEffect = NetworkPooler.Instance.PooledPlayEffect("FuturisticHitEffect", position,
                     Quaternion.identity, 4f);
-                guts.transform.up = col_normal;
-                HitEffectShadows(guts);
+                hitEffect.transform.up = normal;
+                HitEffectShadows(hitEffect);
             }
 
             PooledDestroy();
