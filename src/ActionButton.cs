@@ -62,8 +62,8 @@ public class ActionButton
                 break;
 
             case "flipButton_PriralixFlipFountainScreen":
-                if (int.TryParse(GameObject.Find("countInputField").GetComponent<TMP_InputField>().text, out int result))
-                    PacketManager.sendChatMessage(string.Format("/fountain {0}", result));
+                if (int.TryParse(GameObject.Find("countInputField").GetComponent<TMP_InputField>().text, out int flipCount))
+                    PacketManager.sendChatMessage(string.Format("/fountain {0}", flipCount));
                 break;
 
             case "joinlobby_exit_button":
