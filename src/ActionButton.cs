@@ -240,12 +240,12 @@ public class ActionButton
             case "loginButton_LoginScreen":
                 if (Input.GetKey(KeyCode.LeftControl))
                 {
-                    loginActionButton("127.0.0.1");
+                    loginActionButton(Config.LOCAL_HOST);
                 }
                 else if (Input.GetKey(KeyCode.LeftShift))
                 {
                     Debug.Log("Logging into test server.");
-                    loginActionButton("203.0.113.10");
+                    loginActionButton(Config.TEST_SERVER);
                 }
                 else
                 {
