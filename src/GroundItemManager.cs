@@ -81,7 +81,7 @@ public class GroundItemManager : MonoBehaviour
 
         var psMain = Instantiate(itemGlow, groundItem.transform).GetComponent<ParticleSystem>().main;
 
-        Color explosionColor = type switch
+        Color glowColor = type switch
         {
             ItemType.GUN => WeaponColor,
             ItemType.EXPLOSIVE => ExplosiveColor,
@@ -93,9 +93,9 @@ public class GroundItemManager : MonoBehaviour
         };
 
         foreach (MeshRenderer meshRenderer in groundItem.GetComponentsInChildren<MeshRenderer>())
-            meshRenderer.materials[1].SetColor(OutlineColor, explosionColor);
+            meshRenderer.materials[1].SetColor(OutlineColor, glowColor);
 
-        psMain.startColor = explosionColor;
+        psMain.startColor = glowColor;
     }
 
     private void CreateCryptoCoin(GameObject groundItem, int currIndex, int[] x, int[] z)
@@ -110,8 +110,8 @@ public class GroundItemManager : MonoBehaviour
         animator.runtimeAnimatorController = spinController;
         animator.applyRootMotion = true;
 
-        Vector3 crytoCoinPos = new Vector3(x[currIndex], 10.35f, z[currIndex]);
-        animator.transform.position = crytoCoinPos;
+        Vector3 cryptoCoinPos = new Vector3(x[currIndex], 10.35f, z[currIndex]);
+        animator.transform.position = cryptoCoinPos;
 
         var coinFountain = OnDemandLoader.Load<GameObject>("gfx/Coin_Fountain");
 
