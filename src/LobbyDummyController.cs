@@ -69,8 +69,7 @@ public class LobbyDummyController : MonoBehaviour
     {
         // Float Range is inclusive at both ends, so pitch lands in 0.85–1.15, e.g. 1.0 means
         // unaltered pitch.
-        float rand = Random.Range(0.85f, 1.15f);
-        dummySource.pitch = rand;
+        dummySource.pitch = Random.Range(0.85f, 1.15f);
         dummySource.PlayOneShot(clip);
     }
 }
