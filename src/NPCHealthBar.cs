@@ -14,9 +14,9 @@ public class NPCHealthBar : MonoBehaviour
     private void Start()
     {
         // Offset from the head position in world axes; the prefab is parented to this NPC.
-        var healthbar = Vector3.zero + new Vector3(0, yOffset, zOffset);
+        var offset = Vector3.zero + new Vector3(0, yOffset, zOffset);
         // Create the healthbar canvas
-        healthBar = Instantiate(healthbarPrefab, HeadTransform.position + healthbar, Quaternion.identity, this.transform);
+        healthBar = Instantiate(healthbarPrefab, HeadTransform.position + offset, Quaternion.identity, this.transform);
         // A hidden bar is still created so processUpdateMessage and FadeHealthCanvas have an
         // instance.
         if (!ShowHealthbar)
