@@ -12,9 +12,8 @@ public class NPCWeaponRandomizer : MonoBehaviour
         if (hasWeapon)
         {
             // id is used directly as the index and must be inside the weapons array.
-            int randomIndex = id;
-            weaponMeshFilter.mesh = weapons[randomIndex].weaponMesh;
-            weaponRenderer.material = weapons[randomIndex].weaponMaterial;
+            weaponMeshFilter.mesh = weapons[id].weaponMesh;
+            weaponRenderer.material = weapons[id].weaponMaterial;
         }
     }
     
