@@ -26,7 +26,7 @@ public class PacketManager
     /// <summary>
     /// Send player update packet, sends the specified x,y,z, rotationY, lookAngle and animX and animZ
     /// </summary>
-    public static void sendPlayerUpdatePacket(float x, float y, float z, float rotationY, float lookAngle, float animX, float animZ, float magnitude, byte flag)
+    public static void sendPlayerUpdatePacket(float x, float y, float z, float rotationY, float lookAngle, float animX, float animZ, float magnitude, byte inputFlags)
     {
         // 1 opcode byte + 8 floats at 4 bytes each + 1 flag byte = 34 bytes.
         outStreamBuffer = new byte[34];
@@ -42,7 +42,7 @@ public class PacketManager
         WriteFloat(animX, ref position);
         WriteFloat(animZ, ref position);
         WriteFloat(magnitude, ref position);
-        WriteByte(flag, ref position);
+        WriteByte(inputFlags, ref position);
         GISocket.Instance.addToOutStream(outStreamBuffer);
     }
 
@@ -69,7 +69,7 @@ public class PacketManager
         GISocket.Instance.addToOutStream(outStreamBuffer);
     }
 
-    public static void sendPlayerShot(Vector3 origin, Vector3 direction, int[] hitFlag, Vector3[] impact, string[] gameObjectHit, int[] entityId, int[] hitSheild)
+    public static void sendPlayerShot(Vector3 origin, Vector3 direction, int[] hitFlag, Vector3[] impact, string[] gameObjectHit, int[] entityId, int[] hitShield)
     {
         int position = 0;
         // Fixed part: 1 opcode + 6 floats (24) + 1 hit-count byte = 26.
@@ -77,7 +77,7 @@ public class PacketManager
         for (int i = 0; i < hitFlag.Length; i++)
         {
             // Each hit is an int flag, three floats, a string length byte, two ints: 4 + 12 + 1 +
-            // 8 = 25, plus the name chars. impact, gameObjectHit, entityId and hitSheild must each
+            // 8 = 25, plus the name chars. impact, gameObjectHit, entityId and hitShield must each
             // be at least as long as hitFlag.
             size += 25 + gameObjectHit[i].Length;
         }
@@ -106,7 +106,7 @@ public class PacketManager
             WriteFloat(impact[i].z, ref position);
             WriteString(gameObjectHit[i], ref position);
             WriteInt(entityId[i], ref position);
-            WriteInt(hitSheild[i], ref position);
+            WriteInt(hitShield[i], ref position);
         }
         GISocket.Instance.addToOutStream(outStreamBuffer);
     }
