@@ -10,9 +10,8 @@ public class PacketWriter : Packet
 
 	public void writeString(string s)
 	{
-		int length = s.Length;
 		// The length prefix counts characters, and each character is then written as one byte.
-		writeInt(length);
+		writeInt(s.Length);
 		for (int i = 0; i < s.Length; i++)
 		{
 			payload[position++] = (byte)s[i];
