@@ -438,16 +438,16 @@ public class PlayerEntity : MonoBehaviour
         }
     }
 
-    private void SetLayerRecursively(GameObject obj, string newLayer)
+    private void SetLayerRecursively(GameObject target, string newLayer)
     {
-        if (null == obj)
+        if (null == target)
         {
             return;
         }
 
-        obj.layer = LayerMask.NameToLayer(newLayer);
+        target.layer = LayerMask.NameToLayer(newLayer);
 
-        foreach (Transform child in obj.transform)
+        foreach (Transform child in target.transform)
         {
             if (null == child)
             {
@@ -639,10 +639,10 @@ public class PlayerEntity : MonoBehaviour
     }
 
     //Might be easier to adjust the snapshot to the player position
-    public void SetLastPositionAfterTeleportation(Vector3 vector3)
+    public void SetLastPositionAfterTeleportation(Vector3 position)
     {
-        lastPacketPosition = vector3;
-        targetPosition = vector3;
+        lastPacketPosition = position;
+        targetPosition = position;
     }
 
     private void OnTriggerEnter(Collider other)
