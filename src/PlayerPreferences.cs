@@ -68,18 +68,18 @@ public class PlayerPreferences : MonoBehaviour
         PlayerPrefs.SetInt(PREFS_REMEMBER_PASSWORD, 1);
     }
 
-    public static void SetShowPriralix(int remember)
+    public static void SetShowPriralix(int show)
     {
-        PlayerPrefs.SetInt(PREFS_SHOWDIVI, remember);
+        PlayerPrefs.SetInt(PREFS_SHOWDIVI, show);
     }
 
     public static int GetShowPriralix()
     {
-        int returnthis = PlayerPrefs.GetInt(PREFS_SHOWDIVI);
+        int showPriralix = PlayerPrefs.GetInt(PREFS_SHOWDIVI);
 
-        if (returnthis == 1)
+        if (showPriralix == 1)
         {
-            return returnthis;
+            return showPriralix;
         }
         else
             return 0;
@@ -115,28 +115,28 @@ public class PlayerPreferences : MonoBehaviour
 
     public static string GetUsername()
     {
-        string returnthis;
+        string username;
         if (PlayerPrefs.GetString(PREFS_USERNAME) != "")
         {
-            returnthis = PlayerPrefs.GetString(PREFS_USERNAME);
+            username = PlayerPrefs.GetString(PREFS_USERNAME);
         }
         else
-            returnthis = "";
+            username = "";
 
-        return returnthis;
+        return username;
     }
 
     public static string GetPassword()
     {
-        string returnthis;
+        string password;
         if (PlayerPrefs.GetString(PREFS_PASSWORD) != "")
         {
-            returnthis = PlayerPrefs.GetString(PREFS_PASSWORD);
+            password = PlayerPrefs.GetString(PREFS_PASSWORD);
         }
         else
-            returnthis = "";
+            password = "";
 
-        return returnthis;
+        return password;
     }
     #endregion
 }
