@@ -26,19 +26,19 @@ public struct ScaleMoveToTweenJob : IJob
         float vectorDistanceX = (TargetScale.x - BaseScale[0].x);
         float vectorDistanceY = (TargetScale.y - BaseScale[0].y);
         float vectorDistanceZ = (TargetScale.z - BaseScale[0].z);
-        float targetWithinRange = (vectorDistanceX * vectorDistanceX) + (vectorDistanceY *
+        float squaredDistance = (vectorDistanceX * vectorDistanceX) + (vectorDistanceY *
             vectorDistanceY) + (vectorDistanceZ * vectorDistanceZ);
 
         // Squared values are compared to avoid a sqrt, and snapping when within one step prevents
         // overshoot and jitter.
-        if (targetWithinRange == 0 || targetWithinRange <= moveIncrement * moveIncrement)
+        if (squaredDistance == 0 || squaredDistance <= moveIncrement * moveIncrement)
         {
             BaseScale[0] = TargetScale;
             return;
         }
 
         // The magnitude is non-zero here because the zero case returned above.
-        float vectorMagnitude = (float)math.sqrt(targetWithinRange);
+        float vectorMagnitude = math.sqrt(squaredDistance);
         BaseScale[0] = new float3(BaseScale[0].x + vectorDistanceX / vectorMagnitude * moveIncrement, BaseScale[0].y +
             vectorDistanceY / vectorMagnitude
             * moveIncrement, BaseScale[0].z + vectorDistanceZ / vectorMagnitude * moveIncrement);
