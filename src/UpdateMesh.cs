@@ -61,7 +61,7 @@ public class UpdateMesh : MonoBehaviour
         // 300 steps of at least 0.02 s each make the dissolve last about 6 s or more.
         for (int i = 0; i < 300; i++)
         {
-            float progress = (float)i / (float)300;
+            float progress = (float)i / 300;
             progress = Mathf.Clamp01(progress);
 
             // The edge runs 0.018 ahead of progress, for example 0.5 gives 0.518, and it is
