@@ -36,10 +36,10 @@ namespace Util.Mesh
             var meshRenderers = new MeshRenderer[meshFilters.Length];
             meshRenderers[0] = GetComponent<MeshRenderer>();
 
-            var indratated_materials = new List<Material>();
+            var uniqueMaterials = new List<Material>();
 
             // Sums vertex counts, not polygons, in a long, then casts to int on return.
-            long polygon_count = 0;
+            long vertexCount = 0;
 
             //Обчислення матеріалів
             for (var i = 0; i < meshFilters.Length - 1; i++)
@@ -49,17 +49,17 @@ namespace Util.Mesh
                 {
                     var sharedMaterials = meshRenderers[i + 1].sharedMaterials;
                     for (var j = 0; j < sharedMaterials.Length; j++)
-                        if (!indratated_materials.Contains(sharedMaterials[j]))
-                            indratated_materials.Add(sharedMaterials[j]);
+                        if (!uniqueMaterials.Contains(sharedMaterials[j]))
+                            uniqueMaterials.Add(sharedMaterials[j]);
                 }
             }
 
             var combineInstances = new List<CombineInstance>();
 
-            polygon_count = 0;
+            vertexCount = 0;
 
             //Создаём полигоны
-            for (var j = 0; j < indratated_materials.Count; j++)
+            for (var j = 0; j < uniqueMaterials.Count; j++)
             {
                 combineInstances.Clear();
                 for (var i = 0; i < meshFilters.Length - 1; i++)
@@ -68,22 +68,21 @@ namespace Util.Mesh
                     {
                         var materials = meshRenderers[i + 1].sharedMaterials;
                         for (var m = 0; m < materials.Length; m++)
-                            if (indratated_materials[j] == materials[m])
+                            if (uniqueMaterials[j] == materials[m])
                             {
                                 var ci = new CombineInstance();
 
                                 ci.subMeshIndex = m;
                                 ci.mesh = meshFilters[i + 1].sharedMesh;
 
-                                var localToWorldMatrix = meshFilters[i + 1].transform.localToWorldMatrix;
-                                ci.transform = localToWorldMatrix;
+                                ci.transform = meshFilters[i + 1].transform.localToWorldMatrix;
 
 
                                 combineInstances.Add(ci);
 
                                 // A mesh is counted once per submesh whose material matches. For
                                 // example, a 100-vertex mesh with two materials adds 200.
-                                polygon_count += ci.mesh.vertices.Length;
+                                vertexCount += ci.mesh.vertices.Length;
                             }
                     }
                 }
@@ -91,7 +90,7 @@ namespace Util.Mesh
 
             //find the total polygon count
 
-            return (int) polygon_count;
+            return (int) vertexCount;
         }
 
 
@@ -105,16 +104,16 @@ namespace Util.Mesh
                 meshCombiner = GetComponent<MeshCombiner>();
             }
 
-            var value = GetTotalPolygons(transform, meshCombiner);
+            var vertexCount = GetTotalPolygons(transform, meshCombiner);
 
             // 65535 is the most vertices a mesh with 16-bit indices can address.
-            if (value <= 65535)
+            if (vertexCount <= 65535)
             {
-                Debug.Log("<color=#00cc00><b>Mesh will created with " + value + " vertices</b></color>");
+                Debug.Log("<color=#00cc00><b>Mesh will created with " + vertexCount + " vertices</b></color>");
             }
             else
             {
-                Debug.Log("<color=#ff3300><b>Mesh will created with " + value + " over 65535 vertices.</b></color>");
+                Debug.Log("<color=#ff3300><b>Mesh will created with " + vertexCount + " over 65535 vertices.</b></color>");
             }
         }
 
@@ -195,16 +194,16 @@ namespace Util.Mesh
             // is kept only without rotation or scale.
             var mesh = GetComponent<MeshFilter>().sharedMesh;
 
-            var b = mesh.bounds.center;
+            var center = mesh.bounds.center;
             var vertices = mesh.vertices;
 
-            for (var i = 0; i < vertices.Length; i++) vertices[i] -= b;
+            for (var i = 0; i < vertices.Length; i++) vertices[i] -= center;
 
             mesh.vertices = vertices;
             mesh.RecalculateBounds();
             mesh.RecalculateNormals();
 
-            transform.position += b;
+            transform.position += center;
         }
     }
         #endregion
