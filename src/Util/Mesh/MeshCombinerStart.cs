@@ -147,33 +147,33 @@ namespace Util.Mesh
         /// Adds one child per submesh under the original, which is left in place. Each child keeps
         /// the full vertex, normal and uv arrays but only its submesh's triangles.
         /// </summary>
-        public void SplitMesh(MeshRenderer mesh)
+        public void SplitMesh(MeshRenderer sourceRenderer)
         {
-            var meshFilter = mesh.GetComponent<MeshFilter>();
-            var meshRenderer = mesh.GetComponent<MeshRenderer>();
+            var meshFilter = sourceRenderer.GetComponent<MeshFilter>();
+            var meshRenderer = sourceRenderer.GetComponent<MeshRenderer>();
 
             if (meshFilter == null || meshRenderer == null) return;
-            var m = meshFilter.sharedMesh;
+            var sourceMesh = meshFilter.sharedMesh;
 
-            if (m == null || m.subMeshCount < 1) return;
+            if (sourceMesh == null || sourceMesh.subMeshCount < 1) return;
 
-            var split_count = m.subMeshCount;
+            var split_count = sourceMesh.subMeshCount;
 
             // A template is cloned once per submesh, then removed with DestroyImmediate so it does
             // not linger in the scene.
-            var reference = new GameObject(mesh.name, typeof(MeshFilter), typeof(MeshRenderer));
+            var reference = new GameObject(sourceRenderer.name, typeof(MeshFilter), typeof(MeshRenderer));
 
             for (var i = 0; i < split_count; i++)
             {
                 var split = new UnityEngine.Mesh();
 
-                split.vertices = m.vertices;
-                split.normals = m.normals;
-                split.uv = m.uv;
-                split.triangles = m.GetTriangles(i);
+                split.vertices = sourceMesh.vertices;
+                split.normals = sourceMesh.normals;
+                split.uv = sourceMesh.uv;
+                split.triangles = sourceMesh.GetTriangles(i);
 
 
-                var new_mesh_instance = Instantiate(reference, mesh.transform);
+                var new_mesh_instance = Instantiate(reference, sourceRenderer.transform);
                 new_mesh_instance.GetComponent<MeshFilter>().mesh = split;
                 // Material i goes to submesh i. Submeshes beyond the material count fall back to
                 // the first material.
