@@ -16,9 +16,9 @@ public class WeaponSizeByPlayerSkin
     /// </summary>
     public void Init()
     {
-        foreach (var dataForData in weaponListDataContainers)
+        foreach (var container in weaponListDataContainers)
         {
-            Data.Add(dataForData.playableCharacterSkin, dataForData.weaponDataClass);
+            Data.Add(container.playableCharacterSkin, container.weaponDataClass);
         }
     }
 }
@@ -38,11 +38,11 @@ public class WeaponScaleAdapter : MonoBehaviour
     public void CopyCurrentAllTo()
     {
         // List.Find returns null when targetSkin has no entry, and the next line then throws.
-        var find = weaponSizeByPlayerSkin.weaponListDataContainers.Find(d => d.playableCharacterSkin == targetSkin);
-        var localTransform = find.weaponDataClass.objectWeapon.transform;
-        find.weaponDataClass.scale = localTransform.localScale;
-        find.weaponDataClass.pos = localTransform.localPosition;
-        find.weaponDataClass.rot = localTransform.localRotation.eulerAngles;
+        var entry = weaponSizeByPlayerSkin.weaponListDataContainers.Find(d => d.playableCharacterSkin == targetSkin);
+        var localTransform = entry.weaponDataClass.objectWeapon.transform;
+        entry.weaponDataClass.scale = localTransform.localScale;
+        entry.weaponDataClass.pos = localTransform.localPosition;
+        entry.weaponDataClass.rot = localTransform.localRotation.eulerAngles;
     }
     
     [Button]
@@ -58,11 +58,11 @@ public class WeaponScaleAdapter : MonoBehaviour
     [Button]
     public void ViewSkin()
     {
-        var find = weaponSizeByPlayerSkin.weaponListDataContainers.Find(d => d.playableCharacterSkin == targetSkin);
-        var localTransform = find.weaponDataClass.objectWeapon.transform;
-        localTransform.localScale = find.weaponDataClass.scale;
-        localTransform.localPosition = find.weaponDataClass.pos;
-        localTransform.localRotation = Quaternion.Euler(find.weaponDataClass.rot);
+        var entry = weaponSizeByPlayerSkin.weaponListDataContainers.Find(d => d.playableCharacterSkin == targetSkin);
+        var localTransform = entry.weaponDataClass.objectWeapon.transform;
+        localTransform.localScale = entry.weaponDataClass.scale;
+        localTransform.localPosition = entry.weaponDataClass.pos;
+        localTransform.localRotation = Quaternion.Euler(entry.weaponDataClass.rot);
     }
 
     [Button]
@@ -74,13 +74,13 @@ public class WeaponScaleAdapter : MonoBehaviour
         }
         
         // Applies entry i, then advances. An empty list or a stale i past Count throws here.
-        var find = weaponSizeByPlayerSkin.weaponListDataContainers[i];
-        targetSkin = find.playableCharacterSkin;
-        var localTransform =  find.weaponDataClass.objectWeapon.transform;
-        find.playableCharacterSkin.ActivateEditor();
-        localTransform.localScale = find.weaponDataClass.scale;
-        localTransform.localPosition = find.weaponDataClass.pos;
-        localTransform.localRotation = Quaternion.Euler(find.weaponDataClass.rot);
+        var entry = weaponSizeByPlayerSkin.weaponListDataContainers[i];
+        targetSkin = entry.playableCharacterSkin;
+        var localTransform =  entry.weaponDataClass.objectWeapon.transform;
+        entry.playableCharacterSkin.ActivateEditor();
+        localTransform.localScale = entry.weaponDataClass.scale;
+        localTransform.localPosition = entry.weaponDataClass.pos;
+        localTransform.localRotation = Quaternion.Euler(entry.weaponDataClass.rot);
         i++;
         if ((i == weaponSizeByPlayerSkin.weaponListDataContainers.Count))
         {
@@ -92,10 +92,10 @@ public class WeaponScaleAdapter : MonoBehaviour
     [Button]
     public void ZeroCurrentTo()
     {
-        var find = weaponSizeByPlayerSkin.weaponListDataContainers.Find(d => d.playableCharacterSkin == targetSkin);
+        var entry = weaponSizeByPlayerSkin.weaponListDataContainers.Find(d => d.playableCharacterSkin == targetSkin);
         // Scale is kept; only position and rotation reset.
-        find.weaponDataClass.pos = Vector3.zero;
-        find.weaponDataClass.rot = Vector3.zero;
+        entry.weaponDataClass.pos = Vector3.zero;
+        entry.weaponDataClass.rot = Vector3.zero;
         ViewSkin();
     }
 
