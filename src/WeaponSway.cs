@@ -26,7 +26,7 @@ public class WeaponSway : MonoBehaviour
     public float SwayY = 0;
 
     private Vector3 initialPosition;
-    private bool isAirborn = false;
+    private bool isAirborne = false;
     private float refYVelocity;
 
     [SerializeField]
@@ -53,7 +53,7 @@ public class WeaponSway : MonoBehaviour
     {
         SwayWeapon();
 
-        if (isAirborn)
+        if (isAirborne)
         {
             // While airborne, y follows the negated vertical velocity, clamped to ±0.12 (±0.025
             // when aiming). Rising pushes the weapon down and falling lifts it.
@@ -115,7 +115,7 @@ public class WeaponSway : MonoBehaviour
         }
     }
 
-    void OnJump() => isAirborn = true;
+    void OnJump() => isAirborne = true;
 
     async void Throw(Weapon weapon)
     {
@@ -156,7 +156,7 @@ public class WeaponSway : MonoBehaviour
 
     void OnLanded()
     {
-        isAirborn = false;
+        isAirborne = false;
 
         // The middle value is the duration of the first tween. The dip ends at local y 0.
         float kickBackStart = Player.Instance.IsAiming ? -0.001f : -0.05f;
