@@ -43,9 +43,9 @@ public class WeaponSway : MonoBehaviour
         playerController.OnLandEvent.AddListener(OnLanded);
         playerController.OnJumpEvent.AddListener(OnJump);
 
-        foreach (ThrowableController item in ThrowableControllers)
+        foreach (ThrowableController throwableController in ThrowableControllers)
         {
-            item.OnThrow += Throw;
+            throwableController.OnThrow += Throw;
         }
     }
 
@@ -159,11 +159,11 @@ public class WeaponSway : MonoBehaviour
         isAirborne = false;
 
         // The middle value is the duration of the first tween. The dip ends at local y 0.
-        float kickBackStart = Player.Instance.IsAiming ? -0.001f : -0.05f;
-        float kickBackMid = Player.Instance.IsAiming ? 0.1f : 0.125f;
-        float kickBackEnd = Player.Instance.IsAiming ? 0.1f : 0.2f;
+        float dipY = Player.Instance.IsAiming ? -0.001f : -0.05f;
+        float dipDuration = Player.Instance.IsAiming ? 0.1f : 0.125f;
+        float returnDuration = Player.Instance.IsAiming ? 0.1f : 0.2f;
         Sequence sequence = DOTween.Sequence();
-        sequence.Append(transform.DOLocalMoveY(kickBackStart, kickBackMid).SetEase(Ease.InSine));
-        sequence.Append(transform.DOLocalMoveY(0, kickBackEnd).SetEase(Ease.OutSine));
+        sequence.Append(transform.DOLocalMoveY(dipY, dipDuration).SetEase(Ease.InSine));
+        sequence.Append(transform.DOLocalMoveY(0, returnDuration).SetEase(Ease.OutSine));
     }
 }
