@@ -89,8 +89,8 @@ public class World : MonoBehaviour{
     public float getHeight(Vector3 position){
               
         // Samples the terrain closest to the position.
-        Terrain t = Misc.GetClosestCurrentTerrain(position);
-        return t.SampleHeight(position);
+        Terrain terrain = Misc.GetClosestCurrentTerrain(position);
+        return terrain.SampleHeight(position);
     }
 
 }
