@@ -50,7 +50,7 @@ public class World : MonoBehaviour{
                     
                     float distance = Vector3.Distance(objects[i].transform.position, Player.Instance.transform.position);
                     
-                    if(distance > 128f && !objects[i].largeObject){
+                    if(distance > Config.RENDER_DISTANCE && !objects[i].largeObject){
                         objects[i].gameObject.SetActive(false);
                     }else if(!objects[i].destroyOnStart){
                         objects[i].gameObject.SetActive(true);
