@@ -51,7 +51,7 @@ public class GISocket
         if (webSockets)
         {
             // Websocket connect is not awaited, so this reports success before the socket opens.
-            websocket.connect(serverIP, 3194);
+            websocket.connect(serverIP, Config.SERVER_PORT);
             closed = false;
             return true;
         }
@@ -59,7 +59,7 @@ public class GISocket
         try
         {
             // serverIP must be a numeric IP; host names make Parse throw, which returns false.
-            IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Parse(serverIP), 3194);
+            IPEndPoint ipEndPoint = new IPEndPoint(IPAddress.Parse(serverIP), Config.SERVER_PORT);
             
             // Blocking connect on the calling thread.
             socket.Connect(ipEndPoint);
