@@ -48,7 +48,7 @@ public class FPSCamera : MonoBehaviour
     {
         // Reapplied every frame, so changing lockCursor takes effect immediately.
         Screen.lockCursor = lockCursor;
-        Quaternion xRotation = Quaternion.Euler(targetDirection);
+        Quaternion targetOrientation = Quaternion.Euler(targetDirection);
         // Ensure the character is also facing direction of the camera
         Quaternion targetCharacterOrientation = Quaternion.Euler(targetCharacterDirection);
 
@@ -75,12 +75,12 @@ public class FPSCamera : MonoBehaviour
         if (clampInDegrees.y < 360)
             _mouseAbsolute.y = Mathf.Clamp(_mouseAbsolute.y, -clampInDegrees.y * 0.5f, clampInDegrees.y * 0.5f);
 
-        Quaternion xRotate = Quaternion.AngleAxis(-_mouseAbsolute.y, xRotation * Vector3.right);
+        Quaternion xRotate = Quaternion.AngleAxis(-_mouseAbsolute.y, targetOrientation * Vector3.right);
         transform.localRotation = xRotate;
 
 
         // Multiplies the starting orientation back in after the pitch rotation.
-        transform.localRotation *= xRotation;
+        transform.localRotation *= targetOrientation;
 
 
         if (characterBody)
