@@ -85,9 +85,9 @@ public class ItemDef
         if (id == -1)
             return ""; //null item 
 
-        string temp = OnDemandLoader.Load<Weapon>("config/" + id).name;
+        string itemName = OnDemandLoader.Load<Weapon>("config/" + id).name;
         // Returns rich text, so callers showing it in TextMeshPro get it in bold.
-        return $"<b>{temp}</b>";
+        return $"<b>{itemName}</b>";
     }
 
     public string getItemLevel(int id)
@@ -103,9 +103,9 @@ public class ItemDef
 
         // The stored level is zero-based and shown one-based; for example, WeaponLevel 0 is
         // displayed as "Level 1".
-        int apiCheck = (int) item.WeaponLevel + 1;
+        int displayLevel = (int) item.WeaponLevel + 1;
 
-        return $"[<color=#FFFFFF><b>Level {(apiCheck)}</b></color>]";
+        return $"[<color=#FFFFFF><b>Level {(displayLevel)}</b></color>]";
     }
 
     public float getReloadTime(int id)
@@ -137,9 +137,9 @@ public class ItemDef
         if (id == -1)
             return ""; //null item 
 
-        string temp = OnDemandLoader.Load<Weapon>("config/" + id).description;
+        string description = OnDemandLoader.Load<Weapon>("config/" + id).description;
 
-        return $"<color=#FFFFFF>{temp}</color>"; //description
+        return $"<color=#FFFFFF>{description}</color>"; //description
     }
 
     public bool isThrowable(int id)
