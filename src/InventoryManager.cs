@@ -128,13 +128,13 @@ public class InventoryManager : MonoBehaviour
         }
 
         // Counts the copies of id held in the inventory, only when the weapon is forgeable.
-        foreach (int i in inventoryItems)
+        foreach (int itemId in inventoryItems)
         {
             if (weapon== null)
             {
                 continue;
             }
-            if (weapon.Forgeable && i == id)
+            if (weapon.Forgeable && itemId == id)
             {
                 count++;
             }
@@ -146,9 +146,9 @@ public class InventoryManager : MonoBehaviour
     public int GetItemCount(int id)
     {
         int count = 0;
-        foreach (int i in inventoryItems)
+        foreach (int itemId in inventoryItems)
         {
-            if (i == id)
+            if (itemId == id)
             {
                 count++;
             }
@@ -219,13 +219,13 @@ public class InventoryManager : MonoBehaviour
     /// <summary>
     /// Both arrays must hold at least 24 entries, or the loop throws.
     /// </summary>
-    public void updateInventory(int[] itemIds, int[] count)
+    public void updateInventory(int[] itemIds, int[] counts)
     {
         for (int i = 0; i < 24; i++)
         {
             inventory[i] = null;
             inventoryItems[i] = itemIds[i];
-            inventoryItemCounts[i] = count[i];
+            inventoryItemCounts[i] = counts[i];
             if (inventoryItems[i] != -1)
             {
                 inventory[i] = UIManager.Instance.RenderItem(itemIds[i]);
@@ -290,13 +290,13 @@ public class InventoryManager : MonoBehaviour
         }
     }
 
-    public void updateBankVault(int[] itemIds, int[] count)
+    public void updateBankVault(int[] itemIds, int[] counts)
     {
         for (int i = 0; i < 25; i++)
         {
             bankVault[i] = null;
             bankVaultItems[i] = itemIds[i];
-            bankVaultItemCounts[i] = count[i];
+            bankVaultItemCounts[i] = counts[i];
             // Each count label is cleared first, so a slot that becomes empty loses its old
             // number.
             var text = bankVaultItemsDict[i].GetComponentInChildren<TMP_Text>(true);
@@ -312,7 +312,7 @@ public class InventoryManager : MonoBehaviour
                     if (stats != null)
                     {
                         bankVault[i] = UIManager.Instance.RenderItem(itemIds[i]);
-                        text.SetText(count[i].ToString());
+                        text.SetText(counts[i].ToString());
                     }
                 }
             }
