@@ -244,9 +244,9 @@ public class NPC : MonoBehaviour
     /// <summary>
     /// Lets NPCAssistant, a plain class, call Object.Instantiate.
     /// </summary>
-    public Projectile Instantiate2(Projectile g)
+    public Projectile Instantiate2(Projectile projectile)
     {
-        return Instantiate(g);
+        return Instantiate(projectile);
     }
     
     public NPCAssistant npcAssistant;
