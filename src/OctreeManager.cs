@@ -93,14 +93,14 @@ public class OctreeManager : MonoBehaviour
     /// <summary>
     /// Returns direct children only. When there are none it returns null, not an empty array.
     /// </summary>
-    GameObject[] getChildren(GameObject g){
-        int childCount = g.transform.childCount;
+    GameObject[] getChildren(GameObject parent){
+        int childCount = parent.transform.childCount;
         if(childCount == 0){
             return null;
         }
         GameObject[] children = new GameObject[childCount];
         for(int i = 0; i < childCount; i++){
-            children[i] = g.transform.GetChild(i).gameObject;
+            children[i] = parent.transform.GetChild(i).gameObject;
         }
         return children;
     }
