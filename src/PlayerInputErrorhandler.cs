@@ -3,17 +3,17 @@ using UnityEngine.InputSystem;
 
 public class PlayerInputErrorhandler : MonoBehaviour
 {
-    private PlayerInput Input;
+    private PlayerInput playerInput;
 
     private void Start()
     {
-        Input = GetComponent<PlayerInput>();
+        playerInput = GetComponent<PlayerInput>();
     }
 
     void OnDisable()
     {
-        // Clears the actions when the object is disabled; Input is null if this happens before
+        // Clears the actions when the object is disabled; playerInput is null if this happens before
         // Start.
-        Input.actions = null;
+        playerInput.actions = null;
     }
 }
