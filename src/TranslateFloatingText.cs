@@ -10,7 +10,7 @@ public class TranslateFloatingText : MonoBehaviour
     private RectTransform thisTransform;
 	const float speed = 100f;
 	float angle;
-	Vector2 randomPosition;
+	Vector2 randomDirection;
 	Color noAlpha;
 
 	private void Awake()
@@ -40,7 +40,7 @@ public class TranslateFloatingText : MonoBehaviour
 		}
 		//set randomized direction translation
 		angle *= Mathf.Deg2Rad;
-		randomPosition = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle));
+		randomDirection = new Vector2(Mathf.Sin(angle), Mathf.Cos(angle));
 	}
 	void Update()
 	{
@@ -57,7 +57,7 @@ public class TranslateFloatingText : MonoBehaviour
 				thisText.color = noAlpha;
             }
 			//translate text
-			transform.Translate(randomPosition * speed * Time.deltaTime);
+			transform.Translate(randomDirection * speed * Time.deltaTime);
 		}
 	}
 }
