@@ -168,13 +168,13 @@ public class SettingsMenu : MonoBehaviour
 				break;
         }
 	}
-	internal static void EnsurePainter(ref GrassComputeScript variable, string name)
+	internal static void EnsurePainter(ref GrassComputeScript painter, string name)
 	{
-		if (!variable)
+		if (!painter)
 		{
 			// Throws if no object with this name is in the scene, so the painter names must match
 			// the scene hierarchy.
-			variable = GameObject.Find(name).GetComponent<GrassComputeScript>();
+			painter = GameObject.Find(name).GetComponent<GrassComputeScript>();
 		}
 	}
 	public bool ToggleRawInput
@@ -183,8 +183,7 @@ public class SettingsMenu : MonoBehaviour
 		set
 		{
 			toggleRawInput = value;
-			int num = value ? 1 : 0;
-			PlayerPrefs.SetInt(PREFS_TOGGLE_RAW_INPUT, num);
+			PlayerPrefs.SetInt(PREFS_TOGGLE_RAW_INPUT, value ? 1 : 0);
 		}
 	}
 	public bool ToggleSprintInput
@@ -193,8 +192,7 @@ public class SettingsMenu : MonoBehaviour
 		set
 		{
 			toggleSprintInput = value;
-			int num = value ? 1 : 0;
-			PlayerPrefs.SetInt(PREFS_TOGGLE_SPRINT, num);
+			PlayerPrefs.SetInt(PREFS_TOGGLE_SPRINT, value ? 1 : 0);
 		}
 	}
 	public bool ToggleADS
@@ -203,14 +201,13 @@ public class SettingsMenu : MonoBehaviour
 		set
 		{
 			toggleADS = value;
-			int num = value ? 1 : 0;
 			SetAimActionToUse(value);
-			PlayerPrefs.SetInt(PREFS_TOGGLE_ADS, num);
+			PlayerPrefs.SetInt(PREFS_TOGGLE_ADS, value ? 1 : 0);
 		}
 	}
-	void SetAimActionToUse(bool val)
+	void SetAimActionToUse(bool usePressAim)
     {
-		if (val)
+		if (usePressAim)
 		{
 			holdAimAction.action.Disable();
 			pressAimAction.action.Enable();
@@ -227,8 +224,7 @@ public class SettingsMenu : MonoBehaviour
 		set
 		{
 			toggleInvertY = value;
-			int num = value ? 1 : 0;
-			PlayerPrefs.SetInt(PREFS_INVERT_Y, num);
+			PlayerPrefs.SetInt(PREFS_INVERT_Y, value ? 1 : 0);
 		}
 	}
 	public bool ToggleAimAssist
@@ -237,8 +233,7 @@ public class SettingsMenu : MonoBehaviour
 		set
 		{
 			toggleAimAssist = value;
-			int num = value ? 1 : 0;
-			PlayerPrefs.SetInt(PREFS_AIMASSIST, num);
+			PlayerPrefs.SetInt(PREFS_AIMASSIST, value ? 1 : 0);
 		}
 	}
 	public bool ToggleFPSCounter
@@ -247,8 +242,7 @@ public class SettingsMenu : MonoBehaviour
 		set
 		{
 			toggleFPSCounter = value;
-			int num = value ? 1 : 0;
-			PlayerPrefs.SetInt(PREFS_TOGGLEFPS, num);
+			PlayerPrefs.SetInt(PREFS_TOGGLEFPS, value ? 1 : 0);
 
 			if (!toggleFPSCounter)
             {
@@ -262,8 +256,7 @@ public class SettingsMenu : MonoBehaviour
 		set
 		{
 			togglePostProcessing = value;
-			int num = value ? 1 : 0;
-			PlayerPrefs.SetInt(PREFS_TOGGLEPOSTPROCESSING, num);
+			PlayerPrefs.SetInt(PREFS_TOGGLEPOSTPROCESSING, value ? 1 : 0);
 			Client.Instance.PostProcessingObject.SetActive(value);
 		}
 	}
@@ -272,8 +265,8 @@ public class SettingsMenu : MonoBehaviour
 	{
 		// Counts, from the end, only the modes at the desktop rate, as the dropdown lists them.
 		var desktopRefreshRate = Screen.currentResolution.refreshRate;
-		var currentResolution = Screen.resolutions.Where(r => IsAtDesktopRate(r, desktopRefreshRate)).Reverse().ElementAt(resolutionIndex);
-		Screen.SetResolution(currentResolution.width, currentResolution.height, true, Screen.currentResolution.refreshRate);
+		var chosenResolution = Screen.resolutions.Where(r => IsAtDesktopRate(r, desktopRefreshRate)).Reverse().ElementAt(resolutionIndex);
+		Screen.SetResolution(chosenResolution.width, chosenResolution.height, true, Screen.currentResolution.refreshRate);
 		PlayerPrefs.SetInt(PREFS_RESOLUTION, resolutionIndex);
 	}
 	public void SetSensitivity(float sensitivity)
@@ -283,8 +276,8 @@ public class SettingsMenu : MonoBehaviour
 		var player = FindObjectOfType<Player>();
 		if (player != null)
         {
-			var cc = player.gameObject.GetComponentInChildren<CameraController>();
-			cc.sensitivity = sensitivity;
+			var cameraController = player.gameObject.GetComponentInChildren<CameraController>();
+			cameraController.sensitivity = sensitivity;
         }
 		PlayerPrefs.SetFloat(PREFS_SENS, sensitivity);
 	}
