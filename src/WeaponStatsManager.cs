@@ -96,7 +96,7 @@ public class WeaponStatsManager : MonoBehaviour {
 
                 float maxDataValue = 0;
                 float normalizedValue = 0;
-                float upgradedValue = 0;
+                float currentValue = 0;
                 float targetValue = 0;
 
                 // reset traits that are only nessecary on certain weapons
@@ -118,21 +118,21 @@ public class WeaponStatsManager : MonoBehaviour {
                         maxDataValue = currentWeapon.isRocketLauncher ? 2000 : 500;
                         // Shotguns show damage per tap: 20 damage and 8 pellets gives 160, which
                         // is 0.32 of the 500 scale.
-                        var maxValue = currentWeapon.isShotgun ? currentWeapon.maxDamage * currentWeapon.bulletsPerTap : currentWeapon.maxDamage;
-                        upgradedValue = maxValue;
-                        normalizedValue = maxValue / maxDataValue;
+                        var currentDamage = currentWeapon.isShotgun ? currentWeapon.maxDamage * currentWeapon.bulletsPerTap : currentWeapon.maxDamage;
+                        currentValue = currentDamage;
+                        normalizedValue = currentDamage / maxDataValue;
                         targetValue = (currentWeapon.isShotgun ? targetWeapon.maxDamage * targetWeapon.bulletsPerTap : targetWeapon.maxDamage) / maxDataValue;
                         break;
                     case WeaponStats.DataType.FIRE_RATE:
                         // Shown as shots per second: a 0.25 s cooldown reads 4.0 and fills 0.75; 1
                         // s or longer leaves the bar empty.
-                        upgradedValue = (1f / currentWeapon.shootCooldown);
+                        currentValue = (1f / currentWeapon.shootCooldown);
                         normalizedValue = 1 - currentWeapon.shootCooldown;
                         targetValue = 1 - targetWeapon.shootCooldown;
                         break;
                     case WeaponStats.DataType.MAG_SIZE:
                         maxDataValue = 100;
-                        upgradedValue = currentWeapon.ammoClipAmount;
+                        currentValue = currentWeapon.ammoClipAmount;
                         // 30 rounds on the 100 scale fills 0.3.
                         normalizedValue = currentWeapon.ammoClipAmount / maxDataValue;
                         targetValue = targetWeapon.ammoClipAmount / maxDataValue;
@@ -140,33 +140,33 @@ public class WeaponStatsManager : MonoBehaviour {
                     case WeaponStats.DataType.CRIT_DAMAGE:
                         maxDataValue = 500;
                         // Crit is maxDamage times 1.1: 100 reads 110.0 and fills 0.22 of 500.
-                        upgradedValue = currentWeapon.maxDamage * 1.1f;
+                        currentValue = currentWeapon.maxDamage * 1.1f;
                         normalizedValue = (currentWeapon.maxDamage * 1.1f) / maxDataValue;
                         targetValue = (targetWeapon.maxDamage * 1.1f) / maxDataValue;
                         break;
                     case WeaponStats.DataType.RANGE:
                         // Rocket launchers and snipers use a 2000 scale, everything else 250.
                         maxDataValue = (currentWeapon.isRocketLauncher || currentWeapon.isSniper) ? 2000 : 250;
-                        upgradedValue = currentWeapon.effectiveRange;
+                        currentValue = currentWeapon.effectiveRange;
                         normalizedValue = currentWeapon.effectiveRange / maxDataValue;
                         targetValue = targetWeapon.effectiveRange / maxDataValue;
                         break;
                     case WeaponStats.DataType.EXPLOSION_RADIUS:
                         maxDataValue = 15;
-                        upgradedValue = currentWeapon.explosionRadius;
+                        currentValue = currentWeapon.explosionRadius;
                         normalizedValue = currentWeapon.explosionRadius / maxDataValue;
                         targetValue = targetWeapon.explosionRadius / maxDataValue;
                         break;
                     case WeaponStats.DataType.ADS_SPEED:
                         maxDataValue = 15;
-                        upgradedValue = currentWeapon.zoomSpeed;
+                        currentValue = currentWeapon.zoomSpeed;
                         // Inverted: zoomSpeed 3 on the 15 scale fills 0.8.
                         normalizedValue = 1 - (currentWeapon.zoomSpeed / maxDataValue);
                         targetValue = 1 - (targetWeapon.zoomSpeed / maxDataValue);
                         break;
                     case WeaponStats.DataType.BULLET_COUNT:
                         maxDataValue = 10;
-                        upgradedValue = currentWeapon.bulletsPerTap;
+                        currentValue = currentWeapon.bulletsPerTap;
                         normalizedValue = currentWeapon.bulletsPerTap / maxDataValue;
                         targetValue = targetWeapon.bulletsPerTap / maxDataValue;
                         break;
@@ -179,7 +179,7 @@ public class WeaponStatsManager : MonoBehaviour {
                 // Max.
                 forgeWeaponName.text = $"[Level<color=#ff7600><b> {(!maxLevel ? (weaponLevel + 1).ToString() : "Max")}</b></color>] <size=75%>{currentWeapon.name} Stats</size>";
                 // Shows the current weapon's value to one decimal place.
-                weaponStat.GetMaxValue().text = upgradedValue.ToString("F1");
+                weaponStat.GetMaxValue().text = currentValue.ToString("F1");
 
                 // There is no next level to preview, so the upgrade bar empties.
                 if (maxLevel) { targetValue = 0; }
