@@ -69,10 +69,10 @@ public class WeaponController : MonoBehaviour
             leftArm = transform.Find("PlayerArms/left/LeftArmModel").gameObject;
             rightArm = transform.Find("PlayerArms/right/RightArmModel").gameObject;
 
-            var checkPlayTileCurrent = transform.Find("PlayTileStart");
-            if (checkPlayTileCurrent)
+            var playTileStart = transform.Find("PlayTileStart");
+            if (playTileStart)
             {
-                playTile = checkPlayTileCurrent.gameObject;
+                playTile = playTileStart.gameObject;
             }
         }
 
@@ -312,24 +312,24 @@ public class WeaponController : MonoBehaviour
     {
         // Returns null when no effector exists; otherwise plays a random sound of the effector's
         // own type.
-        string CallToTryPlaySound(MineEffectorTypingObject type)
+        string CallToTryPlaySound(MineEffectorTypingObject effector)
         {
-            if (type == null)
+            if (effector == null)
                 return null;
-            var eff = Effect.ChooseRandom(
-                type.TryGetEffectByName(type.type).listOfSounds);
-            AudioManager.Instance.playSound(eff, 1f);
-            return eff;
+            var sound = Effect.ChooseRandom(
+                effector.TryGetEffectByName(effector.type).listOfSounds);
+            AudioManager.Instance.playSound(sound, 1f);
+            return sound;
         }
 
         MineEffectorTypingObject CallToTryPlayEffector(RaycastHit raycastHit)
         {
-            var findEffectorComponent = raycastHit.collider.gameObject.GetComponent<MineEffectorTypingObject>();
-            if (findEffectorComponent)
+            var effector = raycastHit.collider.gameObject.GetComponent<MineEffectorTypingObject>();
+            if (effector)
             {
-                findEffectorComponent.CreateEffectByRayHit(
+                effector.CreateEffectByRayHit(
                     raycastHit);
-                return findEffectorComponent;
+                return effector;
             }
 
             Debugger.Logger("EffectTyping is not on the object of collision",
@@ -356,10 +356,10 @@ public class WeaponController : MonoBehaviour
                 if (result.collider.CompareTag("Mining"))
                 {
                     Debugger.Logger("Mine successfully rock founded", ContextDebug.Session, Process.Update);
-                    var type = CallToTryPlayEffector(result);
-                    if (type)
+                    var effector = CallToTryPlayEffector(result);
+                    if (effector)
                     {
-                        PacketManager.sendMineRock((int) type.typeAxe);
+                        PacketManager.sendMineRock((int) effector.typeAxe);
                     }
                     else
                     {
@@ -367,7 +367,7 @@ public class WeaponController : MonoBehaviour
                         PacketManager.sendMineRock(0);
                     }
 
-                    CallToTryPlaySound(type);
+                    CallToTryPlaySound(effector);
                     rockFound = true;
                 }
 
@@ -419,10 +419,10 @@ public class WeaponController : MonoBehaviour
         playerCamera.fieldOfView = Mathf.SmoothDamp(playerCamera.fieldOfView, weapon.scopedFOV, ref aimVelocity,
             weapon.zoomSpeed * .025f);
 
-        // isScopped ensures the delayed scope-in coroutine starts once per aim.
-        if (weapon.isSniper && Player.Instance.IsAiming && !isScopped)
+        // isScoped ensures the delayed scope-in coroutine starts once per aim.
+        if (weapon.isSniper && Player.Instance.IsAiming && !isScoped)
         {
-            isScopped = true;
+            isScoped = true;
             if (enableSniperCrosshairRoutine != null)
             {
                 StopCoroutine(enableSniperCrosshairRoutine);
@@ -440,12 +440,12 @@ public class WeaponController : MonoBehaviour
 
         if (weapon.isSniper)
         {
-            isScopped = false;
+            isScoped = false;
             DisableSniperCrosshair();
         }
     }
 
-    private bool isScopped = false;
+    private bool isScoped = false;
     private Coroutine enableSniperCrosshairRoutine;
 
     /// <summary>
@@ -471,7 +471,7 @@ public class WeaponController : MonoBehaviour
             leftArm.SetActive(true);
             rightArm.SetActive(true);
             sniperModel.SetActive(true);
-            isScopped = false;
+            isScoped = false;
             if (enableSniperCrosshairRoutine != null)
             {
                 StopCoroutine(enableSniperCrosshairRoutine);
