@@ -42,12 +42,12 @@ public class ControlsMenu : MonoBehaviour
 
     void Update()
     {
-        var player = Player.Instance.GetInputHandler();
+        var inputHandler = Player.Instance.GetInputHandler();
         // The sprite only changes while a gamepad is in use, so it shows the last controller type
         // seen.
-        if(player.UsingGamePad)
+        if(inputHandler.UsingGamePad)
         {
-            if(player.IsXboxController) {
+            if(inputHandler.IsXboxController) {
                 gamepadKeybindsImage.sprite = xboxKeybindsSprite;
             }
             else {
