@@ -47,24 +47,24 @@ namespace Util
             PlayEffectAtPosition(TryGetEffectByName(type), new_position);
         }
 
-        public void PlayEffectByIndex(int effect)
+        public void PlayEffectByIndex(int effectIndex)
         {
-            PlayEffect(TryGetEffect(effect), TryGetTarget());
+            PlayEffect(TryGetEffect(effectIndex), TryGetTarget());
         }
 
-        public void PlayEffectByIndexAtPosition(int effect, Vector3 position)
+        public void PlayEffectByIndexAtPosition(int effectIndex, Vector3 position)
         {
-            PlayEffectAtPosition(TryGetEffect(effect), position);
+            PlayEffectAtPosition(TryGetEffect(effectIndex), position);
         }
 
-        public void PlayEffectByIndexAtTransform(int effect, Transform targetExtern)
+        public void PlayEffectByIndexAtTransform(int effectIndex, Transform targetExtern)
         {
-            PlayEffectAtTransform(TryGetEffect(effect), targetExtern);
+            PlayEffectAtTransform(TryGetEffect(effectIndex), targetExtern);
         }
 
-        public void PlayEffectByIndexAtPositionAndRotation(int effect, Vector3 position, Quaternion rotation)
+        public void PlayEffectByIndexAtPositionAndRotation(int effectIndex, Vector3 position, Quaternion rotation)
         {
-            PlayEffectAtPositionAndRotation(TryGetEffect(effect), position, rotation);
+            PlayEffectAtPositionAndRotation(TryGetEffect(effectIndex), position, rotation);
         }
 
         /// <summary>
