@@ -77,8 +77,7 @@ public class ForgableItem : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     {
         forgableItemIcon.enabled = true;
         
-        Sprite sprite = UIManager.Instance.RenderItem(forgedItemID);
-        forgableItemIcon.sprite = sprite;
+        forgableItemIcon.sprite = UIManager.Instance.RenderItem(forgedItemID);
         gameObject.name = "ForgableItem_" + forgedItemID;
 
         // Must be set before the hover or selection handlers run, since they read this ID.
