@@ -132,7 +132,7 @@ public class ForgeController : MonoBehaviour
         for (int i = 0; i < ItemDef.GetInstance().GetTotalItems(); i++)
         {
             //If the item has 4 or more items, it can be forge assimilated
-            if (inventoryManager.GetForableItemCount(i) >= 4)
+            if (inventoryManager.GetForgableItemCount(i) >= 4)
             {
                 forgableItemIDs.Add(i);
             }

@@ -101,7 +101,7 @@ public class InventoryManager : MonoBehaviour
     }
 
     // method used by weapon forge
-    public int GetForableItemCount(int id)
+    public int GetForgableItemCount(int id)
     {
         int count = 0;
         // An id with no config asset is no weapon, so nothing of it can be forged.

@@ -91,8 +91,8 @@ public class NPC : MonoBehaviour
         // sees the server flags.
         if (localPathfinding())
         {
-            l = new LocalNPC(this);
-            l.Start();
+            localNpc = new LocalNPC(this);
+            localNpc.Start();
         }
 
         animator = GetComponent<Animator>();
@@ -125,7 +125,7 @@ public class NPC : MonoBehaviour
         // exit early
         if (localPathfinding())
         {
-            l.FixedUpdate();
+            localNpc.FixedUpdate();
             return;
         }
         
@@ -244,11 +244,11 @@ public class NPC : MonoBehaviour
     /// <summary>
     /// Lets NPCAssistant, a plain class, call Object.Instantiate.
     /// </summary>
-    public Projectile Instantiate2(Projectile projectile)
+    public Projectile InstantiateProjectile(Projectile projectile)
     {
         return Instantiate(projectile);
     }
     
     public NPCAssistant npcAssistant;
-    public LocalNPC l;
+    public LocalNPC localNpc;
 }

@@ -35,7 +35,7 @@ public class NPCAssistant
         // create and fire projectile
         if (projectilePrefab != null)
         {
-            Projectile p = n.Instantiate2(projectilePrefab);
+            Projectile p = n.InstantiateProjectile(projectilePrefab);
             // Instantiate returns the clone or throws, so p is always set here.
             p.name = projectile;
             if (p != null)

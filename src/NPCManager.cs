@@ -72,9 +72,9 @@ public class NPCManager : MonoBehaviour
                 n.getNA().InitializeVisuals(weaponId, scale, h, s, v);
                 // Only locally pathed NPCs take moveSpeed; server-driven ones move by
                 // deltaMultiplier.
-                if (n.l != null) // if you are doing local pathfinding
+                if (n.localNpc != null) // if you are doing local pathfinding
                 {
-                    n.l.setMoveSpeed(moveSpeed);
+                    n.localNpc.setMoveSpeed(moveSpeed);
                 }
                 return;
             }

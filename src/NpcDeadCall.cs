@@ -18,10 +18,10 @@ public class NpcDeadCall : MonoBehaviour
     [Button]
     public void Call()
     {
-        StartCoroutine(BeakProcess());
+        StartCoroutine(DeadProcess());
     }
 
-    public IEnumerator BeakProcess()
+    public IEnumerator DeadProcess()
     {
         foreach (var _npc in npc)
         {

@@ -305,7 +305,7 @@ public class PacketManager
         GISocket.Instance.addToOutStream(outStreamBuffer);
     }
 
-    public static void sendProjecctileHit(string projectile)
+    public static void sendProjectileHit(string projectile)
     {
         int position = 0;
         outStreamBuffer = new byte[2 + projectile.Length];

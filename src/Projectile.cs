@@ -67,7 +67,7 @@ public class Projectile : MonoBehaviour
         {
             Debug.Log("proj hit");
             // Reports by the projectile's object name, so the name must identify it to the server.
-            PacketManager.sendProjecctileHit(gameObject.name);
+            PacketManager.sendProjectileHit(gameObject.name);
         }
     }
 

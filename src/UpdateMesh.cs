@@ -40,7 +40,7 @@ public class UpdateMesh : MonoBehaviour
     /// <summary>
     /// Re-bakes the particle source mesh 300 times at 0.15 s, about 45 s in all.
     /// </summary>
-    public IEnumerator BeakProcess()
+    public IEnumerator BakeProcess()
     {
         for (int i = 0; i < 300; i++)
         {
@@ -56,7 +56,7 @@ public class UpdateMesh : MonoBehaviour
         var t = 0f;
 
         SetSoulMesh(skinnedMesh, effect);
-        StartCoroutine(BeakProcess());
+        StartCoroutine(BakeProcess());
 
         // 300 steps of at least 0.02 s each make the dissolve last about 6 s or more.
         for (int i = 0; i < 300; i++)

@@ -183,13 +183,13 @@ public class ItemsTests : SessionTest
         inventory.updateInventory(Ids, new int[24]);
         ForgeController.siegePassTier = 3;
         ForgeController.oreCounts[1] = 99;
-        Assert.Equal(3, inventory.GetForableItemCount(0));
-        Assert.Equal(1, inventory.GetForableItemCount(1));
+        Assert.Equal(3, inventory.GetForgableItemCount(0));
+        Assert.Equal(1, inventory.GetForgableItemCount(1));
         ForgeController.siegePassTier = 4;
         ForgeController.oreCounts[1] = 100;
-        Assert.Equal(3, inventory.GetForableItemCount(1));
-        Assert.Equal(1, inventory.GetForableItemCount(8)); // not forgeable: its copies don't count
-        Assert.Equal(0, inventory.GetForableItemCount(-1)); // an empty slot's id has no config
+        Assert.Equal(3, inventory.GetForgableItemCount(1));
+        Assert.Equal(1, inventory.GetForgableItemCount(8)); // not forgeable: its copies don't count
+        Assert.Equal(0, inventory.GetForgableItemCount(-1)); // an empty slot's id has no config
     }
 
     [Fact]
