@@ -130,10 +130,6 @@ public class InventoryManager : MonoBehaviour
         // Counts the copies of id held in the inventory, only when the weapon is forgeable.
         foreach (int itemId in inventoryItems)
         {
-            if (weapon== null)
-            {
-                continue;
-            }
             if (weapon.Forgeable && itemId == id)
             {
                 count++;
